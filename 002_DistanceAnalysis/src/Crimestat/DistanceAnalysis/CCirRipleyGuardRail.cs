@@ -1,0 +1,46 @@
+namespace Crimestat.DistanceAnalysis
+{
+	using System;
+
+	using Crimestat.Utilities;
+
+    internal partial class CCirRipleyGuardRail : CRipleyGuardRail
+    {
+        protected CCirGuardRail m_pActualRail;
+
+        /// <summary>
+        /// A negative distance to the rail returns a fixed cap. When the search circle does not
+        /// reach the rail, the weight is 1. Otherwise the weight is pi divided by the half-angle of
+        /// the circle that lies inside the boundary.
+        /// </summary>
+        public override double ComputeEdgeWeight(CSpatialPoint pPoint, double dSearchRadius)
+        {
+            double nDist;
+
+            nDist = m_pActualRail.FindClosestRail(pPoint);
+            if (nDist < 0)
+                return 2.3834;
+            if (dSearchRadius <= nDist)
+                return 1;
+
+            double nR = m_pActualRail.GetRadius();
+            double nA = nR - nDist;
+
+            return 3.14159265 / System.Math.Acos((nA * nA + dSearchRadius * dSearchRadius - nR * nR) / (dSearchRadius * 2 * nA));
+        }
+
+        /// <summary>
+        /// Same formula as the circular edge weight, but with the centre distance dc given
+        /// directly.
+        /// </summary>
+        public double CalcK(double dc, double r, double R)
+        {
+            return 3.14159265 / System.Math.Acos((dc * dc + r * r - R * R) / (r * 2 * dc));
+        }
+
+        protected override void Dispose(bool n)
+        {
+          base.Dispose(n);
+        }
+    }
+}

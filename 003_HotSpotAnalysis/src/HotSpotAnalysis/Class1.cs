@@ -1,0 +1,9 @@
+using Utilities;
+
+namespace HotSpotAnalysis
+{
+    public class Class1
+    {
+
+    }
+}

@@ -1,0 +1,72 @@
+using System.Runtime.InteropServices;
+
+using Crimestat.Core.Utilities;
+
+/// <summary>
+/// Weights distances as low / (low + d), so a zero distance gives weight 1 instead of infinity and
+/// weights fall smoothly with distance.
+/// </summary>
+public class CSapdAdjIterator : CSapdIterator
+{
+    private static CSapdAdjIterator m_pIterator = null;
+
+    protected double m_dLowValue;
+
+    public static CSapdAdjIterator GetIterator(CPointSet pPointSet)
+    {
+        if (CSapdAdjIterator.m_pIterator == null && pPointSet.HasIntensityData())
+        {
+            CSapdAdjIterator.m_pIterator = new CSapdAdjIterator(pPointSet);
+        }
+        return CSapdAdjIterator.m_pIterator;
+    }
+
+    public CSapdAdjIterator(CPointSet pPointSet)
+        : base(pPointSet)
+    {
+        UNIT_TYPE nUnitType = pPointSet.GetUnitType();
+        // Clears the shared instance while a new object is still being built; GetIterator sets it
+        // again after the constructor returns.
+        CSapdAdjIterator.m_pIterator = null;
+        switch (nUnitType)
+        {
+            case UNIT_TYPE.KILOMETER:
+            case UNIT_TYPE.SPHERICAL:
+                // One mile expressed in the base unit of these types, so one mile apart gives
+                // weight 0.5.
+                m_dLowValue = 1609.344;
+                return;
+            case UNIT_TYPE.MILE:
+                m_dLowValue = 5280.0;
+                return;
+        }
+        // For other unit types the low value is zero, so every weight is zero except 0/0 at zero
+        // distance, which gives NaN and is then zeroed.
+        m_dLowValue = 0.0;
+    }
+
+    public override double CalculateWeight(double dDistance)
+    {
+        // With low 5280 and distance 5280 the weight is 0.5; at distance 0 it is 1.
+        return this.m_dLowValue / (this.m_dLowValue + dDistance);
+    }
+
+    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+    {
+        if (disposing)
+        {
+            try
+            {
+                CSapdAdjIterator.m_pIterator = null;
+            }
+            finally
+            {
+                base.Dispose(true);
+            }
+        }
+        else
+        {
+            base.Dispose(false);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace SpatialDescription
+{
+    /// <summary>
+    /// Holds no state or behaviour.
+    /// </summary>
+    public class DescriptionModel
+    {
+        public DescriptionModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,344 @@
+namespace SPIDER {
+    using Microsoft.VisualBasic;
+    using Microsoft.VisualBasic.CompilerServices;
+    using MapPoint;
+    using Microsoft.CSharp;
+    using ShapeFileLibrary;
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Data;
+    using System.Linq.Expressions;
+    using System.Runtime.CompilerServices;
+    using System.Windows.Forms;
+
+    public class SHPExport
+    {
+        private const int NORTH = 0;
+
+        private const int EAST = 1;
+
+        private const int SOUTH = 2;
+
+        private const int WEST = 3;
+
+        public void exportMappointShapes(Map objMap, string path)
+        {
+            int num;
+            string str;
+            string str2;
+            string str3;
+            string str4;
+            // The path must contain a backslash and a dot in the file name, or Substring throws.
+            // For example, "C:\out\map.shp" gives folder "C:\out\" and base "map". It then writes
+            // mapPT.SHP, mapPF.SHP and mapNE.SHP.
+            num = path.LastIndexOf(@"\");
+            str = path.Substring(0, num + 1);
+            str2 = path.Substring(num + 1);
+            str3 = str2.Substring(0, str2.LastIndexOf("."));
+            str4 = str2.Substring(str2.LastIndexOf(".")).ToLower();
+            // Points, polylines and measured polygons each need their own shapefile, because a
+            // shapefile holds only one shape type.
+            ShapeFile file = new ShapeFile(ShapeFile.SHAPETYPE.SHPT_POINT, str + str3 + "PT.SHP");
+            ShapeFile file2 = new ShapeFile(ShapeFile.SHAPETYPE.SHPT_ARC, str + str3 + "PF.SHP");
+            ShapeFile file3 = new ShapeFile(ShapeFile.SHAPETYPE.SHPT_POLYGONM, str + str3 + "NE.SHP");
+            file.AddAttribute("SPIDERDesc", "CHAR(" + 100.ToString() + ")");
+            // The point file's schema is SPIDERDesc followed by every Crimes column and every
+            // Bases column, all stored as 100-character text. A crime record fills only the Crimes
+            // columns, and a base record only the Bases columns.
+            IEnumerator enumerator = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Crimes.Columns.GetEnumerator();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    DataColumn current = (DataColumn)enumerator.Current;
+                    file.AddAttribute(current.ColumnName, "CHAR(" + 100.ToString() + ")");
+                }
+            }
+            finally
+            {
+                IDisposable disposable = enumerator as IDisposable;
+                if (disposable != null)
+                {
+                    disposable.Dispose();
+                }
+            }
+            enumerator = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Bases.Columns.GetEnumerator();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    DataColumn current = (DataColumn)enumerator.Current;
+                    file.AddAttribute(current.ColumnName, "CHAR(" + 100.ToString() + ")");
+                }
+            }
+            finally
+            {
+                IDisposable disposable = enumerator as IDisposable;
+                if (disposable != null)
+                {
+                    disposable.Dispose();
+                }
+            }
+            file2.AddAttribute("SPIDERDesc", "CHAR(" + 100.ToString() + ")");
+            file3.AddAttribute("Value", "Double");
+            Shape shape = null;
+            CrimeSeriesDataSet.CrimesRow row = null;
+            CrimeSeriesDataSet.BasesRow row2 = null;
+            SHPPointRecord record = null;
+            SHPPolyLineRecord record2 = null;
+            SHPPolygonMRecord record3 = null;
+            IEnumerator<CrimeSeriesDataSet.CrimesRow> enumerator2 = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Crimes.GetEnumerator();
+            try
+            {
+                while (enumerator2.MoveNext())
+                {
+                    CrimeSeriesDataSet.CrimesRow current = enumerator2.Current;
+                    row = current;
+                    record = new SHPPointRecord(row.Longitude, row.Latitude);
+                    record.AddAttribute("SPIDERDesc", "Crime Scene");
+                    enumerator = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Crimes.Columns.GetEnumerator();
+                    try
+                    {
+                        while (enumerator.MoveNext())
+                        {
+                            DataColumn current2 = (DataColumn)enumerator.Current;
+                            // A null field is written as a single space rather than left empty.
+                            record.AddAttribute(current2.ColumnName, row.IsNull(current2.ColumnName) ? " " : row[current2.ColumnName].ToString());
+                        }
+                    }
+                    finally
+                    {
+                        IDisposable disposable2 = enumerator as IDisposable;
+                        if (disposable2 != null)
+                        {
+                            disposable2.Dispose();
+                        }
+                    }
+                    file.AddRecord(record);
+                }
+            }
+            finally
+            {
+                if (enumerator2 != null)
+                {
+                    enumerator2.Dispose();
+                }
+            }
+            IEnumerator<CrimeSeriesDataSet.BasesRow> enumerator3 = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Bases.GetEnumerator();
+            try
+            {
+                while (enumerator3.MoveNext())
+                {
+                    CrimeSeriesDataSet.BasesRow current3 = enumerator3.Current;
+                    row2 = current3;
+                    record = new SHPPointRecord(row2.Longitude, row2.Latitude);
+                    record.AddAttribute("SPIDERDesc", "Offender Base");
+                    enumerator = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Bases.Columns.GetEnumerator();
+                    try
+                    {
+                        while (enumerator.MoveNext())
+                        {
+                            DataColumn current4 = (DataColumn)enumerator.Current;
+                            record.AddAttribute(current4.ColumnName, row2.IsNull(current4.ColumnName) ? " " : row2[current4.ColumnName].ToString());
+                        }
+                    }
+                    finally
+                    {
+                        IDisposable disposable3 = enumerator as IDisposable;
+                        if (disposable3 != null)
+                        {
+                            disposable3.Dispose();
+                        }
+                    }
+                    file.AddRecord(record);
+                }
+            }
+            finally
+            {
+                if (enumerator3 != null)
+                {
+                    enumerator3.Dispose();
+                }
+            }
+            // The centre of minimum distance has no data row. It gets only a description and the
+            // label "CMD".
+            record = new SHPPointRecord(My.MyProject.Forms.MainForm.CMDLonProperty, My.MyProject.Forms.MainForm.CMDLatProperty);
+            record.AddAttribute("SPIDERDesc", "Center of Minimum Distance");
+            record.AddAttribute("Label", "CMD");
+            file.AddRecord(record);
+            enumerator = objMap.Shapes.GetEnumerator();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    Shape current5 = (Shape)enumerator.Current;
+                    shape = current5;
+                    GeoShapeType type = shape.Type;
+                    switch (type)
+                    {
+                        case GeoShapeType.geoAutoShape:
+                            switch (shape.AutoShapeType)
+                            {
+                                case GeoAutoShapeType.geoShapeRectangle:
+                                    if (shape.Name == "offenseDomainRectangle")
+                                    {
+                                        record2 = new SHPPolyLineRecord();
+                                        // Only the rectangle with this exact name is exported as
+                                        // the offense domain. Other rectangles are exported only
+                                        // if their names start with "NEF".
+                                        this.shapeToVerticesRectangle(record2, shape.Location.Longitude, shape.Location.Latitude, shape.Height, shape.Width);
+                                        record2.AddAttribute("SPIDERDesc", "Offense Domain");
+                                        file2.AddRecord(record2);
+                                    }
+                                    else if ((shape.Name.Length > 3) && (shape.Name.Substring(0, 3) == "NEF"))
+                                    {
+                                        record3 = new SHPPolygonMRecord();
+                                        double result = 0.0;
+                                        // The cell score is read from the shape's text. Text that
+                                        // doesn't parse gets double.MinValue as its measure. Text
+                                        // of exactly "NaN" parses successfully but is stored as
+                                        // 0.0. The raw text still goes into the "Value" attribute
+                                        // unchanged.
+                                        if (!double.TryParse(shape.Text, out result))
+                                        {
+                                            result = double.MinValue;
+                                        }
+                                        else if (shape.Text == "NaN")
+                                        {
+                                            result = 0.0;
+                                        }
+                                        this.shapeToVerticesRectangleM(record3, shape.Location.Longitude, shape.Location.Latitude, shape.Height, shape.Width, result);
+                                        record3.AddAttribute("Value", shape.Text);
+                                        file3.AddRecord(record3);
+                                    }
+                                    break;
+                                case GeoAutoShapeType.geoShapeRadius:
+                                    if (shape.Name == "ProfileCircle")
+                                    {
+                                        record2 = new SHPPolyLineRecord();
+                                        this.shapeToVerticesCircle(record2, shape.Location.Longitude, shape.Location.Latitude, shape.Height, shape.Width);
+                                        record2.AddAttribute("SPIDERDesc", "Profile Circle");
+                                        file2.AddRecord(record2);
+                                    }
+                                    break;
+                            }
+                            break;
+                        case GeoShapeType.geoLine:
+                            {
+                                record2 = new SHPPolyLineRecord();
+                                // Vertices is late-bound through dynamic. Only the first two
+                                // vertices are exported, so a line with more points is cut to one
+                                // segment.
+                                dynamic obj2 = shape.Vertices;
+                                record2.AddPoint(obj2[0].Longitude, obj2[0].Latitude, true);
+                                record2.AddPoint(obj2[1].Longitude, obj2[1].Latitude, false);
+                                record2.AddAttribute("SPIDERDesc", "Axis line");
+                                file2.AddRecord(record2);
+                                break;
+                            }
+                    }
+                }
+            }
+            finally
+            {
+                IDisposable disposable4 = enumerator as IDisposable;
+                if (disposable4 != null)
+                {
+                    disposable4.Dispose();
+                }
+            }
+            // A layer is written only when it has records, so an empty layer produces no file on
+            // disk.
+            if (file.RecordCount() > 0)
+            {
+                file.Write();
+            }
+            if (file2.RecordCount() > 0)
+            {
+                file2.Write();
+            }
+            if (file3.RecordCount() > 0)
+            {
+                file3.Write();
+            }
+        }
+
+        private void shapeToVerticesCircle(SHPRecord inrec, double lon, double lat, double height, double width)
+        {
+            double latitude = 0.0;
+            double num2 = 0.0;
+            double num3 = 0.0;
+            double num4 = 0.0;
+            double longitude = 0.0;
+            double bearing = 0.0;
+            double num7 = 0.0;
+            double num8 = 0.0;
+            double num9 = 0.0;
+            int i = 0;
+            // The direction arguments 0 to 3 follow the NORTH, EAST, SOUTH and WEST constants.
+            // Each call moves half the height or width from the centre. Only one of the two ref
+            // outputs is wanted each time, and the other is written into a scratch variable.
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, 0, ref latitude, ref longitude);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, 2, ref num3, ref longitude);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, 1, ref longitude, ref num4);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, 3, ref longitude, ref num2);
+            // The results are half-spans in degrees. num9 is half the east-west longitude span.
+            // num8 is half the difference between the south and north latitudes.
+            num9 = (num4 - num2) / 2.0;
+            num8 = (num3 - latitude) / 2.0;
+            // This gives 360 vertices, one per degree. Each is placed on an ellipse in degree
+            // space around the centre, so the circle stays round on the lon/lat map even though a
+            // degree of longitude is shorter than a degree of latitude. Only i == 0 starts a new
+            // part.
+            for (i = 0; i <= 359; i++)
+            {
+                num7 = lon + (num9 * Math.Cos((6.2831853071795862 * i) / 360.0));
+                bearing = lat + (num8 * Math.Sin((6.2831853071795862 * i) / 360.0));
+                inrec.AddPoint(num7, bearing, i == 0);
+            }
+        }
+
+        private void shapeToVerticesRectangle(SHPRecord inrec, double lon, double lat, double height, double width)
+        {
+            double latitude = 0.0;
+            double num2 = 0.0;
+            double bearing = 0.0;
+            double num4 = 0.0;
+            double longitude = 0.0;
+            // The opposite edges are found the same way as in shapeToVerticesCircle. num2 holds
+            // the west longitude, num4 the east, latitude the north and bearing the south.
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, 0, ref latitude, ref longitude);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, 2, ref bearing, ref longitude);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, 1, ref longitude, ref num4);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, 3, ref longitude, ref num2);
+            // There are five points, and the last repeats the first so the outline is closed. The
+            // order runs NW, SW, SE, NE, NW.
+            inrec.AddPoint(num2, latitude, true);
+            inrec.AddPoint(num2, bearing, false);
+            inrec.AddPoint(num4, bearing, false);
+            inrec.AddPoint(num4, latitude, false);
+            inrec.AddPoint(num2, latitude, false);
+        }
+
+        private void shapeToVerticesRectangleM(SHPRecord inrec, double lon, double lat, double height, double width, double M)
+        {
+            double latitude = 0.0;
+            double num2 = 0.0;
+            double bearing = 0.0;
+            double num4 = 0.0;
+            double longitude = 0.0;
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, 0, ref latitude, ref longitude);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, 2, ref bearing, ref longitude);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, 1, ref longitude, ref num4);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, 3, ref longitude, ref num2);
+            // Every vertex carries the same measure M, so the whole cell polygon holds a single
+            // score.
+            inrec.AddPointM(num2, latitude, M, true);
+            inrec.AddPointM(num2, bearing, M, false);
+            inrec.AddPointM(num4, bearing, M, false);
+            inrec.AddPointM(num4, latitude, M, false);
+            inrec.AddPointM(num2, latitude, M, false);
+        }
+    }
+}
