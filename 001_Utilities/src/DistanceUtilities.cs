@@ -16,7 +16,7 @@ public abstract partial class CRowIterator : IDisposable
     private int m_bError;
 
     public abstract uint GetRowCount();
-    protected abstract CRowIteratorParam GetParameters(uint nRow);
+    public abstract CRowIteratorParam GetParameters(uint nRow);
 
     public CRowIterator()
     {
@@ -130,7 +130,7 @@ public class CDistanceUtilities : IDisposable
         GC.SuppressFinalize(this);
     }
 }
-public class CDistanceMatrix : CRowIterator
+public partial class CDistanceMatrix : CRowIterator
 {
     protected CPointSet m_pFrom;
     protected CPointSet m_pTo;
@@ -164,7 +164,7 @@ public class CDistanceMatrix : CRowIterator
     /// Returns null for a row at or past the from-set count. Otherwise distances come from the
     /// memory-mapped table when one is attached, or are computed against every to-point.
     /// </summary>
-    protected override unsafe CRowIteratorParam GetParameters(uint nRow)
+    public override unsafe CRowIteratorParam GetParameters(uint nRow)
     {
         uint nTo;
         uint nCount;
@@ -276,7 +276,7 @@ public class CDistanceMatrix : CRowIterator
         }
     }
 }
-public class CMemoryMappedDistance : System.IDisposable
+public partial class CMemoryMappedDistance : System.IDisposable
 {
     private unsafe void* hFileHandle;
     private unsafe void* hMapHandle;

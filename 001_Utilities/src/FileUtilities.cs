@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using Utilities;
 
-public class CFileUtilsPub
+public partial class CFileUtilsPub
 {
     public string sDir;
     public string sName;
@@ -355,7 +355,7 @@ public class CFileSurfer : CFileUtilsPub, IDisposable
         GC.SuppressFinalize(this);
     }
 }
-public class CFileXBaseWrap : IDisposable
+public partial class CFileXBaseWrap : IDisposable
 {
     public unsafe CFileXBase* xbase;
     public string m_sfieldname;

@@ -1,0 +1,80 @@
+using System;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// The global functions the carried-over code calls: C runtime (rand, new/delete, _finite, ceil),
+/// the numeric sort, allocation, and the xBase reader.
+/// </summary>
+public static unsafe partial class Module1
+{
+	private static Random m_pRandom = new Random(1);
+
+	/// <summary>
+	/// A pseudo-random integer in [0, 32767].
+	/// </summary>
+	public static int rand()
+	{
+		lock (m_pRandom)
+		{
+			return m_pRandom.Next(32768);
+		}
+	}
+	public static void* @new(long nSize)
+	{
+		return (void*)Marshal.AllocHGlobal((IntPtr)nSize);
+	}
+	public static void delete(void* p)
+	{
+		Marshal.FreeHGlobal((IntPtr)p);
+	}
+	public static void* dny(uint nSize)
+	{
+		return (void*)Marshal.AllocHGlobal((IntPtr)(long)nSize);
+	}
+	public static int _finite(double d)
+	{
+		return (double.IsNaN(d) || double.IsInfinity(d)) ? 0 : 1;
+	}
+	public static double ceil(double d)
+	{
+		return Math.Ceiling(d);
+	}
+	/// <summary>
+	/// Sorts l[nFirst..nLast] ascending, both ends included.
+	/// </summary>
+	public static void dez(double* l, uint nFirst, uint nLast)
+	{
+		if (nLast < nFirst || nLast == uint.MaxValue)
+			return;
+		uint nCount = nLast - nFirst + 1U;
+		double[] a = new double[nCount];
+		Marshal.Copy((IntPtr)(l + nFirst), a, 0, (int)nCount);
+		Array.Sort(a);
+		Marshal.Copy(a, 0, (IntPtr)(l + nFirst), (int)nCount);
+	}
+	public static void dne(double* l, uint nFirst, uint nLast)
+	{
+		dez(l, nFirst, nLast);
+	}
+	public static double dki(CFileXBase* pFile, int nRecord, int nField)
+	{
+		throw new NotImplementedException();
+	}
+	/// <summary>
+	/// Closes an xBase file and frees its record; a null file is left alone.
+	/// </summary>
+	public static void dkb(CFileXBase* pFile)
+	{
+		if (pFile == null)
+			return;
+		if (pFile->m_hObject != IntPtr.Zero)
+		{
+			GCHandle h = GCHandle.FromIntPtr(pFile->m_hObject);
+			IDisposable d = h.Target as IDisposable;
+			if (d != null)
+				d.Dispose();
+			h.Free();
+		}
+		Marshal.FreeHGlobal((IntPtr)pFile);
+	}
+}
