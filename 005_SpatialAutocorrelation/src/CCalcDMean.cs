@@ -396,7 +396,7 @@ public class CCalcDMean
 
 			// if running uprojected the compute deviation,
 			// and add back to point X,Y values
-			if (DISTANCE_TYPE.DISTANCE_METRIC == m_pPrimary.GetDistanceType())
+			if (DISTANCE_TYPE.DISTANCE_TYPE_SPHERICAL == m_pPrimary.GetDistanceType())
 			{
 				double dConvertedXcenter = 0.0;
 				double dConvertedYcenter = 0.0;

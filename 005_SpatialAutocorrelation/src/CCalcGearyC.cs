@@ -69,6 +69,7 @@ public partial class CCalcGearyC : CCalcSapd
 		{
 			ProcessDistanceRow(i);
 		}
+		m_pIterator.Dispose();
 
 		PerformFinalCalculations();
 
@@ -79,7 +80,7 @@ public partial class CCalcGearyC : CCalcSapd
 	// Callback functions
 	// -----------------------------------------------------------------------------------
 
-	public virtual void ProcessDistanceRow(CRowIteratorParam pParam)
+	public override void ProcessDistanceRow(CRowIteratorParam pParam)
 	{
 		var pLocalParam = (CSapdParameters) pParam;
 		var plocalStat = pLocalParam.m_stTotal;

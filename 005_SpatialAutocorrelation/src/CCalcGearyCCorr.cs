@@ -1,9 +1,9 @@
 using System;
-using Crimestat.Core.Utilities;
+using Utilities;
 
 public partial class CCalcGearyCCorr
 {
-    private Crimestat.Core.Utilities.CResult cresult;
+    private Utilities.CResult cresult;
     private double m_dMaxDistance;
     private double m_dMaxDistancePtSet;
     private double m_dBinIntervals;
@@ -107,12 +107,12 @@ public partial class CCalcGearyCCorr
         // depends only on the unit of measurement, so it can be set now.
         switch (m_pPointSet.GetUnitType())
         {
-            case UNIT_TYPE.KILOMETER:
-            case UNIT_TYPE.SPHERICAL:
+            case UNIT_TYPE.UNIT_TYPE_KILOMETERS:
+            case UNIT_TYPE.UNIT_TYPE_DEGREES:
                 // Same low values as CSapdAdjIterator, so the two weightings stay consistent.
                 m_dLowValue = 1609.344; // 1 mile
                 break;
-            case UNIT_TYPE.MILE:
+            case UNIT_TYPE.UNIT_TYPE_MILES:
                 m_dLowValue = 5280; // 1 mile
                 break;
             default:

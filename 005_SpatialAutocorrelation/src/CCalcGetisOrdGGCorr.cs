@@ -150,11 +150,11 @@ public partial class CCalcGetisOrdGGCorr
         // Determine the low value of the measurement unit
         switch (nUnit)
         {
-            case Utilities.UNIT_TYPE.FEET:
+            case Utilities.UNIT_TYPE.UNIT_TYPE_FEET:
                 m_dLowValue = 5280.0;
                 break;
-            case Utilities.UNIT_TYPE.METRIC:
-            case Utilities.UNIT_TYPE.MILES:
+            case Utilities.UNIT_TYPE.UNIT_TYPE_METERS:
+            case Utilities.UNIT_TYPE.UNIT_TYPE_MILES:
                 m_dLowValue = 1609.344;
                 break;
             default:

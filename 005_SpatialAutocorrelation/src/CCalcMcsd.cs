@@ -290,7 +290,7 @@ public class CCalcMcsd
                     ellipses = new CUtilsEllipse(dist, dist, dMeanX, dMeanY, 0.0);
 
                     // Coordinate transformation needed for meters only
-                    if (m_pPointSet.GetDistanceType() == Utilities.DISTANCE_TYPE.METERS)
+                    if (m_pPointSet.GetDistanceType() == Utilities.DISTANCE_TYPE.DISTANCE_TYPE_SPHERICAL)
                         ellipses.SetConvertFlag(dMeanX, dMeanY);
 
                     // The outline is built from 100 points; if that fails, no file is written and

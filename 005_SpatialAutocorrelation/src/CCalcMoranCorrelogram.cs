@@ -191,12 +191,12 @@ public partial class CCalcMoranCorrelogram
         {
             // The low value is one mile in the input unit: 5280 for feet, 1609.344 for meters. Any
             // other unit gets 0.
-            case UNIT_TYPE.FOOT_UNIT:
+            case UNIT_TYPE.UNIT_TYPE_FEET:
                 m_dLowValue = 5280; /* 5280 feet is one mile */
                 break;
-            case UNIT_TYPE.MILE_UNIT:
+            case UNIT_TYPE.UNIT_TYPE_MILES:
             // Mile units fall through to the meter value here.
-            case UNIT_TYPE.METER_UNIT:
+            case UNIT_TYPE.UNIT_TYPE_METERS:
                 m_dLowValue = 1609.344; /* 1609.344 meters is one mile */
                 break;
             default:

@@ -36,7 +36,7 @@ public partial class CCalcSapd
 		// nothing to prepare
 	}
 
-	protected void ProcessDistanceRow(CRowIteratorParam pParam)
+	public virtual void ProcessDistanceRow(CRowIteratorParam pParam)
 	{
 		var pLocalParam = (CSapdParameters) pParam;
 		// Rows must be summed once each. A repeated row skews every term of both variances, not
@@ -230,11 +230,11 @@ public partial class CCalcSapd
         adjsmall = isadjsmall;
         if (isadjsmall)
         {
-            CSapdAdjIterator.GetIterator(pPointSet);
+            m_pIterator = CSapdAdjIterator.GetIterator(pPointSet);
         }
         else
         {
-            CSapdIterator.GetIterator(pPointSet);
+            m_pIterator = CSapdIterator.GetIterator(pPointSet);
         }
 
         m_pPointSet = pPointSet;
@@ -248,6 +248,7 @@ public partial class CCalcSapd
 		{
 			ProcessDistanceRow(i);
 		}
+		m_pIterator.Dispose();
 
 		PerformFinalCalculations();
 

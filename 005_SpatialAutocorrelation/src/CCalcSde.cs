@@ -191,7 +191,7 @@ public class CCalcSde : System.IDisposable
 
                     // For longitude and latitude data, the shapes are converted around the mean
                     // centre before their points are computed.
-                    if (nDisType == DISTANCE_TYPE.LONGLAT_DIST)
+                    if (nDisType == DISTANCE_TYPE.DISTANCE_TYPE_SPHERICAL)
                     {		// set the projection type for the output
                         pOutputEllipse.SetConvertFlag(mean_x, mean_y);
                         pOutputEllipse4.SetConvertFlag(mean_x, mean_y);

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-using Crimestat.Core.Utilities;
+using Utilities;
 
 /// <summary>
 /// Weights distances as low / (low + d), so a zero distance gives weight 1 instead of infinity and
@@ -30,13 +30,13 @@ public class CSapdAdjIterator : CSapdIterator
         CSapdAdjIterator.m_pIterator = null;
         switch (nUnitType)
         {
-            case UNIT_TYPE.KILOMETER:
-            case UNIT_TYPE.SPHERICAL:
+            case UNIT_TYPE.UNIT_TYPE_KILOMETERS:
+            case UNIT_TYPE.UNIT_TYPE_DEGREES:
                 // One mile expressed in the base unit of these types, so one mile apart gives
                 // weight 0.5.
                 m_dLowValue = 1609.344;
                 return;
-            case UNIT_TYPE.MILE:
+            case UNIT_TYPE.UNIT_TYPE_MILES:
                 m_dLowValue = 5280.0;
                 return;
         }

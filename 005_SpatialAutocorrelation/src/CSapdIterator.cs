@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-using Crimestat.Core.Utilities;
+using Utilities;
 
 public class CSapdIterator : CRowIterator
 {

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-using Crimestat.Core.Utilities;
+using Utilities;
 
 /// <summary>
 /// Per-row results for one point: its deviation from the mean intensity, its weights to every other

@@ -69,7 +69,7 @@ public class CStdDevEllipse : Utilities.CPointAccumulator
             pps.GetMean( ref Mx, ref My, ref Num, true, false );
 
             Utilities.DISTANCE_TYPE dtype = pps.GetDistanceType();
-            Utilities.COV_UNIT_TYPE utype = pps.GetUnitType();
+            Utilities.UNIT_TYPE utype = pps.GetUnitType();
 
 		    // Rounds up so 100 chunks cover every point, e.g. 250 points gives chunks of 3.
 		    chunk = ( count + 99 ) / 100;
@@ -80,7 +80,7 @@ public class CStdDevEllipse : Utilities.CPointAccumulator
 
 		    switch( dtype )
             {
-                case Utilities.DISTANCE_TYPE.DIST_EUCLIDEAN:
+                case Utilities.DISTANCE_TYPE.DISTANCE_TYPE_PROJECTED:
 
 			        // if distance is in meters do not make any transformations
 
@@ -111,7 +111,7 @@ public class CStdDevEllipse : Utilities.CPointAccumulator
 			        }
                     break;
 
-		        case Utilities.DISTANCE_TYPE.DIST_SPHERICAL:
+		        case Utilities.DISTANCE_TYPE.DISTANCE_TYPE_SPHERICAL:
 			        for( chunks = 100; chunks > 0; chunks-- )
 			        {
 				        end = start + chunk;
