@@ -1,15 +1,16 @@
 using System;
 using System.Collections;
+using System.IO;
 using Utilities;
 using Xunit;
 
 public class SpatialAutocorrelationTests
 {
     // Points as x, y, intensity triples; weight 1.
-    private static CPointSet MakeSet(double[] xyi, bool bIntensity = true, UNIT_TYPE ut = UNIT_TYPE.UNIT_TYPE_METERS, DISTANCE_TYPE dt = DISTANCE_TYPE.DISTANCE_TYPE_PROJECTED)
+    private static CPointSet MakeSet(double[] xyi, bool bIntensity = true, UNIT_TYPE ut = UNIT_TYPE.UNIT_TYPE_METERS)
     {
         var set = new CPointSet();
-        set.initialize(dt, MEASURE_TYPE.MEASURE_TYPE_DIRECT, ut, TIME_UNIT_TYPE.TIME_UNIT_TYPE_DAYS, true, false, bIntensity, false, false);
+        set.initialize(DISTANCE_TYPE.DISTANCE_TYPE_PROJECTED, MEASURE_TYPE.MEASURE_TYPE_DIRECT, ut, TIME_UNIT_TYPE.TIME_UNIT_TYPE_DAYS, true, false, bIntensity, false, false);
         var q = new Queue();
         for (int k = 0; k < xyi.Length; k += 3)
             q.Enqueue(new CSpatialPoint(set.getDistanceFunction(), xyi[k], xyi[k + 1], 1.0, xyi[k + 2], 0.0));
@@ -18,6 +19,12 @@ public class SpatialAutocorrelationTests
     }
 
     private static readonly double[] Square = { 0, 0, 1, 4, 0, 1, 4, 4, 1, 0, 4, 1 };
+    // Two pairs of like values far apart: clustered.
+    private static readonly double[] Clustered = { 0, 0, 1, 1, 0, 1, 10, 0, 0, 11, 0, 0 };
+    // Unit square with like values on the diagonals: a checkerboard.
+    private static readonly double[] Checkerboard = { 0, 0, 1, 1, 1, 1, 1, 0, 0, 0, 1, 0 };
+    // Pairs of points one apart at the corners of a 100 square; the pairs' values 1, 0, 0, 1.
+    private static readonly double[] Corners = { 0, 0, 1, 1, 0, 1, 100, 0, 0, 101, 0, 0, 0, 100, 0, 1, 100, 0, 100, 100, 1, 101, 100, 1 };
 
     [Fact]
     public void MeanCentreAndStandardDistanceOfASquare()
@@ -30,6 +37,194 @@ public class SpatialAutocorrelationTests
         Assert.Equal(Math.Sqrt(16.0 / 3.0), calc.GetStdDevX(), 9);
         // Each corner is sqrt(8) from the centre: sqrt(4 * 8 / (4 - 2)) = 4.
         Assert.Equal(4.0, calc.GetStdDis(), 9);
+        // Geometric mean of 0, 4, 4, 0 skips the zeros' logs: exp(2 ln 4 / 4) = 2; harmonic 4 / (2/4) = 8.
+        Assert.Equal(2.0, calc.GetGeometricMeanX(), 9);
+        Assert.Equal(8.0, calc.GetHarmonicMeanX(), 9);
         Assert.Contains("Mean ..................:  2.000000 2.000000", calc.GetResult());
+    }
+
+    [Fact]
+    public void EmptySetIsRefusedWithItsReportText()
+    {
+        var empty = MakeSet(new double[0]);
+        var mcsd = new CCalcMcsd();
+        var mcmd = new CCalcMcmd();
+        var sde = new CCalcSde();
+        var dmean = new CCalcDMean();
+        dmean.Initialize(empty, null);
+        Assert.False(mcsd.PerformCalculations(empty, 2, "MAP.MIF"));
+        Assert.False(mcmd.PerformCalculations(empty, 2, "MAP.MIF"));
+        sde.PerformCalculations(empty, 0, null);
+        Assert.False(dmean.PerformCalculations(empty, 2, "MAP.MIF"));
+        foreach (string s in new[] { mcsd.GetResult(), mcmd.GetResult(), sde.GetResult(), dmean.GetResult() })
+            Assert.Contains("Error: insufficient data.", s);
+        // Geary's C needs intensities.
+        var geary = new CCalcGearyC();
+        geary.Initialize(MakeSet(Square, false), null, false);
+        Assert.False(geary.PerformCalculations());
+        Assert.Contains("Skipping Geary's \"C\".", geary.GetResult());
+    }
+
+    [Fact]
+    public void CentreOfMinimumDistancePullsLessTowardAnOutlierThanTheMean()
+    {
+        var calc = new CCalcMcmd();
+        Assert.True(calc.PerformCalculations(MakeSet(new double[] { 0, 0, 1, 2, 0, 1, 0, 2, 1, 2, 2, 1, 11, 11, 1 }), 0, null));
+        Assert.Equal(3.0, calc.GetMeanX(), 9);
+        // On the diagonal the pulls balance at 1 + 1/sqrt(3).
+        Assert.Equal(1.0 + 1.0 / Math.Sqrt(3.0), calc.GetMinDistanceCenterX(), 4);
+        Assert.Equal(1.0 + 1.0 / Math.Sqrt(3.0), calc.GetMinDistanceCenterY(), 4);
+        Assert.Contains("Iterations", calc.GetResult());
+    }
+
+    [Fact]
+    public void MedianCentreOfOddAndEvenCounts()
+    {
+        var calc = new CCalcMedianCenter();
+        calc.PerformCalculations(MakeSet(new double[] { 9, 1, 1, 1, 5, 1, 5, 9, 1 }), 0, null);
+        Assert.Equal(5.0, calc.GetMedianX());
+        Assert.Equal(5.0, calc.GetMedianY());
+        calc.PerformCalculations(MakeSet(new double[] { 10, 0, 1, 2, 1, 1, 8, 2, 1, 4, 3, 1 }), 0, null);
+        Assert.Equal(6.0, calc.GetMedianX());
+        Assert.Equal(1.5, calc.GetMedianY());
+        Assert.Contains("Median of X ...........:  6.000000", calc.GetResult());
+    }
+
+    [Fact]
+    public void EllipseOfPointsAlongTheDiagonalTurnsFortyFiveDegrees()
+    {
+        // Sums of squares 22 in x and y, cross sum 18: tan(angle) = 1, and along the new axes the
+        // squared sums are 4 and 40 over n - 2 = 4, scaled by sqrt(2).
+        var calc = new CCalcSde();
+        calc.PerformCalculations(MakeSet(new double[] { 1, 1, 1, -1, -1, 1, 3, 3, 1, -3, -3, 1, 1, -1, 1, -1, 1, 1 }), 0, null);
+        Assert.Equal(Math.PI / 4, calc.GetRotateAngle(), 9);
+        Assert.Equal(Math.Sqrt(2.0), calc.GetStdXAxis(), 9);
+        Assert.Equal(Math.Sqrt(20.0), calc.GetStdYAxis(), 9);
+        Assert.Equal(Math.PI * Math.Sqrt(40.0), calc.GetEllipseArea(), 9);
+        Assert.Equal(4 * Math.PI * Math.Sqrt(40.0), calc.GetEllipse2Area(), 9);
+        Assert.Equal(Math.Sqrt(10.0), calc.GetAxesRatio(), 9);
+        Assert.Contains("Clockwise angle of Y-axis rotation..:  45.0000", calc.GetResult());
+        // 100 outline points and the first again; the first lies one deviation along the short
+        // axis, turned 45 degrees clockwise from east to (1, -1); the 2X outline twice as far.
+        Assert.Equal(202, calc.m_dEllipsePointArray.Length);
+        Assert.Equal(1.0, calc.m_dEllipsePointArray[0], 5);
+        Assert.Equal(-1.0, calc.m_dEllipsePointArray[1], 5);
+        Assert.Equal(-2.0, calc.m_dEllipse2PointArray[1], 5);
+    }
+
+    [Fact]
+    public void DirectionalMeanOfPointsAroundTheCorners()
+    {
+        // From the lower-left corner (0,0): north 2, east 2, north-east 2*sqrt(2).
+        var set = MakeSet(new double[] { 0, 2, 1, 2, 0, 1, 2, 2, 1 });
+        var angles = new CPointSet(new CConvertXYToAngular(set, 0, 0.0, 0.0));
+        Assert.Equal(new[] { 0.0, 90.0, 45.0 }, new[] { angles.GetPoint(0).m_dXValue, angles.GetPoint(1).m_dXValue, angles.GetPoint(2).m_dXValue });
+        Assert.Equal(2 * Math.Sqrt(2.0), angles.GetPoint(2).m_dYValue, 9);
+
+        var calc = new CCalcDMean();
+        calc.Initialize(set, null);
+        Assert.True(calc.PerformCalculations(set, 0, null));
+        Assert.Equal(45.0, calc.GetMean(), 2);
+        Assert.Equal(1.0 - (1.0 + Math.Sqrt(0.5)) * Math.Sqrt(2.0) / 3.0, calc.GetVariance(), 6);
+        // Weighted by distance: sums 4 and 4 over a total distance 4 + 2*sqrt(2).
+        Assert.Equal(1.0 - Math.Sqrt(32.0) / (4.0 + 2 * Math.Sqrt(2.0)), calc.GetVarianceWeighted(), 6);
+        double r = (4.0 + 2 * Math.Sqrt(2.0)) / 3.0;
+        Assert.Equal(r, calc.GetMeanRadius(), 9);
+        Assert.Equal(r * Math.Sqrt(0.5), calc.GetMeanX(), 1e-3);
+        Assert.Equal(r * Math.Sqrt(0.5), calc.GetMeanY(), 1e-3);
+        // From the upper-right corner (2,2) the mean points west along y = 2, and the ray from
+        // (0,0) along y = x meets it at (2,2).
+        Assert.Equal(2.0, calc.GetMeanXTriangulated(), 1e-3);
+        Assert.Equal(2.0, calc.GetMeanYTriangulated(), 1e-3);
+        Assert.Contains("Triangulated mean...........: 2.00", calc.GetResult());
+    }
+
+    private class DMeanProbe : CCalcDMean
+    {
+        public DMEAN_TRIAG_RESULT Triangulate(double llx, double lly, double urx, double ury, ref double x, ref double y)
+        {
+            return Triangulate(new _DMEAN_DATA { dMeanX = llx, dMeanY = lly }, new _DMEAN_DATA { dMeanX = urx, dMeanY = ury }, 0, 0, 10, 10, ref x, ref y);
+        }
+    }
+
+    [Fact]
+    public void TriangulationOfTheTwoMeanRays()
+    {
+        var probe = new DMeanProbe();
+        double x = 0, y = 0;
+        Assert.Equal(DMEAN_TRIAG_RESULT.DMEAN_TRIAG_TRUE, probe.Triangulate(1, 2, 9, 10, ref x, ref y));
+        Assert.Equal(5.0, x, 9);
+        Assert.Equal(10.0, y, 9);
+        Assert.Equal(DMEAN_TRIAG_RESULT.DMEAN_TRIAG_SAME, probe.Triangulate(3, 4, 3, 4, ref x, ref y));
+        Assert.Equal(3.0, x);
+        // Both rays on y = x: the same line; both along slope 0.5: parallel. Each gives the average.
+        Assert.Equal(DMEAN_TRIAG_RESULT.DMEAN_TRIAG_ERROR1, probe.Triangulate(2, 2, 6, 6, ref x, ref y));
+        Assert.Equal(4.0, x);
+        Assert.Equal(DMEAN_TRIAG_RESULT.DMEAN_TRIAG_ERROR2, probe.Triangulate(2, 1, 6, 8, ref x, ref y));
+        Assert.Equal(4.0, x);
+        Assert.Equal(4.5, y);
+        // A vertical ray from the lower-left corner cannot be intersected.
+        Assert.Equal(DMEAN_TRIAG_RESULT.DMEAN_TRIAG_FALSE, probe.Triangulate(0, 5, 6, 8, ref x, ref y));
+
+        // One point: both corners are the point itself, so both means fall on it.
+        var calc = new CCalcDMean();
+        var one = MakeSet(new double[] { 3, 4, 1 });
+        calc.Initialize(one, null);
+        calc.PerformCalculations(one, 0, null);
+        Assert.Contains("Triangulation is not necessary", calc.GetResult());
+    }
+
+    private static CCalcSapd Moran(CPointSet set, bool bAdjust)
+    {
+        var calc = new CCalcSapd();
+        calc.Initialize(set, null, bAdjust);
+        calc.PerformCalculations();
+        return calc;
+    }
+
+    private static CCalcGearyC Geary(CPointSet set, bool bAdjust)
+    {
+        var calc = new CCalcGearyC();
+        calc.Initialize(set, null, bAdjust);
+        Assert.True(calc.PerformCalculations());
+        return calc;
+    }
+
+    [Fact]
+    public void MoranAndGearyOfClusteredAndCheckerboardPatterns()
+    {
+        // Inverse-distance weights. Clustered: like pairs 1 apart, unlike pairs 9 to 11 apart;
+        // I = 4 * (0.5 - 0.25 * W') / (1 * (2 + W')), W' = 1/10 + 1/11 + 1/9 + 1/10.
+        var clustered = Moran(MakeSet(Clustered), false);
+        Assert.Equal(0.665265, clustered.GetMoran(), 6);
+        Assert.Equal(-1.0 / 3.0, clustered.GetExpected(), 9);
+        Assert.Contains("Moran's \"I\" .......................: 0.665265", clustered.GetResult());
+        // Checkerboard: four unlike sides (weight 1), two like diagonals (weight 1/sqrt(2)).
+        var checker = Moran(MakeSet(Checkerboard), false);
+        Assert.Equal(4 * (-1 + 0.5 * Math.Sqrt(0.5) / 1) / (4 + 2 * Math.Sqrt(0.5)), checker.GetMoran(), 9);
+
+        // C = (n-1) * sum of w (zi - zj)^2 / (2 * W * sum dz^2), over ordered pairs.
+        Assert.Equal(0.251051, Geary(MakeSet(Clustered), false).GetGearyC(), 6);
+        var gearyChecker = Geary(MakeSet(Checkerboard), false);
+        Assert.Equal(3.0 * 8 / (2 * (8 + 4 * Math.Sqrt(0.5))), gearyChecker.GetGearyC(), 9);
+        Assert.Contains("Geary's \"C\" .......................:  1.108194", gearyChecker.GetResult());
+    }
+
+    [Fact]
+    public void SmallDistanceAdjustmentWeighsPairsByLowOverLowPlusDistance()
+    {
+        // Kilometres: low = 1609.344, so the checkerboard's sides and diagonals weigh nearly alike.
+        var set = MakeSet(Checkerboard, true, UNIT_TYPE.UNIT_TYPE_KILOMETERS);
+        Assert.Equal(-0.333448, Moran(set, true).GetMoran(), 6);
+        Assert.Equal(1.000086, Geary(set, true).GetGearyC(), 6);
+    }
+
+    [Fact]
+    public void SecondCalculationUsesItsOwnSet()
+    {
+        Assert.Equal(0.665265, Moran(MakeSet(Clustered), false).GetMoran(), 6);
+        Assert.Equal(-0.477592, Moran(MakeSet(Checkerboard), false).GetMoran(), 6);
+        Assert.Equal(0.251051, Geary(MakeSet(Clustered), false).GetGearyC(), 6);
+        Assert.Equal(1.108194, Geary(MakeSet(Checkerboard), false).GetGearyC(), 6);
     }
 }

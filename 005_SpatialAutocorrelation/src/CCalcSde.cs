@@ -60,15 +60,15 @@ public class CCalcSde : System.IDisposable
 
         // save the distance contour ellipse points
         uint i;
-        // These outlines use the ellipse angle before Compute converts it to degrees for the
-        // report, because Compute only changes its local copy.
-        CUtilsEllipse ell1 = new CUtilsEllipse(dStdXaxis, dStdYaxis, dMeanX, dMeanY, dRotateAngle);
+        // The outlines are the saved SDE and 2SDE shapes: full axes of twice the deviations, the
+        // angle in degrees.
+        CUtilsEllipse ell1 = new CUtilsEllipse(dStdXaxis * 2, dStdYaxis * 2, dMeanX, dMeanY, dRotateAngle / 0.01745328251994);
         ell1.ComputePoints(100, "");
         m_dEllipsePointArray = new double[ell1.m_nPoints * 2];
         for (i = 0; i < ell1.m_nPoints * 2; i++)
             m_dEllipsePointArray[i] = ell1.m_adPoints[i];
 
-        CUtilsEllipse ell2 = new CUtilsEllipse(dStd2Xaxis, dStd2Yaxis, dMeanX, dMeanY, dRotateAngle);
+        CUtilsEllipse ell2 = new CUtilsEllipse(dStd2Xaxis * 2, dStd2Yaxis * 2, dMeanX, dMeanY, dRotateAngle / 0.01745328251994);
         ell2.ComputePoints(100);
         m_dEllipse2PointArray = new double[ell2.m_nPoints * 2];
         for (i = 0; i < ell2.m_nPoints * 2; i++)

@@ -64,7 +64,7 @@ namespace Utilities
 
 	/// <summary>
 	/// An ellipse of full axis lengths width and height around (centreX, centreY), turned clockwise
-	/// by angle radians. With SetConvertFlag the axes are metres around a longitude/latitude centre.
+	/// by angle degrees. With SetConvertFlag the axes are metres around a longitude/latitude centre.
 	/// </summary>
 	public class CUtilsEllipse : CUtilsShape
 	{
@@ -106,8 +106,8 @@ namespace Utilities
 			double t, dx, dy, dLong = 0, dLat = 0;
 			double a = m_dWidth / 2.0;
 			double b = m_dHeight / 2.0;
-			double dCos = Math.Cos(m_dAngle);
-			double dSin = Math.Sin(m_dAngle);
+			double dCos = Math.Cos(m_dAngle * Math.PI / 180.0);
+			double dSin = Math.Sin(m_dAngle * Math.PI / 180.0);
 
 			m_sName = name;
 			if (n < 3 || double.IsNaN(a) || double.IsNaN(b) || double.IsInfinity(a) || double.IsInfinity(b))
