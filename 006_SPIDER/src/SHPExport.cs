@@ -39,9 +39,9 @@ namespace SPIDER {
             str4 = str2.Substring(str2.LastIndexOf(".")).ToLower();
             // Points, polylines and measured polygons each need their own shapefile, because a
             // shapefile holds only one shape type.
-            ShapeFile file = new ShapeFile(ShapeFile.SHAPETYPE.SHPT_POINT, str + str3 + "PT.SHP");
-            ShapeFile file2 = new ShapeFile(ShapeFile.SHAPETYPE.SHPT_ARC, str + str3 + "PF.SHP");
-            ShapeFile file3 = new ShapeFile(ShapeFile.SHAPETYPE.SHPT_POLYGONM, str + str3 + "NE.SHP");
+            ShapeFile file = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POINT, str + str3 + "PT.SHP");
+            ShapeFile file2 = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POLYLINE, str + str3 + "PF.SHP");
+            ShapeFile file3 = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POLYGON_M, str + str3 + "NE.SHP");
             file.AddAttribute("SPIDERDesc", "CHAR(" + 100.ToString() + ")");
             // The point file's schema is SPIDERDesc followed by every Crimes column and every
             // Bases column, all stored as 100-character text. A crime record fills only the Crimes

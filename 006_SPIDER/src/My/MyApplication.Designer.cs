@@ -15,18 +15,18 @@ namespace SPIDER.My {
         
         [global::System.Diagnostics.DebuggerStepThroughAttribute()]
         protected override void OnCreateMainForm() {
-            this.MainForm = global::SPIDER.MyProject.Forms.MainForm;
+            this.MainForm = global::SPIDER.My.MyProject.Forms.MainForm;
         }
         
         [global::System.Diagnostics.DebuggerStepThroughAttribute()]
         protected override void OnCreateSplashScreen() {
-            this.SplashScreen = global::SPIDER.MyProject.Forms.frmAbout;
+            this.SplashScreen = global::SPIDER.My.MyProject.Forms.frmAbout;
         }
         
         [global::System.STAThreadAttribute()]
         public static void Main(string[] args) {
             global::System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(Microsoft.VisualBasic.ApplicationServices.WindowsFormsApplicationBase.UseCompatibleTextRendering);
-            global::SPIDER.MyProject.Application.Run(args);
+            global::SPIDER.My.MyProject.Application.Run(args);
         }
     }
 }
