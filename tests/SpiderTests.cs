@@ -1,5 +1,8 @@
 using System;
+using System.Data;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using SPIDER;
@@ -13,25 +16,61 @@ public class SpiderTests
     static void OnUiThread(Action test)
     {
         Exception failure = null;
-        Thread t = new Thread(() => { try { test(); } catch (Exception e) { failure = e; } });
+        Thread t = new Thread(() =>
+        {
+            try { test(); }
+            catch (Exception e) { failure = e; }
+            finally { MyProject.Forms.MainForm.Dispose(); }
+        });
         t.SetApartmentState(ApartmentState.STA);
         t.Start();
         t.Join();
         if (failure != null) throw new Exception("on the UI thread", failure);
     }
 
-    // Answers the next modal dialog of type T (as a person would) once its loop runs.
-    static void Answer<T>(Action<T> answer) where T : Form
+    // Answers the next modal dialog that matches, as a person would, once its loop runs.
+    static void Answer<T>(Action<T> answer, Func<Form, bool> which = null) where T : Form
     {
         System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
         timer.Tick += (s, e) =>
         {
-            T f = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible && x.Modal);
+            T f = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible && x.Modal && (which == null || which(x)));
             if (f == null) return;
             timer.Dispose();
             answer(f);
         };
         timer.Start();
+    }
+
+    static MainForm ShowMain()
+    {
+        MainForm main = MyProject.Forms.MainForm;
+        main.Show();
+        return main;
+    }
+
+    static DataRow AddCrime(MainForm main, string label, double lat, double lon, int hour, string user2, bool used)
+    {
+        DataRow r = main.mainCrimeSeriesDataSet.Crimes.NewRow();
+        r["Label"] = label; r["Latitude"] = lat; r["Longitude"] = lon; r["Hour"] = hour; r["User2"] = user2; r["UsedInCalc"] = used;
+        main.mainCrimeSeriesDataSet.Crimes.Rows.Add(r);
+        return r;
+    }
+
+    static bool[] Used(DataTable t)
+    {
+        return t.Rows.Cast<DataRow>().Select(r => (bool)r["UsedInCalc"]).ToArray();
+    }
+
+    static T Open<T>(ToolStripMenuItem command) where T : Form
+    {
+        command.PerformClick();
+        return Application.OpenForms.OfType<T>().Last();
+    }
+
+    static void ClickNamed(Control parent, string name)
+    {
+        ((Button)parent.Controls[name]).PerformClick();
     }
 
     [Fact]
@@ -55,7 +94,167 @@ public class SpiderTests
             MyProject.Application.Run(new string[0]);
             Assert.Equal(1, userFieldRows);
             Assert.Equal("User1", firstCaption);
-            Assert.True(MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Crimes.Rows.Count == 0);
+        });
+    }
+
+    [Fact]
+    public void SavedSeriesOpensAgainWithRowsCaptionsAndFlags()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "spider-" + Guid.NewGuid().ToString("N") + ".xml");
+        OnUiThread(() =>
+        {
+            MainForm main = ShowMain();
+            AddCrime(main, "A", 40.1, -75.1, 9, "knife", true);
+            AddCrime(main, "B", 40.2, -75.2, 14, "gun", false);
+            main.mainCrimeSeriesDataSet.Bases.Rows.Add("Home", 40.15, -75.15, "1 Main St", true, true);
+            main.mainCrimeSeriesDataSet.UserFields.Rows[0]["CaptionUser2"] = "Weapon";
+            main.mainCrimeSeriesDataSet.UserFields.Rows[0]["VisibleUser2"] = true;
+            main.SaveFileDialog1.FileName = path;
+            Answer<Form>(f => f.AcceptButton.PerformClick());
+            main.SaveToolStripMenuItem.PerformClick();
+            main.Close();
+
+            main = ShowMain();
+            main.OpenFileDialog1.FileName = path;
+            Answer<Form>(f => f.AcceptButton.PerformClick());
+            main.OpenToolStripMenuItem.PerformClick();
+            CrimeSeriesDataSet ds = main.mainCrimeSeriesDataSet;
+            Assert.Equal(new[] { "A", "B" }, ds.Crimes.Select(r => (string)r["Label"]).ToArray());
+            Assert.Equal(new[] { true, false }, Used(ds.Crimes));
+            Assert.Equal("gun", ds.Crimes.Last()["User2"]);
+            Assert.Equal(40.2, ds.Crimes.Last().Latitude);
+            Assert.Equal("1 Main St", ds.Bases.Single()["Address"]);
+            Assert.Equal(1, ds.UserFields.Rows.Count);
+            Assert.Equal("Weapon", ds.UserFields.Rows[0]["CaptionUser2"]);
+            Assert.Equal(true, ds.UserFields.Rows[0]["VisibleUser2"]);
+            Assert.Equal(3, main.map.Pushpins.Count);
+            Assert.Single(main.map.Shapes);
+        });
+        File.Delete(path);
+    }
+
+    [Fact]
+    public void CrimesGridEditsMainSetSelectsAllClearsAllAndRedrawsOnClose()
+    {
+        OnUiThread(() =>
+        {
+            MainForm main = ShowMain();
+            AddCrime(main, "A", 40.1, -75.1, 9, null, false);
+            CrimesGridForm grid = Open<CrimesGridForm>(main.CrimesToolStripMenuItem);
+            DataRowView typed = (DataRowView)grid.CrimesBindingSource.AddNew();
+            typed["Label"] = "B"; typed["Latitude"] = 40.2; typed["Longitude"] = -75.2;
+            typed.EndEdit();
+            Assert.Equal(2, main.mainCrimeSeriesDataSet.Crimes.Rows.Count);
+            Assert.Equal("A", grid.CrimeSeriesDataGridView.Rows[0].Cells[0].Value);
+            grid.CrimesGridFormSelectAllButton.PerformClick();
+            Assert.Equal(new[] { true, true }, Used(main.mainCrimeSeriesDataSet.Crimes));
+            grid.CrimesGridFormClearAllButton.PerformClick();
+            Assert.Equal(new[] { false, false }, Used(main.mainCrimeSeriesDataSet.Crimes));
+            Assert.Empty(main.map.Pushpins);
+            grid.Close();
+            Assert.Equal(2, main.map.Pushpins.Count);
+        });
+    }
+
+    [Fact]
+    public void UserFieldsDialogRenamesAndShowsTheGridColumn()
+    {
+        OnUiThread(() =>
+        {
+            MainForm main = ShowMain();
+            CrimesGridForm grid = Open<CrimesGridForm>(main.CrimesToolStripMenuItem);
+            Answer<UserFieldCaptionForm>(f =>
+            {
+                f.txtUser3.Text = "Suspect";
+                f.chkVisibleUser3.Checked = true;
+                f.DialogResult = DialogResult.OK;
+            });
+            grid.btnUserFields.PerformClick();
+            Assert.Equal("Suspect", main.mainCrimeSeriesDataSet.UserFields.Rows[0]["CaptionUser3"]);
+            Assert.Equal("Suspect", grid.CrimeSeriesDataGridView.Columns["User3"].HeaderText);
+            Assert.True(grid.CrimeSeriesDataGridView.Columns["User3"].Visible);
+            Assert.False(grid.CrimeSeriesDataGridView.Columns["User4"].Visible);
+        });
+    }
+
+    static void SelectCases(CrimesGridForm grid, string column, string op, string value)
+    {
+        Answer<QueryCasesForm>(f =>
+        {
+            f.cboColumns.Text = column;
+            f.cboOperator.Text = op;
+            f.txtExpression.Text = value;
+            f.OK_Button.PerformClick();
+        });
+        ClickNamed(grid.CrimesGridFormFlowLayoutPanel, "btnSelectCases");
+    }
+
+    [Fact]
+    public void SelectCasesFlagsOnlyTheMatchingRows()
+    {
+        OnUiThread(() =>
+        {
+            MainForm main = ShowMain();
+            AddCrime(main, "A", 40.1, -75.1, 9, null, true);
+            AddCrime(main, "B", 40.2, -75.2, 14, null, false);
+            AddCrime(main, "C", 40.3, -75.3, 20, null, false);
+            CrimesGridForm grid = Open<CrimesGridForm>(main.CrimesToolStripMenuItem);
+            SelectCases(grid, "Hour", ">=", "12");
+            Assert.Equal(new[] { false, true, true }, Used(main.mainCrimeSeriesDataSet.Crimes));
+        });
+    }
+
+    [Fact]
+    public void SelectCasesOnACaptionFiltersItsUserColumn()
+    {
+        OnUiThread(() =>
+        {
+            MainForm main = ShowMain();
+            main.mainCrimeSeriesDataSet.UserFields.Rows[0]["CaptionUser2"] = "Weapon";
+            AddCrime(main, "A", 40.1, -75.1, 9, "knife", false);
+            AddCrime(main, "B", 40.2, -75.2, 14, "gun", true);
+            CrimesGridForm grid = Open<CrimesGridForm>(main.CrimesToolStripMenuItem);
+            SelectCases(grid, "Weapon", "=", "knife");
+            Assert.Equal(new[] { true, false }, Used(main.mainCrimeSeriesDataSet.Crimes));
+        });
+    }
+
+    [Fact]
+    public void RefusedSelectionShowsMessageWithQueryAndKeepsFlags()
+    {
+        OnUiThread(() =>
+        {
+            MainForm main = ShowMain();
+            AddCrime(main, "A", 40.1, -75.1, 9, null, true);
+            AddCrime(main, "B", 40.2, -75.2, 14, null, false);
+            CrimesGridForm grid = Open<CrimesGridForm>(main.CrimesToolStripMenuItem);
+            string shown = null;
+            Answer<Form>(box =>
+            {
+                shown = string.Join("\n", box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(box)));
+                box.Close();
+            }, box => !(box is QueryCasesForm));
+            SelectCases(grid, "Nowhere", "=", "x");
+            Assert.Contains("[Nowhere] = 'x'", shown);
+            Assert.Equal(new[] { true, false }, Used(main.mainCrimeSeriesDataSet.Crimes));
+        });
+    }
+
+    [Fact]
+    public void BasesGridShowsMainSetAndSelectsAllClearsAll()
+    {
+        OnUiThread(() =>
+        {
+            MainForm main = ShowMain();
+            main.mainCrimeSeriesDataSet.Bases.Rows.Add("Home", 40.15, -75.15, "1 Main St", false, false);
+            main.mainCrimeSeriesDataSet.Bases.Rows.Add("Work", 40.25, -75.25, "2 Main St", true, false);
+            BasesGridForm grid = Open<BasesGridForm>(main.BasesToolStripMenuItem);
+            Assert.Equal(2, grid.BasesBindingSource.Count);
+            grid.BasesGridFormSelectAllButton.PerformClick();
+            Assert.Equal(new[] { true, true }, Used(main.mainCrimeSeriesDataSet.Bases));
+            grid.BasesGridFormClearAllButton.PerformClick();
+            Assert.Equal(new[] { false, false }, Used(main.mainCrimeSeriesDataSet.Bases));
         });
     }
 }

@@ -14,6 +14,8 @@ namespace SPIDER
 		public BasesGridForm()
 		{
 			InitializeComponent();
+			// The grid shows and edits the main form's data set, which the buttons work on.
+			BasesBindingSource.DataSource = MyProject.Forms.MainForm.mainCrimeSeriesDataSet;
 			FormClosed += BasesGridFormCloseHandler;
 			CrimeSeriesDataGridView.CellEndEdit += CrimeSeriesDataGridView_CellEndEdit;
 			CrimeSeriesDataGridView.EditingControlShowing += CrimeSeriesDataGridView_EditingControlShowing;

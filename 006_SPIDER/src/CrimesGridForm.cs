@@ -479,6 +479,8 @@ namespace SPIDER
 
 			// This call is required by the Windows Form Designer.
 			InitializeComponent();
+			// The grid shows and edits the program's one data set, which the buttons work on.
+			this.CrimesBindingSource.DataSource = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet;
 
 			this.FormClosed += CrimesGridFormCloseHandler;
 			this.CrimeSeriesDataGridView.CellEndEdit += CrimeSeriesDataGridView_CellEndEdit;

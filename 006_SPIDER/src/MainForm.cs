@@ -33,6 +33,16 @@ namespace SPIDER
 		private void InitializeComponent()
 		{
 			this.map = new MapPoint.Map();
+			this.MenuStrip1 = new System.Windows.Forms.MenuStrip();
+			this.FileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.OpenToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.SaveToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.ViewToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.CrimesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.BasesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.OpenFileDialog1 = new System.Windows.Forms.OpenFileDialog();
+			this.SaveFileDialog1 = new System.Windows.Forms.SaveFileDialog();
+			this.MenuStrip1.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// map
@@ -41,19 +51,89 @@ namespace SPIDER
 			this.map.Name = "map";
 			this.map.TabIndex = 0;
 			// 
+			// MenuStrip1
+			// 
+			this.MenuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+			this.FileToolStripMenuItem,
+			this.ViewToolStripMenuItem});
+			this.MenuStrip1.Name = "MenuStrip1";
+			this.MenuStrip1.TabIndex = 1;
+			// 
+			// FileToolStripMenuItem
+			// 
+			this.FileToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+			this.OpenToolStripMenuItem,
+			this.SaveToolStripMenuItem});
+			this.FileToolStripMenuItem.Name = "FileToolStripMenuItem";
+			this.FileToolStripMenuItem.Text = "&File";
+			// 
+			// OpenToolStripMenuItem
+			// 
+			this.OpenToolStripMenuItem.Name = "OpenToolStripMenuItem";
+			this.OpenToolStripMenuItem.Text = "&Open...";
+			this.OpenToolStripMenuItem.Click += new System.EventHandler(this.OpenToolStripMenuItem_Click);
+			// 
+			// SaveToolStripMenuItem
+			// 
+			this.SaveToolStripMenuItem.Name = "SaveToolStripMenuItem";
+			this.SaveToolStripMenuItem.Text = "&Save...";
+			this.SaveToolStripMenuItem.Click += new System.EventHandler(this.SaveToolStripMenuItem_Click);
+			// 
+			// ViewToolStripMenuItem
+			// 
+			this.ViewToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+			this.CrimesToolStripMenuItem,
+			this.BasesToolStripMenuItem});
+			this.ViewToolStripMenuItem.Name = "ViewToolStripMenuItem";
+			this.ViewToolStripMenuItem.Text = "&View";
+			// 
+			// CrimesToolStripMenuItem
+			// 
+			this.CrimesToolStripMenuItem.Name = "CrimesToolStripMenuItem";
+			this.CrimesToolStripMenuItem.Text = "&Crimes";
+			this.CrimesToolStripMenuItem.Click += new System.EventHandler(this.CrimesToolStripMenuItem_Click);
+			// 
+			// BasesToolStripMenuItem
+			// 
+			this.BasesToolStripMenuItem.Name = "BasesToolStripMenuItem";
+			this.BasesToolStripMenuItem.Text = "&Bases";
+			this.BasesToolStripMenuItem.Click += new System.EventHandler(this.BasesToolStripMenuItem_Click);
+			// 
+			// OpenFileDialog1
+			// 
+			this.OpenFileDialog1.Filter = "Crime series (*.xml)|*.xml|All files (*.*)|*.*";
+			// 
+			// SaveFileDialog1
+			// 
+			this.SaveFileDialog1.DefaultExt = "xml";
+			this.SaveFileDialog1.Filter = "Crime series (*.xml)|*.xml|All files (*.*)|*.*";
+			// 
 			// MainForm
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.ClientSize = new System.Drawing.Size(800, 600);
 			this.Controls.Add(this.map);
+			this.Controls.Add(this.MenuStrip1);
+			this.MainMenuStrip = this.MenuStrip1;
 			this.Name = "MainForm";
 			this.Text = "SPIDER";
+			this.MenuStrip1.ResumeLayout(false);
+			this.MenuStrip1.PerformLayout();
 			this.ResumeLayout(false);
 			this.PerformLayout();
 
 		}
 		internal MapPoint.Map map;
+		internal System.Windows.Forms.MenuStrip MenuStrip1;
+		internal System.Windows.Forms.ToolStripMenuItem FileToolStripMenuItem;
+		internal System.Windows.Forms.ToolStripMenuItem OpenToolStripMenuItem;
+		internal System.Windows.Forms.ToolStripMenuItem SaveToolStripMenuItem;
+		internal System.Windows.Forms.ToolStripMenuItem ViewToolStripMenuItem;
+		internal System.Windows.Forms.ToolStripMenuItem CrimesToolStripMenuItem;
+		internal System.Windows.Forms.ToolStripMenuItem BasesToolStripMenuItem;
+		internal System.Windows.Forms.OpenFileDialog OpenFileDialog1;
+		internal System.Windows.Forms.SaveFileDialog SaveFileDialog1;
 
 		/// <summary>
 		/// Mean radius of the earth in miles, the map's unit.
@@ -123,6 +203,41 @@ namespace SPIDER
 			double dLon = Math.Atan2(Math.Sin(bearing) * Math.Sin(d) * Math.Cos(lat1), Math.Cos(d) - Math.Sin(lat1) * Math.Sin(lat2));
 			newLat = lat2 * 180.0 / Math.PI;
 			newLon = lon + dLon * 180.0 / Math.PI;
+		}
+
+		/// <summary>
+		/// Opens a crime series saved by SPIDER in place of the one in the main data set, and
+		/// redraws the map.
+		/// </summary>
+		private void OpenToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			if (OpenFileDialog1.ShowDialog() != DialogResult.OK)
+				return;
+			mainCrimeSeriesDataSet.Clear();
+			mainCrimeSeriesDataSet.ReadXml(OpenFileDialog1.FileName);
+			// A file without user field captions still leaves the set its one UserFields row.
+			if (mainCrimeSeriesDataSet.UserFields.Rows.Count == 0)
+				mainCrimeSeriesDataSet.UserFields.Rows.Add(mainCrimeSeriesDataSet.UserFields.NewRow());
+			RefreshDisplay();
+		}
+
+		/// <summary>
+		/// Saves the main data set, schema included, as XML.
+		/// </summary>
+		private void SaveToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			if (SaveFileDialog1.ShowDialog() == DialogResult.OK)
+				mainCrimeSeriesDataSet.WriteXml(SaveFileDialog1.FileName, XmlWriteMode.WriteSchema);
+		}
+
+		private void CrimesToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			new CrimesGridForm().Show(this);
+		}
+
+		private void BasesToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			new BasesGridForm().Show(this);
 		}
 	}
 }
