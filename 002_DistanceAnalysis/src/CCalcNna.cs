@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-using DistanceAnalysis;
+using Crimestat.DistanceAnalysis;
 using Utilities;
 
 
@@ -564,7 +564,7 @@ public class CCalcNna
             // Uses the nearest times second-nearest product sum with n-1, not a plain variance of
             // nearest distances.
             dStdDev = Math.Sqrt((this.m_dSumProdNearest - this.m_dSumSecNearest / dPointCount * dMeanNN * dPointCount) / (double)(nPointCount - 1u));
-            if (this.m_pPointSet.GetDistanceType() == DISTANCE_TYPE.DISTANCE_TYPE_EUCLIDEAN)
+            if (this.m_pPointSet.GetDistanceType() == DISTANCE_TYPE.DISTANCE_TYPE_PROJECTED)
             {
                 dBRArea = (dMaxX - dMinX) * (dMaxY - dMinY);
             }

@@ -11,6 +11,14 @@ internal partial class CCirGuardRail : IGuardRail, System.IDisposable
     protected double m_dRadius;
     protected bool m_bInitialized;
 
+    /// <summary>
+    /// The circle is built on first use, from the set as it then stands.
+    /// </summary>
+    public CCirGuardRail(CPointSet pPointSet)
+    {
+        this.m_pPointSet = pPointSet;
+        this.m_bInitialized = false;
+    }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public override bool IsWithinRails(CSpatialPoint pPoint)
     {
@@ -69,7 +77,7 @@ internal partial class CCirGuardRail : IGuardRail, System.IDisposable
             {
                 this.m_pPointSet.GetBound(ref dMinX, ref dMinY, ref dMaxX, ref dMaxY);
 
-                if (this.m_pPointSet.GetDistanceType() == DISTANCE_TYPE.DISTANCE_TYPE_EUCLIDEAN)
+                if (this.m_pPointSet.GetDistanceType() == DISTANCE_TYPE.DISTANCE_TYPE_PROJECTED)
                 {
                     dArea = (dMaxX - dMinX) * (dMaxY - dMinY);
                 }

@@ -12,6 +12,14 @@ internal partial class CRectGuardRail : IGuardRail, IDisposable
     protected double m_dRailMaxY;
     protected bool m_bInitialized;
 
+    /// <summary>
+    /// The rectangle is built on first use, from the set as it then stands.
+    /// </summary>
+    public CRectGuardRail(CPointSet pPointSet)
+    {
+        this.m_pPointSet = pPointSet;
+        this.m_bInitialized = false;
+    }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public override bool IsWithinRails(CSpatialPoint pPoint)
     {
@@ -93,6 +101,20 @@ internal partial class CRectGuardRail : IGuardRail, IDisposable
         *vert = dVert;
 
     }
+    /// <summary>
+    /// The nearer of the two rails FindClosestRails gives, negative when the point is beyond
+    /// either.
+    /// </summary>
+    public override unsafe double FindClosestRail(CSpatialPoint pPoint)
+    {
+        double dHorz, dVert;
+        this.FindClosestRails(pPoint, &dHorz, &dVert);
+        if (dHorz < dVert)
+        {
+            return dHorz;
+        }
+        return dVert;
+    }
 
     /// <summary>
     /// Builds, once, a rectangle with the bounding box's centre that is grown or shrunk so its area
@@ -107,7 +129,7 @@ internal partial class CRectGuardRail : IGuardRail, IDisposable
 
             dArea = this.m_pPointSet.GetSpecifiedArea();
 
-            if (this.m_pPointSet.GetDistanceType() == DISTANCE_TYPE.DISTANCE_TYPE_EUCLIDEAN)
+            if (this.m_pPointSet.GetDistanceType() == DISTANCE_TYPE.DISTANCE_TYPE_PROJECTED)
             {
                 dWidth = this.m_dRailMaxX - this.m_dRailMinX;
                 dHeight = this.m_dRailMaxY - this.m_dRailMinY;
@@ -130,12 +152,12 @@ internal partial class CRectGuardRail : IGuardRail, IDisposable
                 dArea = dBoundArea;
             }
 
-            // Each edge is moved out by width times (sqrt(area ratio) - 1); e.g. box 10x10 with
-            // area 400 gives scale 1, so each edge moves out by 10.
+            // Each edge is moved out by half the width times (sqrt(area ratio) - 1); e.g. box
+            // 10x10 with area 400 gives scale 1, so each edge moves out by 5, to 20x20.
             dScale = Math.Sqrt(dArea / dBoundArea) - 1.0;
 
-            dGrowX = dWidth * dScale;
-            dGrowY = dHeight * dScale;
+            dGrowX = dWidth * dScale * 0.5;
+            dGrowY = dHeight * dScale * 0.5;
 
             this.m_dRailMaxX = this.m_dRailMaxX + dGrowX;
             this.m_dRailMinX = this.m_dRailMinX - dGrowX;

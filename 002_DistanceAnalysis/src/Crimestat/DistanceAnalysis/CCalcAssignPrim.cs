@@ -1,4 +1,4 @@
-using Crimestat.Utilities;
+using Utilities;
 
 namespace Crimestat.DistanceAnalysis
 {

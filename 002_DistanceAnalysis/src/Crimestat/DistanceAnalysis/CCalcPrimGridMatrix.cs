@@ -2,7 +2,7 @@ namespace Crimestat.DistanceAnalysis
 {
 	using System;
 
-	using Crimestat.Utilities;
+	using Utilities;
 
 	/// <summary>
 	/// Fills a distance matrix between a 1-based block of primary points (rows) and reference

@@ -3,7 +3,7 @@ namespace Crimestat.DistanceAnalysis
 	using System;
 	using System.Runtime.InteropServices;
 
-	using Crimestat.Utilities;
+	using Utilities;
 
 	public enum BORDER_CORRECTION_TYPE
 	{
@@ -627,6 +627,91 @@ namespace Crimestat.DistanceAnalysis
                 case BORDER_CORRECTION_TYPE.BORDER_CORRECTION_TYPE_RECTANGULAR: m_pGuardRail = new CRectRipleyGuardRail(pPointSet); break;
                 case BORDER_CORRECTION_TYPE.BORDER_CORRECTION_TYPE_CIRCULAR: m_pGuardRail = new CCirRipleyGuardRail(pPointSet); break;
             }
+        }
+
+        /// <summary>
+        /// Fills the arrays the getters return, each bin's distance and L values in the unit given
+        /// to Initialize; with simulations, also each bin's lowest and highest simulated L and its
+        /// percentiles. Given a file, writes one record per bin into it.
+        /// </summary>
+        unsafe protected void GenerateResults(CFileXBaseWrap pFile)
+        {
+            double dConversion = m_pPointSet.getDistConversion(m_nRipleyKUnit);
+            uint nSims = m_nMaxSimulations;
+            double[] adSim = new double[nSims];
+
+            m_adDistance = new double[m_nBins];
+            m_adLtRes = new double[m_nBins];
+            m_adLCSR = new double[m_nBins];
+            m_adLtMin = m_adLtMax = m_adLt0_5 = m_adLt2_5 = m_adLt97_5 = m_adLt99_5 = null;
+            if (nSims > 0)
+            {
+                m_adLtMin = new double[m_nBins];
+                m_adLtMax = new double[m_nBins];
+                m_adLt0_5 = new double[m_nBins];
+                m_adLt2_5 = new double[m_nBins];
+                m_adLt97_5 = new double[m_nBins];
+                m_adLt99_5 = new double[m_nBins];
+            }
+
+            for (uint i = 0; i < m_nBins; i++)
+            {
+                m_adDistance[i] = m_dBinIntervals * (i + 1) / dConversion;
+                m_adLtRes[i] = m_adLt[i] / dConversion;
+                m_adLCSR[i] = m_adLcsr[i] / dConversion;
+                if (nSims > 0)
+                {
+                    for (uint j = 0; j < nSims; j++) adSim[j] = m_aadSimResults[j][i] / dConversion;
+                    Array.Sort(adSim);
+                    m_adLtMin[i] = adSim[0];
+                    m_adLtMax[i] = adSim[nSims - 1];
+                    m_adLt0_5[i] = Percentile(adSim, 0.5);
+                    m_adLt2_5[i] = Percentile(adSim, 2.5);
+                    m_adLt97_5[i] = Percentile(adSim, 97.5);
+                    m_adLt99_5[i] = Percentile(adSim, 99.5);
+                }
+            }
+
+            resultfile = pFile;
+            if (pFile == null) return;
+            pFile.AddField("Bin", XB_FT.XB_FT_INT, 5, 0);
+            pFile.AddField("Distance", XB_FT.XB_FT_FLOATING, 15, 6);
+            pFile.AddField("L_t", XB_FT.XB_FT_FLOATING, 15, 6);
+            pFile.AddField("L_csr", XB_FT.XB_FT_FLOATING, 15, 6);
+            if (nSims > 0)
+            {
+                pFile.AddField("L_min", XB_FT.XB_FT_FLOATING, 15, 6);
+                pFile.AddField("L_max", XB_FT.XB_FT_FLOATING, 15, 6);
+                pFile.AddField("L_0_5", XB_FT.XB_FT_FLOATING, 15, 6);
+                pFile.AddField("L_2_5", XB_FT.XB_FT_FLOATING, 15, 6);
+                pFile.AddField("L_97_5", XB_FT.XB_FT_FLOATING, 15, 6);
+                pFile.AddField("L_99_5", XB_FT.XB_FT_FLOATING, 15, 6);
+            }
+            for (int i = 0; i < m_nBins; i++)
+            {
+                pFile.WriteIntegerAttribute(i, 0, i + 1);
+                pFile.WriteDoubleAttribute(i, 1, m_adDistance[i]);
+                pFile.WriteDoubleAttribute(i, 2, m_adLtRes[i]);
+                pFile.WriteDoubleAttribute(i, 3, m_adLCSR[i]);
+                if (nSims > 0)
+                {
+                    pFile.WriteDoubleAttribute(i, 4, m_adLtMin[i]);
+                    pFile.WriteDoubleAttribute(i, 5, m_adLtMax[i]);
+                    pFile.WriteDoubleAttribute(i, 6, m_adLt0_5[i]);
+                    pFile.WriteDoubleAttribute(i, 7, m_adLt2_5[i]);
+                    pFile.WriteDoubleAttribute(i, 8, m_adLt97_5[i]);
+                    pFile.WriteDoubleAttribute(i, 9, m_adLt99_5[i]);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The nearest-rank percentile of an ascending array: of 100 values, 2.5 gives the third.
+        /// </summary>
+        protected static double Percentile(double[] adSorted, double dPercent)
+        {
+            int nIndex = (int)System.Math.Ceiling(dPercent / 100 * adSorted.Length) - 1;
+            return adSorted[nIndex < 0 ? 0 : nIndex];
         }
 	}
 }

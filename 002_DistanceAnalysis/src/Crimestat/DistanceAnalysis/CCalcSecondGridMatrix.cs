@@ -2,7 +2,7 @@ namespace Crimestat.DistanceAnalysis
 {
 	using System;
 
-	using Crimestat.Utilities;
+	using Utilities;
 
 	/// <summary>
 	/// Builds a distance matrix between a 1-based block of primary points and secondary points. It

@@ -2,11 +2,16 @@ namespace Crimestat.DistanceAnalysis
 {
 	using System;
 
-	using Crimestat.Utilities;
+	using Utilities;
 
     internal partial class CCirRipleyGuardRail : CRipleyGuardRail
     {
         protected CCirGuardRail m_pActualRail;
+
+        public CCirRipleyGuardRail(CPointSet pPointSet)
+        {
+            m_pActualRail = new CCirGuardRail(pPointSet);
+        }
 
         /// <summary>
         /// A negative distance to the rail returns a fixed cap. When the search circle does not

@@ -1,12 +1,38 @@
 using System;
 
-using Crimestat.Utilities;
+using Utilities;
 
 namespace Crimestat.DistanceAnalysis
 {
     internal partial class CRectRipleyGuardRail : CRipleyGuardRail
     {
         protected CRectGuardRail m_pActualRail;
+
+        public CRectRipleyGuardRail(CPointSet pPointSet)
+        {
+            m_pActualRail = new CRectGuardRail(pPointSet);
+        }
+
+        /// <summary>
+        /// A point beyond a rail returns the same cap as the circular rail. A search circle that
+        /// reaches neither the nearer side nor the nearer top or bottom rail gives 1; one that
+        /// reaches one of them is cut by one edge, and one that reaches both by a corner.
+        /// </summary>
+        public override unsafe double ComputeEdgeWeight(CSpatialPoint pPoint, double dSearchRadius)
+        {
+            double nHorz, nVert;
+
+            m_pActualRail.FindClosestRails(pPoint, &nHorz, &nVert);
+            if (nHorz < 0 || nVert < 0)
+                return 2.3834;
+            if (dSearchRadius > nHorz && dSearchRadius > nVert)
+                return CalcKBoth(nHorz, nVert, dSearchRadius);
+            if (dSearchRadius > nHorz)
+                return CalcKSimple(nHorz, dSearchRadius);
+            if (dSearchRadius > nVert)
+                return CalcKSimple(nVert, dSearchRadius);
+            return 1;
+        }
 
         /// <summary>
         /// For a circle of radius R cut by one edge at distance minR, the result is pi divided by

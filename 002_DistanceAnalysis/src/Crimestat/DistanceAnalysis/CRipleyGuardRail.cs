@@ -1,6 +1,6 @@
 using System;
 
-using Crimestat.Utilities;
+using Utilities;
 
 namespace Crimestat.DistanceAnalysis
 {
