@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.IO.MemoryMappedFiles;
+using System.Runtime.InteropServices;
 using Utilities;
 
 public abstract partial class CRowIterator
@@ -131,8 +134,62 @@ public partial class CMemoryMappedDistance
         return map;
     }
 
-    public static CMemoryMappedDistance open(string filename, CPointSet from, CPointSet to)
+    /// <summary>
+    /// Maps a file of distances from the points of one set to those of another and keeps it for
+    /// that pair, so the matrices made for the pair read their rows from it. The file begins with
+    /// a header of 4096 bytes, little-endian:
+    ///   bytes 0-3    rows: the point count of the from-set (uint)
+    ///   bytes 4-7    columns: the point count of the to-set (uint)
+    ///   bytes 8-15   the from-set's signature, CPointSet.getSignature (double)
+    ///   bytes 16-23  the to-set's signature (double)
+    ///   the rest of the header is zero.
+    /// Then rows times columns doubles, row by row: cell (r, c) at 4096 + (columns * r + c) * 8.
+    /// A file that is shorter or whose header does not name these sets is closed and null
+    /// returned. The mapping is copy-on-write: a row changed in memory leaves the file alone.
+    /// </summary>
+    public static unsafe CMemoryMappedDistance open(string filename, CPointSet from, CPointSet to)
     {
-        throw new NotImplementedException();
+        CMemoryMappedDistance map = new CMemoryMappedDistance();
+        MemoryMappedFile pFile = MemoryMappedFile.CreateFromFile(filename, FileMode.Open, null, 0, MemoryMappedFileAccess.CopyOnWrite);
+        CMappedView pView = new CMappedView(pFile.CreateViewAccessor(0, 0, MemoryMappedFileAccess.CopyOnWrite));
+        map.hFileHandle = (void*)GCHandle.ToIntPtr(GCHandle.Alloc(pFile));
+        map.hMapHandle = (void*)GCHandle.ToIntPtr(GCHandle.Alloc(pView));
+        map.pMapAddress = pView.m_pAddress;
+        map.nRows = *(uint*)map.pMapAddress;
+        map.nCols = *(uint*)((byte*)map.pMapAddress + 4);
+        map.dRowSignature = *(double*)((byte*)map.pMapAddress + 8);
+        map.dColSignature = *(double*)((byte*)map.pMapAddress + 16);
+        if (pView.m_pView.Capacity < 4096L + 8L * map.nRows * map.nCols || map.nRows != from.m_nPointCount || map.nCols != to.m_nPointCount
+            || map.dRowSignature != from.getSignature() || map.dColSignature != to.getSignature())
+        {
+            map.close();
+            return null;
+        }
+        map.sMapKey = MakeKey(from, to);
+        CMemoryMappedDistance.pStaticMutex.WaitOne();
+        CMemoryMappedDistance.pMap[map.sMapKey] = map;
+        CMemoryMappedDistance.pStaticMutex.ReleaseMutex();
+        return map;
+    }
+
+    /// <summary>
+    /// The view of a mapped file and the address it is read at, given back when it is closed.
+    /// </summary>
+    private unsafe class CMappedView : IDisposable
+    {
+        public MemoryMappedViewAccessor m_pView;
+        public byte* m_pAddress;
+
+        public CMappedView(MemoryMappedViewAccessor pView)
+        {
+            this.m_pView = pView;
+            pView.SafeMemoryMappedViewHandle.AcquirePointer(ref this.m_pAddress);
+        }
+
+        public void Dispose()
+        {
+            this.m_pView.SafeMemoryMappedViewHandle.ReleasePointer();
+            this.m_pView.Dispose();
+        }
     }
 }
