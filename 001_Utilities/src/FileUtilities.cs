@@ -10,7 +10,7 @@ public partial class CFileUtilsPub
     public string prefix_path;
     protected unsafe CFileUtils* m_pFileutils;
 }
-public class CFileGrid : CFileUtilsPub, IDisposable
+public partial class CFileGrid : CFileUtilsPub, IDisposable
 {
     protected unsafe CStdioFile* m_File;
     protected uint m_nOutputType;
@@ -40,7 +40,7 @@ public class CFileGrid : CFileUtilsPub, IDisposable
         GC.SuppressFinalize(this);
     }
 }
-public class CFileKMLPub : IDisposable
+public partial class CFileKMLPub : IDisposable
 {
     protected unsafe CFileKML* m_pFileKML;
 
@@ -89,7 +89,7 @@ public class CFileMIF2Pub : IDisposable
         GC.SuppressFinalize(this);
     }
 }
-public class CFileMIFPub : IDisposable
+public partial class CFileMIFPub : IDisposable
 {
     protected unsafe CFileMIF* m_pFileMif;
 
@@ -111,7 +111,7 @@ public class CFileMIFPub : IDisposable
         GC.SuppressFinalize(this);
     }
 }
-public class CFileShape
+public partial class CFileShape
 {
     protected unsafe CFileShp* m_pFileShp;
 
@@ -263,7 +263,7 @@ public class CUtilities : IDisposable
         GC.SuppressFinalize(this);
     }
 }
-public class CFilePseudoGrid : CFileUtilsPub, IDisposable
+public partial class CFilePseudoGrid : CFileUtilsPub, IDisposable
 {
     protected CFileOutput m_pOutput;
 
@@ -341,7 +341,7 @@ public class CFilePseudoGrid : CFileUtilsPub, IDisposable
         GC.SuppressFinalize(this);
     }
 }
-public class CFileSurfer : CFileUtilsPub, IDisposable
+public partial class CFileSurfer : CFileUtilsPub, IDisposable
 {
     protected unsafe CStdioFile* m_File;
 

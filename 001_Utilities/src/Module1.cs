@@ -56,9 +56,15 @@ public static unsafe partial class Module1
 	{
 		dez(l, nFirst, nLast);
 	}
+	/// <summary>
+	/// The number in field nField of record nRecord of an xBase file; 0 where none is written.
+	/// </summary>
 	public static double dki(CFileXBase* pFile, int nRecord, int nField)
 	{
-		throw new NotImplementedException();
+		CXBaseTable pTable = (CXBaseTable)GCHandle.FromIntPtr(pFile->m_hObject).Target;
+		object[] aRecord = nRecord < pTable.m_aRecords.Count ? pTable.m_aRecords[nRecord] : new object[0];
+		object pValue = nField < aRecord.Length ? aRecord[nField] : null;
+		return pValue == null ? 0.0 : Convert.ToDouble(pValue, System.Globalization.CultureInfo.InvariantCulture);
 	}
 	/// <summary>
 	/// Closes an xBase file and frees its record; a null file is left alone.

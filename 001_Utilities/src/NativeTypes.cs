@@ -2,8 +2,9 @@ using System;
 using System.Runtime.InteropServices;
 
 // The native writer and reader records that 001's classes hold by pointer. Each is allocated with
-// Marshal.AllocHGlobal; m_hObject is a GCHandle (as IntPtr) of the managed object doing the work,
-// and the other fields sit at the byte offsets the classes read.
+// Marshal.AllocHGlobal; m_hObject is a GCHandle (as IntPtr) of the managed object doing the work
+// (CFileMIF: the .mif writer, m_hMid the .mid writer), and the other fields sit at the byte offsets
+// the classes read.
 
 [StructLayout(LayoutKind.Explicit, Size = 32)]
 public struct CFileUtils
@@ -21,6 +22,7 @@ public struct CFileKML
 public struct CFileMIF
 {
 	[FieldOffset(0)] public IntPtr m_hObject;
+	[FieldOffset(8)] public IntPtr m_hMid;
 }
 
 [StructLayout(LayoutKind.Explicit, Size = 40)]
