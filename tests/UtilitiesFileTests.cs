@@ -206,7 +206,7 @@ public class UtilitiesFileTests
     {
         // Axes 4 by 2 around (10, 20), turned a quarter turn clockwise: the x axis points south
         // and the y axis east.
-        var ellipse = new CUtilsEllipse(4, 2, 10, 20, Math.PI / 2);
+        var ellipse = new CUtilsEllipse(4, 2, 10, 20, 90);
         Assert.True(ellipse.ComputePoints(4));
         Assert.Equal(5u, ellipse.m_nPoints);
         double[] expected = { 10, 18, 11, 20, 10, 22, 9, 20, 10, 18 };
