@@ -139,6 +139,26 @@ public class SpatialAutocorrelationTests
         Assert.Contains("Triangulated mean...........: 2.00", calc.GetResult());
     }
 
+    // Waits on 001's CFileOutput.Write (map files).
+    [Fact]
+    public void MapFilesOfEachCalculation()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "SA" + Guid.NewGuid().ToString("N")) + "/";
+        Directory.CreateDirectory(dir);
+        string path = dir + "MAP.MIF";
+        var set = MakeSet(new double[] { 0, 2, 1, 2, 0, 1, 2, 2, 1 });
+        Assert.True(new CCalcMcsd().PerformCalculations(set, 2, path));
+        Assert.True(new CCalcMcmd().PerformCalculations(set, 2, path));
+        new CCalcMedianCenter().PerformCalculations(set, 2, path);
+        new CCalcSde().PerformCalculations(set, 2, path);
+        var dmean = new CCalcDMean();
+        dmean.Initialize(set, null);
+        dmean.PerformCalculations(set, 2, path);
+        foreach (string prefix in new[] { "MC", "XYD", "SDD", "GM", "HM", "Mcmd", "MdnCntr", "SDE", "2SDE", "DM", "TM", "TMWT" })
+            Assert.NotEmpty(Directory.GetFiles(dir, prefix + "MAP.*"));
+        Directory.Delete(dir, true);
+    }
+
     private class DMeanProbe : CCalcDMean
     {
         public DMEAN_TRIAG_RESULT Triangulate(double llx, double lly, double urx, double ury, ref double x, ref double y)
@@ -226,5 +246,110 @@ public class SpatialAutocorrelationTests
         Assert.Equal(-0.477592, Moran(MakeSet(Checkerboard), false).GetMoran(), 6);
         Assert.Equal(0.251051, Geary(MakeSet(Clustered), false).GetGearyC(), 6);
         Assert.Equal(1.108194, Geary(MakeSet(Checkerboard), false).GetGearyC(), 6);
+    }
+
+    private class MoranProbe : CCalcMoranCorrelogram
+    {
+        public unsafe uint Pairs(int k) { return m_apBins[k].nPairs; }
+    }
+
+    [Fact]
+    public void MoranCorrelogramByDistanceInterval()
+    {
+        // Two intervals of 142.13 / 2 m: the first holds the four like pairs inside the corners,
+        // I = 4 * 0.25 / (4 * 0.25) = 1; the second the 24 pairs between them, 16 unlike (sides)
+        // and 8 like (diagonals): I = (8 - 16) * 0.25 / (24 * 0.25) = -1/3.
+        var probe = new MoranProbe();
+        probe.initialize(MakeSet(Corners), 2, 0, COV_UNIT_TYPE.COVUNIT_KILOMETERS, false, false);
+        probe.PerformCalculations();
+        Assert.Equal(1.0, probe.getMoransIB()[0], 9);
+        Assert.Equal(-1.0 / 3.0, probe.getMoransIB()[1], 9);
+        Assert.Equal(new[] { 0.142130 / 2, 0.142130 }, probe.getDistances(), new Tolerance(1e-6));
+        Assert.Equal(0.142130, probe.getMaximumDistance(), 6);
+        Assert.Equal(28u, probe.Pairs(0) + probe.Pairs(1));
+        Assert.Null(probe.getMoransIBMax());
+        Assert.Contains("      2        0.142130    -0.333333", probe.GetResult());
+        probe.CleanUp();
+
+        // Independent intervals: 14 pairs each, the first up to 100 m, adding ten unlike side pairs.
+        probe = new MoranProbe();
+        probe.initialize(MakeSet(Corners), 2, 0, COV_UNIT_TYPE.COVUNIT_METERS, true, false);
+        probe.PerformCalculations();
+        Assert.Equal(new[] { 14u, 14u }, new[] { probe.Pairs(0), probe.Pairs(1) });
+        Assert.Equal(100.0, probe.getDistances()[0], 9);
+        Assert.Equal((1.0 - 2.5) / (14 * 0.25), probe.getMoransIB()[0], 9);
+
+        // Small-distance adjustment: each far pair weighs 1609.344 / (1609.344 + d).
+        var adjusted = new CCalcMoranCorrelogram();
+        adjusted.initialize(MakeSet(Corners), 2, 0, COV_UNIT_TYPE.COVUNIT_METERS, false, true);
+        adjusted.PerformCalculations();
+        Assert.Equal(-0.343932, adjusted.getMoransIB()[1], 6);
+    }
+
+    private class Tolerance : System.Collections.Generic.IEqualityComparer<double>
+    {
+        private readonly double m_d;
+        public Tolerance(double d) { m_d = d; }
+        public bool Equals(double a, double b) { return Math.Abs(a - b) <= m_d; }
+        public int GetHashCode(double d) { return 0; }
+    }
+
+    [Fact]
+    public void GearyAndGetisOrdCorrelogramsByDistanceInterval()
+    {
+        // Geary: no differences inside the corners; between them 16 unlike pairs of 24:
+        // C = 7 * 16 / (2 * 24 * 8 * 0.25) = 7/6.
+        var geary = new CCalcGearyCCorr();
+        geary.initialize(MakeSet(Corners), 2, 0, COV_UNIT_TYPE.COVUNIT_METERS, false, false);
+        geary.PerformCalculations();
+        Assert.Equal(new[] { 0.0, 7.0 / 6.0 }, geary.getGearyCB(), new Tolerance(1e-9));
+        Assert.Equal(142.130222, geary.getDistances()[1], 6);
+        Assert.Contains("Geary Correlogram:", geary.GetResult());
+        geary.CleanUp();
+        // Getis-Ord: of the six products of ones, two lie inside the corners and four between
+        // the two corners of ones; every pair counted once, so the bins' G sum to 1.
+        var getis = new CCalcGetisOrdGGCorr();
+        getis.initialize(MakeSet(Corners), 2, 0, COV_UNIT_TYPE.COVUNIT_METERS);
+        getis.PerformCalculations();
+        Assert.Equal(new[] { 1.0 / 3.0, 2.0 / 3.0 }, getis.getGetisOrdGB(), new Tolerance(1e-9));
+        Assert.Contains("Getis-Ord Correlogram:", getis.GetResult());
+        getis.CleanUp();
+    }
+
+    private static void AssertEnvelopes(double[] expected, double[] min, double[] low99, double[] low95, double[] high95, double[] high99, double[] max)
+    {
+        for (int k = 0; k < expected.Length; k++)
+        {
+            Assert.InRange(expected[k], min[k], max[k]);
+            Assert.True(min[k] <= low99[k] && low99[k] <= low95[k] && low95[k] <= high95[k] && high95[k] <= high99[k] && high99[k] <= max[k]);
+        }
+    }
+
+    [Fact]
+    public void SimulationEnvelopesBracketTheRandomExpectation()
+    {
+        var set = MakeSet(Corners);
+        var moran = new CCalcMoranCorrelogram();
+        moran.initialize(set, 2, 99, COV_UNIT_TYPE.COVUNIT_METERS, false, false);
+        moran.PerformCalculations();
+        AssertEnvelopes(new[] { -1.0 / 7, -1.0 / 7 }, moran.getMoransIBMin(), moran.getMoransIB99PctLow(), moran.getMoransIB95PctLow(), moran.getMoransIB95PctHigh(), moran.getMoransIB99PctHigh(), moran.getMoransIBMax());
+        Assert.Equal(1.0, moran.getMoransIB()[0], 9);
+        moran.CleanUp();
+        // The runs leave the set's own intensities in place.
+        Assert.Equal(new[] { 1.0, 0.0 }, new[] { set.GetPoint(0).m_dIntensity, set.GetPoint(2).m_dIntensity });
+
+        var geary = new CCalcGearyCCorr();
+        geary.initialize(set, 2, 99, COV_UNIT_TYPE.COVUNIT_METERS, false, false);
+        geary.PerformCalculations();
+        AssertEnvelopes(new[] { 1.0, 1.0 }, geary.getGearyCBMin(), geary.getGearyCB99PctLow(), geary.getGearyCB95PctLow(), geary.getGearyCB95PctHigh(), geary.getGearyCB99PctHigh(), geary.getGearyCBMax());
+        Assert.Contains("99.5%", geary.GetResult());
+        geary.CleanUp();
+
+        // G's expectation is the bin's share of the pairs: 4 and 24 of 28.
+        var getis = new CCalcGetisOrdGGCorr();
+        getis.initialize(set, 2, 99, COV_UNIT_TYPE.COVUNIT_METERS);
+        getis.PerformCalculations();
+        AssertEnvelopes(new[] { 4.0 / 28, 24.0 / 28 }, getis.getGetisOrdGBMin(), getis.getGetisOrdGB99PctLow(), getis.getGetisOrdGB95PctLow(), getis.getGetisOrdGB95PctHigh(), getis.getGetisOrdGB99PctHigh(), getis.getGetisOrdGBMax());
+        getis.CleanUp();
     }
 }
