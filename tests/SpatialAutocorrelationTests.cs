@@ -37,8 +37,9 @@ public class SpatialAutocorrelationTests
         Assert.Equal(Math.Sqrt(16.0 / 3.0), calc.GetStdDevX(), 9);
         // Each corner is sqrt(8) from the centre: sqrt(4 * 8 / (4 - 2)) = 4.
         Assert.Equal(4.0, calc.GetStdDis(), 9);
-        // Geometric mean of 0, 4, 4, 0 skips the zeros' logs: exp(2 ln 4 / 4) = 2; harmonic 4 / (2/4) = 8.
+        // Geometric mean of 0, 4, 4, 0 (in x and y) skips the zeros' logs: exp(2 ln 4 / 4) = 2; harmonic 4 / (2/4) = 8.
         Assert.Equal(2.0, calc.GetGeometricMeanX(), 9);
+        Assert.Equal(2.0, calc.GetGeometricMeanY(), 9);
         Assert.Equal(8.0, calc.GetHarmonicMeanX(), 9);
         Assert.Contains("Mean ..................:  2.000000 2.000000", calc.GetResult());
     }
@@ -137,6 +138,23 @@ public class SpatialAutocorrelationTests
         Assert.Equal(2.0, calc.GetMeanXTriangulated(), 1e-3);
         Assert.Equal(2.0, calc.GetMeanYTriangulated(), 1e-3);
         Assert.Contains("Triangulated mean...........: 2.00", calc.GetResult());
+    }
+
+    [Fact]
+    public void EllipseOfAccumulatedPointsLeavesTheOthersOut()
+    {
+        // The six diagonal points of the ellipse test, gathered from a set with a far outlier.
+        var set = MakeSet(new double[] { 1, 1, 1, -1, -1, 1, 3, 3, 1, -3, -3, 1, 1, -1, 1, -1, 1, 1, 50, -70, 1 });
+        var ellipse = new CStdDevEllipse(set, true);
+        for (uint k = 0; k < 6; k++)
+            ellipse.AddPoint(set.GetPoint(k));
+        double angle = 0, x = 0, y = 0, area = 0;
+        ellipse.GetStdEllipse(ref angle, ref x, ref y, ref area);
+        Assert.Equal(Math.PI / 4, angle, 9);
+        Assert.Equal(Math.Sqrt(2.0), x, 9);
+        Assert.Equal(Math.Sqrt(20.0), y, 9);
+        ellipse.Get2XStdEllipse(ref angle, ref x, ref y, ref area);
+        Assert.Equal(4 * Math.PI * Math.Sqrt(40.0), area, 9);
     }
 
     // Waits on 001's CFileOutput.Write (map files).

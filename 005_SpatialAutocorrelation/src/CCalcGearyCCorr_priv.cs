@@ -64,7 +64,6 @@ public partial class CCalcGearyCCorr
     {
         int s;
         uint k;
-        zmin = m_pPointSet.GetMeanI();
         zvariance = m_pPointSet.getVarianceI();
         m_dMaxDistancePtSet = m_dMaxDistance * dFactor;
         m_aBinDistance = CCorrelogramBins.GetLimits(m_nBins, m_dMaxDistance, m_adPairDistances, dFactor);

@@ -134,7 +134,7 @@ public class CCalcMcsd
                     // Log and reciprocal sums for the geometric and harmonic means
                     double cublasX = temph * tempX;
                     // Logs are taken of the absolute value and subtracted for negative products,
-                    // keeping the sign in the sum. A zero product is skipped for X.
+                    // keeping the sign in the sum. A zero product is skipped.
                     if (cublasX < 0.0)
                     {
                         cumLnX = cumLnX - Math.Log(Math.Abs(cublasX));
@@ -148,7 +148,7 @@ public class CCalcMcsd
                     {
                         cumLnY = cumLnY - Math.Log(Math.Abs(cublasY));
                     }
-                    else
+                    else if (cublasY > 0.0)
                     {
                         cumLnY = Math.Log(cublasY) + cumLnY;
                     }
