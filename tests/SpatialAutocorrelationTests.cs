@@ -236,6 +236,9 @@ public class SpatialAutocorrelationTests
         var clustered = Moran(MakeSet(Clustered), false);
         Assert.Equal(0.665265, clustered.GetMoran(), 6);
         Assert.Equal(-1.0 / 3.0, clustered.GetExpected(), 9);
+        // Over the 24 orderings of the intensities I has mean -1/3 and variance 0.4985997, which
+        // the randomization Z must use: (0.665265 + 1/3) / sqrt(0.4985997).
+        Assert.Equal(1.414213, clustered.GetRandZScore(), 5);
         Assert.Contains("Moran's \"I\" .......................: 0.665265", clustered.GetResult());
         // Checkerboard: four unlike sides (weight 1), two like diagonals (weight 1/sqrt(2)).
         var checker = Moran(MakeSet(Checkerboard), false);

@@ -103,7 +103,7 @@ public partial class CCalcSapd
         var dNormalityDenom  = 
                     (m_dSumSqWeight * dsqNumPoints + dDark - 
                      m_dSumSqSumPointWt * dNumPoints) /
-                     ((dsqNumPoints-1.0) * dSquareOfWeights);
+                     ((dsqNumPoints-1.0) * dSquareOfWeights) - dExpected * dExpected;
         var dNormSignificance = Math.Sqrt(dNormalityDenom);
         dNormSig = dNormSignificance;
         dNormZScore = (dMoran - dExpected) / dNormSignificance;
@@ -121,7 +121,7 @@ public partial class CCalcSapd
                      (dSquareOfWeights * 2.0 * 3.0) - m_dSumSqSumPointWt * (dNumPoints*2.0);
 
         var dRandDenom = Math.Sqrt((dNumTemp2*dNumPoints - dDenomTemp2*mConst) /
-                        ((dNumPoints-2.0) * (dNumPoints-1.0) * (dNumPoints-3.0) * dSquareOfWeights));
+                        ((dNumPoints-2.0) * (dNumPoints-1.0) * (dNumPoints-3.0) * dSquareOfWeights) - dExpected * dExpected);
         dRandZScore = (dMoran - dExpected) / dRandDenom;
         m_dNormZPValOneTail = CMathUtils.lookupProbability(dNormZScore, true);
         m_dNormZPValTwoTail = CMathUtils.lookupProbability(dNormZScore, false);
