@@ -37,8 +37,9 @@ public class SpatialAutocorrelationTests
         Assert.Equal(Math.Sqrt(16.0 / 3.0), calc.GetStdDevX(), 9);
         // Each corner is sqrt(8) from the centre: sqrt(4 * 8 / (4 - 2)) = 4.
         Assert.Equal(4.0, calc.GetStdDis(), 9);
-        // Geometric mean of 0, 4, 4, 0 skips the zeros' logs: exp(2 ln 4 / 4) = 2; harmonic 4 / (2/4) = 8.
+        // Geometric mean of 0, 4, 4, 0 (in x and y) skips the zeros' logs: exp(2 ln 4 / 4) = 2; harmonic 4 / (2/4) = 8.
         Assert.Equal(2.0, calc.GetGeometricMeanX(), 9);
+        Assert.Equal(2.0, calc.GetGeometricMeanY(), 9);
         Assert.Equal(8.0, calc.GetHarmonicMeanX(), 9);
         Assert.Contains("Mean ..................:  2.000000 2.000000", calc.GetResult());
     }
@@ -139,6 +140,43 @@ public class SpatialAutocorrelationTests
         Assert.Contains("Triangulated mean...........: 2.00", calc.GetResult());
     }
 
+    [Fact]
+    public void EllipseOfAccumulatedPointsLeavesTheOthersOut()
+    {
+        // The six diagonal points of the ellipse test, gathered from a set with a far outlier.
+        var set = MakeSet(new double[] { 1, 1, 1, -1, -1, 1, 3, 3, 1, -3, -3, 1, 1, -1, 1, -1, 1, 1, 50, -70, 1 });
+        var ellipse = new CStdDevEllipse(set, true);
+        for (uint k = 0; k < 6; k++)
+            ellipse.AddPoint(set.GetPoint(k));
+        double angle = 0, x = 0, y = 0, area = 0;
+        ellipse.GetStdEllipse(ref angle, ref x, ref y, ref area);
+        Assert.Equal(Math.PI / 4, angle, 9);
+        Assert.Equal(Math.Sqrt(2.0), x, 9);
+        Assert.Equal(Math.Sqrt(20.0), y, 9);
+        ellipse.Get2XStdEllipse(ref angle, ref x, ref y, ref area);
+        Assert.Equal(4 * Math.PI * Math.Sqrt(40.0), area, 9);
+    }
+
+    // Waits on 001's CFileOutput.Write (map files).
+    [Fact]
+    public void MapFilesOfEachCalculation()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "SA" + Guid.NewGuid().ToString("N")) + "/";
+        Directory.CreateDirectory(dir);
+        string path = dir + "MAP.MIF";
+        var set = MakeSet(new double[] { 0, 2, 1, 2, 0, 1, 2, 2, 1 });
+        Assert.True(new CCalcMcsd().PerformCalculations(set, 2, path));
+        Assert.True(new CCalcMcmd().PerformCalculations(set, 2, path));
+        new CCalcMedianCenter().PerformCalculations(set, 2, path);
+        new CCalcSde().PerformCalculations(set, 2, path);
+        var dmean = new CCalcDMean();
+        dmean.Initialize(set, null);
+        dmean.PerformCalculations(set, 2, path);
+        foreach (string prefix in new[] { "MC", "XYD", "SDD", "GM", "HM", "Mcmd", "MdnCntr", "SDE", "2SDE", "DM", "TM", "TMWT" })
+            Assert.NotEmpty(Directory.GetFiles(dir, prefix + "MAP.*"));
+        Directory.Delete(dir, true);
+    }
+
     private class DMeanProbe : CCalcDMean
     {
         public DMEAN_TRIAG_RESULT Triangulate(double llx, double lly, double urx, double ury, ref double x, ref double y)
@@ -198,6 +236,9 @@ public class SpatialAutocorrelationTests
         var clustered = Moran(MakeSet(Clustered), false);
         Assert.Equal(0.665265, clustered.GetMoran(), 6);
         Assert.Equal(-1.0 / 3.0, clustered.GetExpected(), 9);
+        // Over the 24 orderings of the intensities I has mean -1/3 and variance 0.4985997, which
+        // the randomization Z must use: (0.665265 + 1/3) / sqrt(0.4985997).
+        Assert.Equal(1.414213, clustered.GetRandZScore(), 5);
         Assert.Contains("Moran's \"I\" .......................: 0.665265", clustered.GetResult());
         // Checkerboard: four unlike sides (weight 1), two like diagonals (weight 1/sqrt(2)).
         var checker = Moran(MakeSet(Checkerboard), false);
@@ -226,5 +267,110 @@ public class SpatialAutocorrelationTests
         Assert.Equal(-0.477592, Moran(MakeSet(Checkerboard), false).GetMoran(), 6);
         Assert.Equal(0.251051, Geary(MakeSet(Clustered), false).GetGearyC(), 6);
         Assert.Equal(1.108194, Geary(MakeSet(Checkerboard), false).GetGearyC(), 6);
+    }
+
+    private class MoranProbe : CCalcMoranCorrelogram
+    {
+        public unsafe uint Pairs(int k) { return m_apBins[k].nPairs; }
+    }
+
+    [Fact]
+    public void MoranCorrelogramByDistanceInterval()
+    {
+        // Two intervals of 142.13 / 2 m: the first holds the four like pairs inside the corners,
+        // I = 4 * 0.25 / (4 * 0.25) = 1; the second the 24 pairs between them, 16 unlike (sides)
+        // and 8 like (diagonals): I = (8 - 16) * 0.25 / (24 * 0.25) = -1/3.
+        var probe = new MoranProbe();
+        probe.initialize(MakeSet(Corners), 2, 0, COV_UNIT_TYPE.COVUNIT_KILOMETERS, false, false);
+        probe.PerformCalculations();
+        Assert.Equal(1.0, probe.getMoransIB()[0], 9);
+        Assert.Equal(-1.0 / 3.0, probe.getMoransIB()[1], 9);
+        Assert.Equal(new[] { 0.142130 / 2, 0.142130 }, probe.getDistances(), new Tolerance(1e-6));
+        Assert.Equal(0.142130, probe.getMaximumDistance(), 6);
+        Assert.Equal(28u, probe.Pairs(0) + probe.Pairs(1));
+        Assert.Null(probe.getMoransIBMax());
+        Assert.Contains("      2        0.142130    -0.333333", probe.GetResult());
+        probe.CleanUp();
+
+        // Independent intervals: 14 pairs each, the first up to 100 m, adding ten unlike side pairs.
+        probe = new MoranProbe();
+        probe.initialize(MakeSet(Corners), 2, 0, COV_UNIT_TYPE.COVUNIT_METERS, true, false);
+        probe.PerformCalculations();
+        Assert.Equal(new[] { 14u, 14u }, new[] { probe.Pairs(0), probe.Pairs(1) });
+        Assert.Equal(100.0, probe.getDistances()[0], 9);
+        Assert.Equal((1.0 - 2.5) / (14 * 0.25), probe.getMoransIB()[0], 9);
+
+        // Small-distance adjustment: each far pair weighs 1609.344 / (1609.344 + d).
+        var adjusted = new CCalcMoranCorrelogram();
+        adjusted.initialize(MakeSet(Corners), 2, 0, COV_UNIT_TYPE.COVUNIT_METERS, false, true);
+        adjusted.PerformCalculations();
+        Assert.Equal(-0.343932, adjusted.getMoransIB()[1], 6);
+    }
+
+    private class Tolerance : System.Collections.Generic.IEqualityComparer<double>
+    {
+        private readonly double m_d;
+        public Tolerance(double d) { m_d = d; }
+        public bool Equals(double a, double b) { return Math.Abs(a - b) <= m_d; }
+        public int GetHashCode(double d) { return 0; }
+    }
+
+    [Fact]
+    public void GearyAndGetisOrdCorrelogramsByDistanceInterval()
+    {
+        // Geary: no differences inside the corners; between them 16 unlike pairs of 24:
+        // C = 7 * 16 / (2 * 24 * 8 * 0.25) = 7/6.
+        var geary = new CCalcGearyCCorr();
+        geary.initialize(MakeSet(Corners), 2, 0, COV_UNIT_TYPE.COVUNIT_METERS, false, false);
+        geary.PerformCalculations();
+        Assert.Equal(new[] { 0.0, 7.0 / 6.0 }, geary.getGearyCB(), new Tolerance(1e-9));
+        Assert.Equal(142.130222, geary.getDistances()[1], 6);
+        Assert.Contains("Geary Correlogram:", geary.GetResult());
+        geary.CleanUp();
+        // Getis-Ord: of the six products of ones, two lie inside the corners and four between
+        // the two corners of ones; every pair counted once, so the bins' G sum to 1.
+        var getis = new CCalcGetisOrdGGCorr();
+        getis.initialize(MakeSet(Corners), 2, 0, COV_UNIT_TYPE.COVUNIT_METERS);
+        getis.PerformCalculations();
+        Assert.Equal(new[] { 1.0 / 3.0, 2.0 / 3.0 }, getis.getGetisOrdGB(), new Tolerance(1e-9));
+        Assert.Contains("Getis-Ord Correlogram:", getis.GetResult());
+        getis.CleanUp();
+    }
+
+    private static void AssertEnvelopes(double[] expected, double[] min, double[] low99, double[] low95, double[] high95, double[] high99, double[] max)
+    {
+        for (int k = 0; k < expected.Length; k++)
+        {
+            Assert.InRange(expected[k], min[k], max[k]);
+            Assert.True(min[k] <= low99[k] && low99[k] <= low95[k] && low95[k] <= high95[k] && high95[k] <= high99[k] && high99[k] <= max[k]);
+        }
+    }
+
+    [Fact]
+    public void SimulationEnvelopesBracketTheRandomExpectation()
+    {
+        var set = MakeSet(Corners);
+        var moran = new CCalcMoranCorrelogram();
+        moran.initialize(set, 2, 99, COV_UNIT_TYPE.COVUNIT_METERS, false, false);
+        moran.PerformCalculations();
+        AssertEnvelopes(new[] { -1.0 / 7, -1.0 / 7 }, moran.getMoransIBMin(), moran.getMoransIB99PctLow(), moran.getMoransIB95PctLow(), moran.getMoransIB95PctHigh(), moran.getMoransIB99PctHigh(), moran.getMoransIBMax());
+        Assert.Equal(1.0, moran.getMoransIB()[0], 9);
+        moran.CleanUp();
+        // The runs leave the set's own intensities in place.
+        Assert.Equal(new[] { 1.0, 0.0 }, new[] { set.GetPoint(0).m_dIntensity, set.GetPoint(2).m_dIntensity });
+
+        var geary = new CCalcGearyCCorr();
+        geary.initialize(set, 2, 99, COV_UNIT_TYPE.COVUNIT_METERS, false, false);
+        geary.PerformCalculations();
+        AssertEnvelopes(new[] { 1.0, 1.0 }, geary.getGearyCBMin(), geary.getGearyCB99PctLow(), geary.getGearyCB95PctLow(), geary.getGearyCB95PctHigh(), geary.getGearyCB99PctHigh(), geary.getGearyCBMax());
+        Assert.Contains("99.5%", geary.GetResult());
+        geary.CleanUp();
+
+        // G's expectation is the bin's share of the pairs: 4 and 24 of 28.
+        var getis = new CCalcGetisOrdGGCorr();
+        getis.initialize(set, 2, 99, COV_UNIT_TYPE.COVUNIT_METERS);
+        getis.PerformCalculations();
+        AssertEnvelopes(new[] { 4.0 / 28, 24.0 / 28 }, getis.getGetisOrdGBMin(), getis.getGetisOrdGB99PctLow(), getis.getGetisOrdGB95PctLow(), getis.getGetisOrdGB95PctHigh(), getis.getGetisOrdGB99PctHigh(), getis.getGetisOrdGBMax());
+        getis.CleanUp();
     }
 }
