@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Interpolation;
 using Utilities;
-using Unmanaged;
 
 public partial class CCalcClusterNNH
 {
@@ -144,6 +143,14 @@ public partial class CCalcClusterNNH
     {
         PerformInitialCalculations();
         PerformFinalCalculations();
+        if (pSdeOutput != null)
+            pSdeOutput.close();
+        if (hulloutput != null)
+            hulloutput.close();
+        // Simulation runs follow the real clusters once; a risk-adjusted run comes back here
+        // from its own final pass, and the enabled flag keeps it to one set of runs.
+        if (!bSimulationsEnabled && m_nNoOfSimRuns > 0)
+            enableSimulations(true);
     }
 
     /// <summary>

@@ -1,11 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
-using ConvexHull;
-using Ellipse;
 using Interpolation;
-using Unmanaged;
 using Utilities;
-using Spatial_Description;
+using SpatialDescription;
 
 public partial class CCalcClusterNNH
 {
@@ -245,7 +242,7 @@ public partial class CCalcClusterNNH
                 CUtilsEllipse pCElipse = new CUtilsEllipse(dXSq * 2, dYSq * 2, meanx, meany, dblRotation);
                 using (var tmp = pCElipse)
                 {
-                    if (distType == DISTANCE_TYPE.DISTANCE_TYPE_Spherical)
+                    if (distType == DISTANCE_TYPE.DISTANCE_TYPE_SPHERICAL)
                         tmp.SetConvertFlag(meanx, meany);
                     if (tmp.ComputePoints(100, cElipse))
                         tmp.saveToFile2(this.pSdeOutput, (int)pEllipse.GetPointSet().GetPointCount());
@@ -364,7 +361,7 @@ public partial class CCalcClusterNNH
         return bSimulating;
     }
 
-    private void ProcessDistanceRows(CDistanceMatrix pDistMatrix)
+    protected virtual void ProcessDistanceRows(CDistanceMatrix pDistMatrix)
     {
         int index;
 
@@ -407,8 +404,14 @@ public partial class CCalcClusterNNH
             m_pReducedPointPairs = new System.Collections.Queue();
             m_pPointAccumulator = null;
 
+            setSimulationResult(pNnhResult);
+            if (pNnhResult.nEllipseCount > 0)
+                bIsClusterFoundInSimulations = true;
+            simulationStarted();
             ++nFinishedSimulations;
         }
+        m_pPointSet = pOldPointSet;
+        bSimulating = false;
         simulationEnd();
     }
 
@@ -445,7 +448,7 @@ public partial class CCalcClusterNNH
         double dmeanx = 0.0, dmeany = 0.0, dmeansq = 0.0;
 
         double area;
-        if (pOldPointSet.GetDistanceType() == DISTANCE_TYPE.DISTANCE_TYPE_Euclidean)
+        if (pOldPointSet.GetDistanceType() == DISTANCE_TYPE.DISTANCE_TYPE_PROJECTED)
         {
             area = ((zx2 - zx1) * (zy2 - zy1));
         }
@@ -544,5 +547,65 @@ public partial class CCalcClusterNNH
         show[10] = results[size - (p995 + 1)];
         show[11] = results[size - 1];
         return show;
+    }
+
+    /// <summary>
+    /// Counts, for each point, itself and the neighbours the queued pairs give it, and picks
+    /// clusters with SelectSeed until it finds no seed. The centres of the clusters found are
+    /// then clustered as the next order, with the threshold of the area for that many centres,
+    /// as long as at least 3 of them are left. The first order's threshold is kept for
+    /// simulation runs.
+    /// </summary>
+    protected virtual unsafe void OnMakeReducedMatrix()
+    {
+        CPointSet pPointSet = m_pPointSet;
+        double dSavedThreshold = m_dThresholdDistance;
+        double x = 0.0, y = 0.0;
+
+        while (true)
+        {
+            uint nPointCount = pPointSet.GetPointCount();
+            int[] anFreqs = new int[nPointCount];
+            for (int index = 0; (uint)index < nPointCount; ++index)
+                anFreqs[index] = 1;
+            while (m_pReducedPointPairs.Count > 0)
+            {
+                POINT_PAIR pair = (POINT_PAIR)m_pReducedPointPairs.Dequeue();
+                ++anFreqs[pair.nFrom];
+                ++anFreqs[pair.nTo];
+            }
+
+            CAccumulatedPoints pCentres = new CAccumulatedPoints(pPointSet);
+            uint nFound = 0;
+            uint nSeed;
+            while ((nSeed = SelectSeed(pPointSet, anFreqs, null, m_dExpectedDistance, &x, &y)) != 0)
+            {
+                if (nSeed == 2)
+                {
+                    pCentres.AddPoint(x, y);
+                    ++nFound;
+                }
+            }
+            pCentres.FinishAdd();
+            if (nFound < 3)
+                break;
+
+            ++m_nOrder;
+            m_nDisplayCluster = 1;
+            m_dThresholdDistance = computeThreshold(m_dArea, nFound);
+            ProcessDistanceRows(CDistanceMatrix.GetUniqueMatrix(pCentres, pCentres));
+            pPointSet = pCentres;
+        }
+        m_pReducedPointPairs.Clear();
+        m_dThresholdDistance = dSavedThreshold;
+        m_bExpectReduceMessage = false;
+    }
+
+    /// <summary>
+    /// The one-tailed z of a significance level: 0.05 gives 1.645, 0.5 gives 0.
+    /// </summary>
+    protected static double getZLevel(double significance)
+    {
+        return MathNet.Numerics.Distributions.Normal.InvCDF(0.0, 1.0, 1.0 - significance);
     }
 }// class CCalcClusterNNH priv

@@ -29,6 +29,7 @@ public partial class CCalcClusterRNNH : CCalcClusterNNH
         // The first pass over the matrix estimates risk density on the grid; clustering only runs
         // after this flag is cleared.
         this.bAnalyzingRisk = true;
+        this.m_bIsRNNH = true;
 
         m_pParams = @params;        // save risk params
 
@@ -98,7 +99,7 @@ public partial class CCalcClusterRNNH : CCalcClusterNNH
             CCalcKernelDensityParams p = this.m_pKernelDenParam;
 
             double interval;
-            if (p.getKernelSingleBandwidth() == KERNEL_BANDWIDTH.KERNEL_ADAPTIVE)
+            if (p.getKernelSingleBandwidth() == KERNEL_BANDWIDTH.KERNEL_BANDWIDTH_ADAPTIVE)
                 interval = CCalcKernelDensity.AdaptInterval(param, p.getKernelSingleMinSample());
             else
             {
@@ -166,7 +167,7 @@ public partial class CCalcClusterRNNH : CCalcClusterNNH
             // The base threshold starts as the area of one grid cell.
             double threshold = dy / pg.GetRowCount() * colSize;
 
-            if (pRiskData.GetDistanceType() != DISTANCE_TYPE.DISTANCE_EUCLIDEAN)
+            if (pRiskData.GetDistanceType() != DISTANCE_TYPE.DISTANCE_TYPE_PROJECTED)
             {
                 double ymean = 0.0, xmean = 0.0, zmean = 0.0;
                 pRiskData.GetMean(ref xmean, ref ymean, ref zmean);

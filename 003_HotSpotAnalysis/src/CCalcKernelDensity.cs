@@ -73,7 +73,7 @@ public partial class CCalcKernelDensity
         double dInterval = 0.0;
         // With an adaptive bandwidth each reference point gets its own interval, taken from its
         // own sorted distance row.
-        if (m_nBandwidth == KERNEL_BANDWIDTH.KERNEL_ADAPTIVE)
+        if (m_nBandwidth == KERNEL_BANDWIDTH.KERNEL_BANDWIDTH_ADAPTIVE)
             dInterval = AdaptInterval(pParam, m_dMinSample);
         else
             dInterval = m_dInterval;
@@ -194,6 +194,30 @@ public partial class CCalcKernelDensity
                 break;
         }
         SaveGrid(m_filetype, filename, this.m_pRefPointSet, m_adResultArray);
+    }
+    /// <summary>
+    /// Writes one value per reference point: for the map file types (2, 4, 8, 10) a polygon of
+    /// each point's cell through CFilePseudoGrid, for 32 and 128 an ASCII grid through CFileGrid;
+    /// type 0 writes nothing.
+    /// </summary>
+    protected virtual void SaveGrid(int m_filetype, string filename, CPointSet pGrid, double[] adValues)
+    {
+        if (m_filetype == 32 || m_filetype == 128)
+        {
+            CFileGrid pFile = new CFileGrid();
+            pFile.SetOutputType((uint)m_filetype);
+            pFile.Write(filename, pGrid, adValues);
+            pFile.Dispose();
+        }
+        else if (m_filetype == 2 || m_filetype == 4 || m_filetype == 8 || m_filetype == 10)
+        {
+            CFileOutput pOut = new CFileOutput("KDE", filename, m_filetype);
+            if (bSetMifHeader)
+                pOut.setMifHeader(sMifHeader);
+            CFilePseudoGrid pFile = new CFilePseudoGrid(pOut);
+            pFile.Write(pGrid, adValues);
+            pFile.Close();
+        }
     }
     protected virtual uint GetRowCount()
     {

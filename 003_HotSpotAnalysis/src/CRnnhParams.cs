@@ -1,5 +1,4 @@
 using Utilities;
-using Unmanaged;
 using System.Runtime.InteropServices;
 
 /// <summary>

@@ -356,15 +356,15 @@ public partial class CCalcStac
     public virtual bool SaveToDbf(CFileXBaseWrap pFile)
     {
         m_pDbfFile = pFile;
-        m_pDbfFile.AddField("Cluster", XB_FT.XB_NUMERIC, 7, 0);
-        m_pDbfFile.AddField("Mean X", XB_FT.XB_FLOAT, 15, 6);
-        m_pDbfFile.AddField("Mean Y", XB_FT.XB_FLOAT, 15, 6);
-        m_pDbfFile.AddField("Rotation", XB_FT.XB_FLOAT, 15, 6);
-        m_pDbfFile.AddField("X-Axis", XB_FT.XB_FLOAT, 15, 6);
-        m_pDbfFile.AddField("Y-Axis", XB_FT.XB_FLOAT, 15, 6);
-        m_pDbfFile.AddField("Area", XB_FT.XB_FLOAT, 15, 6);
-        m_pDbfFile.AddField("Points", XB_FT.XB_NUMERIC, 7, 0);
-        m_pDbfFile.AddField("Density", XB_FT.XB_FLOAT, 15, 6);
+        m_pDbfFile.AddField("Cluster", XB_FT.XB_FT_INT, 7, 0);
+        m_pDbfFile.AddField("Mean X", XB_FT.XB_FT_FLOATING, 15, 6);
+        m_pDbfFile.AddField("Mean Y", XB_FT.XB_FT_FLOATING, 15, 6);
+        m_pDbfFile.AddField("Rotation", XB_FT.XB_FT_FLOATING, 15, 6);
+        m_pDbfFile.AddField("X-Axis", XB_FT.XB_FT_FLOATING, 15, 6);
+        m_pDbfFile.AddField("Y-Axis", XB_FT.XB_FT_FLOATING, 15, 6);
+        m_pDbfFile.AddField("Area", XB_FT.XB_FT_FLOATING, 15, 6);
+        m_pDbfFile.AddField("Points", XB_FT.XB_FT_INT, 7, 0);
+        m_pDbfFile.AddField("Density", XB_FT.XB_FT_FLOATING, 15, 6);
         return true;
     }
 
@@ -455,7 +455,7 @@ public partial class CCalcStac
         double midlon = 0;
         double boundingArea = 0;
 
-        if (this.pOldPointSet.GetDistanceType() == DISTANCE_TYPE.DIST_EUCLIDEAN)
+        if (this.pOldPointSet.GetDistanceType() == DISTANCE_TYPE.DISTANCE_TYPE_PROJECTED)
             boundingArea = (rgt - lft) * (top - bot);
         else
         {

@@ -81,6 +81,7 @@ public virtual void Initialize(CPointSet pPointSet, uint nClusters, double dClus
 	pSdeOutput = null;
 	hulloutput = null;
 	bSetMifHeader = false;
+	cresult = new CResult();
 }
 
 [return:MarshalAs(UnmanagedType.U1)]
@@ -191,7 +192,7 @@ public unsafe virtual bool PerformCalculations()
 
 	CStdDevEllipse[] pEllipses = CalcEllipses(nClusters, dSeeds);
 
-	double invCV = m_pPointSet.getDistConversion(COV_UNIT_TYPE.Inverse);
+	double invCV = m_pPointSet.getDistConversion(COV_UNIT_TYPE.COVUNIT_METERS);
 	double squaredInvCV = invCV * invCV;
 
 	m_pClusterResults = new ResultKMeansCluster[nClusters];
@@ -256,7 +257,7 @@ public unsafe virtual bool PerformCalculations()
 				 tmpellipse = new CUtilsEllipse(dXAxis * 2, dYAxis * 2, xMean, yMean, dTheta);
 				 try
 				 {
-					 if(euc == DISTANCE_TYPE.METRIC)
+					 if(euc == DISTANCE_TYPE.DISTANCE_TYPE_SPHERICAL)
 					 {
 						tmpellipse.SetConvertFlag(xMean,yMean);
 					 }
@@ -346,16 +347,16 @@ public void SaveHull(string m_sfilename, int m_iFileType, string projname, int p
 [return:MarshalAs(UnmanagedType.U1)]
 public virtual bool SaveToDbf(CFileXBaseWrap pFile)
 {
-	pFile.AddField("Cluster",XB_FT.FT_INTEGER,7,0);
-	pFile.AddField("Mean X",XB_FT.FT_FLOAT,15,6);
-	pFile.AddField("Mean Y",XB_FT.FT_FLOAT,15,6);
-	pFile.AddField("Rotation",XB_FT.FT_FLOAT,15,6);
-	pFile.AddField("X-Axis",XB_FT.FT_FLOAT,15,6);
-	pFile.AddField("Y-Axis",XB_FT.FT_FLOAT,15,6);
-	pFile.AddField("Area",XB_FT.FT_FLOAT,15,6);
-	pFile.AddField("SumOfSqr",XB_FT.FT_FLOAT,15,6);
-	pFile.AddField("MeanSqrErr",XB_FT.FT_FLOAT,15,6);
-	pFile.AddField("Points",XB_FT.FT_INTEGER,7,0);
+	pFile.AddField("Cluster",XB_FT.XB_FT_INT,7,0);
+	pFile.AddField("Mean X",XB_FT.XB_FT_FLOATING,15,6);
+	pFile.AddField("Mean Y",XB_FT.XB_FT_FLOATING,15,6);
+	pFile.AddField("Rotation",XB_FT.XB_FT_FLOATING,15,6);
+	pFile.AddField("X-Axis",XB_FT.XB_FT_FLOATING,15,6);
+	pFile.AddField("Y-Axis",XB_FT.XB_FT_FLOATING,15,6);
+	pFile.AddField("Area",XB_FT.XB_FT_FLOATING,15,6);
+	pFile.AddField("SumOfSqr",XB_FT.XB_FT_FLOATING,15,6);
+	pFile.AddField("MeanSqrErr",XB_FT.XB_FT_FLOATING,15,6);
+	pFile.AddField("Points",XB_FT.XB_FT_INT,7,0);
 	
 	m_pDbfFile = pFile;
 	
@@ -602,6 +603,59 @@ protected unsafe virtual double* ReadSeedsFromFile(ref uint nClusters)
 	    } //end if
 	} // end if
 	return null;
+}
+
+/// <summary>
+/// Picks the starting centres among the points: first the point farthest from the mean centre,
+/// then each time the point farthest from every centre picked so far. A point nearer to a picked
+/// centre than the separation value times half the mean spacing sqrt(area / points) is not taken,
+/// so with too few points that far apart nClusters is lowered to the centres found. Returns null
+/// when fewer than two are found. The caller frees the array with Marshal.FreeHGlobal.
+/// </summary>
+protected unsafe virtual double* FindInitialSeeds(ref uint nClusters, double separation)
+{
+	uint i, j, k;
+	uint nPoints = m_pPointSet.GetPointCount();
+	double[] dNearest = new double[nPoints];
+	double xMean = 0, yMean = 0, dTotal = 0, dBest, d;
+	CSpatialPoint pCP;
+	double* seeds = (double*)Marshal.AllocHGlobal((int)((nClusters * 2) * 8));
+
+	m_pPointSet.GetMean(ref xMean, ref yMean, ref dTotal);
+	double dMinSep = separation * 0.5 * Math.Sqrt(m_pPointSet.getBoundingArea() / nPoints);
+	for(i=0; i<nPoints; i++)
+		dNearest[i] = m_pPointSet.GetPoint(i).Distance(xMean, yMean);
+	for(k=0; k<nClusters; k++)
+	{
+		j = 0;
+		dBest = -1;
+		for(i=0; i<nPoints; i++)
+		{
+			if(dNearest[i] > dBest)
+			{
+				dBest = dNearest[i];
+				j = i;
+			}
+		} // end for
+		if(k > 0 && (dBest <= 0 || dBest < dMinSep))
+			break;
+		pCP = m_pPointSet.GetPoint(j);
+		*(seeds + 2 * k) = pCP.m_dXValue;
+		*(seeds + 2 * k + 1) = pCP.m_dYValue;
+		for(i=0; i<nPoints; i++)
+		{
+			d = m_pPointSet.GetPoint(i).Distance(pCP.m_dXValue, pCP.m_dYValue);
+			if(k == 0 || d < dNearest[i])
+				dNearest[i] = d;
+		} // end for
+	} // end for
+	if(k < 2)
+	{
+		Marshal.FreeHGlobal((IntPtr)seeds);
+		return null;
+	}
+	nClusters = k;
+	return seeds;
 }
 
 }
