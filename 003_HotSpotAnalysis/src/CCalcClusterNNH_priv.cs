@@ -596,7 +596,6 @@ public partial class CCalcClusterNNH
             ProcessDistanceRows(CDistanceMatrix.GetUniqueMatrix(pCentres, pCentres));
             pPointSet = pCentres;
         }
-        m_pReducedPointPairs.Clear();
         m_dThresholdDistance = dSavedThreshold;
         m_bExpectReduceMessage = false;
     }

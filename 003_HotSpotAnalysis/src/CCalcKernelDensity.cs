@@ -440,9 +440,9 @@ public partial class CCalcKernelDensity
                         dist = Math.Abs(distances[k] / conversion);
                         if (dist > inter) continue;
                         CSpatialPoint pCurLoc = loc.GetPoint(k);
-                        // The exponent multiplies the bandwidth by the distance, and locations
+                        // The weight falls as exp(-5 d / h), under 1% at the bandwidth h, and locations
                         // beyond the bandwidth are cut off.
-                        sum = Math.Exp(inter * -5.0 * dist) * pCurLoc.m_dWeight * pCurLoc.m_dIntensity + sum;
+                        sum = Math.Exp(-5.0 * dist / inter) * pCurLoc.m_dWeight * pCurLoc.m_dIntensity + sum;
                     }
                 else
                     for (k = 0; k < points; ++k)
@@ -450,7 +450,7 @@ public partial class CCalcKernelDensity
                         dist = Math.Abs(distances[k] / conversion);
                         if (dist > inter) continue;
                         CSpatialPoint pCurLoc = loc.GetPoint(k);
-                        sum = Math.Exp(inter * -5.0 * dist) * pCurLoc.m_dWeight + sum;
+                        sum = Math.Exp(-5.0 * dist / inter) * pCurLoc.m_dWeight + sum;
                     }
             }
             else
@@ -460,14 +460,14 @@ public partial class CCalcKernelDensity
                         dist = Math.Abs(distances[k] / conversion);
                         if (dist > inter) continue;
                         CSpatialPoint pCurLoc = loc.GetPoint(k);
-                        sum = Math.Exp(inter * -5.0 * dist) * pCurLoc.m_dIntensity + sum;
+                        sum = Math.Exp(-5.0 * dist / inter) * pCurLoc.m_dIntensity + sum;
                     }
                 else
                     for (k = 0; k < points; ++k)
                     {
                         dist = Math.Abs(distances[k] / conversion);
                         if (dist > inter) continue;
-                        sum = Math.Exp(inter * -5.0 * dist) + sum;
+                        sum = Math.Exp(-5.0 * dist / inter) + sum;
                     }
             return sum;
         }
