@@ -254,6 +254,8 @@ public class HotSpotAnalysisTests
 
         var calc = new CCalcClusterRNNH();
         calc.initialize(RiskPoints(), 5, COV_UNIT_TYPE.COVUNIT_METERS, 0.5, 1.0, MakeSet(people), risk, kernel);
+        // A fixed search distance is plain NNH's: the risk-adjusted thresholds stand.
+        calc.setFixedDistance(0.5, COV_UNIT_TYPE.COVUNIT_METERS);
         calc.PerformCalculations();
         ResultCluster[] res = Clusters(calc);
         Assert.Equal(new[] { "15,15", "85,15", "85,85" }, res.Select(c => Math.Round(c.dMeanX, 6) + "," + Math.Round(c.dMeanY, 6)).OrderBy(s => s));
