@@ -5,6 +5,8 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using MapPoint;
+using ShapeFileLibrary;
 using SPIDER;
 using SPIDER.My;
 using Xunit;
@@ -13,7 +15,7 @@ public class SpiderTests
 {
     // Runs a test on a thread of its own, so that it gets its own default forms (MyProject.Forms
     // is per thread, as in a Visual Basic program).
-    static void OnUiThread(Action test)
+    public static void OnUiThread(Action test)
     {
         Exception failure = null;
         Thread t = new Thread(() =>
@@ -23,13 +25,15 @@ public class SpiderTests
             finally { MyProject.Forms.MainForm.Dispose(); }
         });
         t.SetApartmentState(ApartmentState.STA);
+        t.IsBackground = true;
         t.Start();
-        t.Join();
+        // A dialog that nothing answers fails the test instead of hanging the run.
+        if (!t.Join(TimeSpan.FromSeconds(60))) throw new TimeoutException("a dialog waits for an answer");
         if (failure != null) throw new Exception("on the UI thread", failure);
     }
 
     // Answers the next modal dialog that matches, as a person would, once its loop runs.
-    static void Answer<T>(Action<T> answer, Func<Form, bool> which = null) where T : Form
+    public static IDisposable Answer<T>(Action<T> answer, Func<Form, bool> which = null) where T : Form
     {
         System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
         timer.Tick += (s, e) =>
@@ -40,6 +44,23 @@ public class SpiderTests
             answer(f);
         };
         timer.Start();
+        return timer;
+    }
+
+    // Runs a step that must show no message box; one that shows fails the test with its text.
+    public static void Quietly(Action step)
+    {
+        string shown = null;
+        using (Answer<Form>(box => { shown = MessageText(box); box.Close(); }, box => box.GetType().Name == "MessageBoxForm"))
+            step();
+        Assert.True(shown == null, shown);
+    }
+
+    // The strings a message box holds (its text among them).
+    public static string MessageText(Form box)
+    {
+        return string.Join("\n", box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+            .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(box)));
     }
 
     static MainForm ShowMain()
@@ -229,12 +250,7 @@ public class SpiderTests
             AddCrime(main, "B", 40.2, -75.2, 14, null, false);
             CrimesGridForm grid = Open<CrimesGridForm>(main.CrimesToolStripMenuItem);
             string shown = null;
-            Answer<Form>(box =>
-            {
-                shown = string.Join("\n", box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(box)));
-                box.Close();
-            }, box => !(box is QueryCasesForm));
+            Answer<Form>(box => { shown = MessageText(box); box.Close(); }, box => !(box is QueryCasesForm));
             SelectCases(grid, "Nowhere", "=", "x");
             Assert.Contains("[Nowhere] = 'x'", shown);
             Assert.Equal(new[] { true, false }, Used(main.mainCrimeSeriesDataSet.Crimes));
@@ -256,5 +272,51 @@ public class SpiderTests
             grid.BasesGridFormClearAllButton.PerformClick();
             Assert.Equal(new[] { false, false }, Used(main.mainCrimeSeriesDataSet.Bases));
         });
+    }
+
+    [Fact]
+    public void ExportShapesWritesPointsProfileAndNefCellsThatReadBack()
+    {
+        string name = "EXP" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+        OnUiThread(() =>
+        {
+            MainForm main = ShowMain();
+            AddCrime(main, "A", 40.1, -75.1, 9, "knife", true);
+            main.mainCrimeSeriesDataSet.Bases.Rows.Add("Home", 40.15, -75.15, "1 Main St", true, false);
+            main.CMDLatProperty = 40.12;
+            main.CMDLonProperty = -75.12;
+            Location c = new Location(40.1, -75.1);
+            main.map.Shapes.AddShape(GeoAutoShapeType.geoShapeRectangle, c, 2, 1).Name = "offenseDomainRectangle";
+            main.map.Shapes.AddShape(GeoAutoShapeType.geoShapeRadius, c, 1, 1).Name = "ProfileCircle";
+            main.map.Shapes.AddLine(c, new Location(40.2, -75.0));
+            MapPoint.Shape cell = main.map.Shapes.AddShape(GeoAutoShapeType.geoShapeRectangle, c, 0.5, 0.5);
+            cell.Name = "NEF7";
+            cell.Text = "0.25";
+            main.map.Shapes.AddShape(GeoAutoShapeType.geoShapeRadius, c, 0.2, 0.2).Name = "Highlight";
+            main.ExportFileDialog1.FileName = Path.Combine(Environment.CurrentDirectory, name + ".shp");
+            Answer<Form>(f => f.AcceptButton.PerformClick());
+            Quietly(() => main.ExportShapesToolStripMenuItem.PerformClick());
+            Assert.Empty(Application.OpenForms.OfType<ExportDialog>());
+
+            ShapeFile pt = ShapeFileTests.ReadBack(@".\" + name + "PT.SHP");
+            Assert.Equal(ShapeFile.SHAPETYPE.SHAPETYPE_POINT, pt.FileShapeType);
+            Assert.Equal(new[] { "Crime Scene", "Offender Base", "Center of Minimum Distance" }, pt.SHPRecords.Select(r => r.Attributes["SPIDERDesc"]).ToArray());
+            Assert.Equal("knife", pt.SHPRecords[0].Attributes["User2"]);
+            Assert.Equal("1 Main St", pt.SHPRecords[1].Attributes["Address"]);
+            Assert.Equal("CMD", pt.SHPRecords[2].Attributes["Label"]);
+            Assert.Equal(-75.12, pt.SHPRecords[2].Points[0].X);
+
+            ShapeFile pf = ShapeFileTests.ReadBack(@".\" + name + "PF.SHP");
+            Assert.Equal(new[] { "Offense Domain", "Profile Circle", "Axis line" }, pf.SHPRecords.Select(r => r.Attributes["SPIDERDesc"]).ToArray());
+            Assert.Equal(new[] { 5, 360, 2 }, pf.SHPRecords.Select(r => r.Points.Count).ToArray());
+            // The domain's north edge lies half its height (0.5 mile) north of its centre.
+            Assert.Equal(40.1 + 0.5 / 3958.8 * 180 / Math.PI, pf.SHPRecords[0].Points[0].Y, 9);
+
+            ShapeFile ne = ShapeFileTests.ReadBack(@".\" + name + "NE.SHP");
+            Assert.Equal(ShapeFile.SHAPETYPE.SHAPETYPE_POLYGON_M, ne.FileShapeType);
+            Assert.Equal("0.25", ne.SHPRecords.Single().Attributes["Value"]);
+            Assert.All(ne.SHPRecords[0].Points, p => Assert.Equal(0.25, ((PointM)p).M));
+        });
+        foreach (string f in Directory.GetFiles(".", name + "*")) File.Delete(f);
     }
 }

@@ -180,8 +180,6 @@ namespace ShapeFileLibrary
             double yMax = br.ReadDouble();
             int numParts = br.ReadInt32();
             int numPoints = br.ReadInt32();
-            double mMin = br.ReadDouble();
-            double mMax = br.ReadDouble();
             while (numParts > 0)
             {
                 int firstPointIndex = br.ReadInt32();
@@ -192,8 +190,15 @@ namespace ShapeFileLibrary
             {
                 double X = br.ReadDouble();
                 double Y = br.ReadDouble();
-                this.Points.Add(new Point(X, Y));
+                this.Points.Add(new PointM(X, Y, 0.0));
                 --numPoints;
+            }
+            // The M range and the M values follow the points, as WriteContent puts them.
+            double mMin = br.ReadDouble();
+            double mMax = br.ReadDouble();
+            foreach (PointM p in this.Points)
+            {
+                p.M = br.ReadDouble();
             }
         }
 

@@ -3,6 +3,7 @@ using System;
 using System.Data;
 using System.Diagnostics;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using MapPoint;
 
@@ -37,11 +38,13 @@ namespace SPIDER
 			this.FileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.OpenToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.SaveToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.ExportShapesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.ViewToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.CrimesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.BasesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.OpenFileDialog1 = new System.Windows.Forms.OpenFileDialog();
 			this.SaveFileDialog1 = new System.Windows.Forms.SaveFileDialog();
+			this.ExportFileDialog1 = new System.Windows.Forms.SaveFileDialog();
 			this.MenuStrip1.SuspendLayout();
 			this.SuspendLayout();
 			// 
@@ -63,7 +66,8 @@ namespace SPIDER
 			// 
 			this.FileToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
 			this.OpenToolStripMenuItem,
-			this.SaveToolStripMenuItem});
+			this.SaveToolStripMenuItem,
+			this.ExportShapesToolStripMenuItem});
 			this.FileToolStripMenuItem.Name = "FileToolStripMenuItem";
 			this.FileToolStripMenuItem.Text = "&File";
 			// 
@@ -78,6 +82,12 @@ namespace SPIDER
 			this.SaveToolStripMenuItem.Name = "SaveToolStripMenuItem";
 			this.SaveToolStripMenuItem.Text = "&Save...";
 			this.SaveToolStripMenuItem.Click += new System.EventHandler(this.SaveToolStripMenuItem_Click);
+			// 
+			// ExportShapesToolStripMenuItem
+			// 
+			this.ExportShapesToolStripMenuItem.Name = "ExportShapesToolStripMenuItem";
+			this.ExportShapesToolStripMenuItem.Text = "&Export shapes...";
+			this.ExportShapesToolStripMenuItem.Click += new System.EventHandler(this.ExportShapesToolStripMenuItem_Click);
 			// 
 			// ViewToolStripMenuItem
 			// 
@@ -108,6 +118,11 @@ namespace SPIDER
 			this.SaveFileDialog1.DefaultExt = "xml";
 			this.SaveFileDialog1.Filter = "Crime series (*.xml)|*.xml|All files (*.*)|*.*";
 			// 
+			// ExportFileDialog1
+			// 
+			this.ExportFileDialog1.DefaultExt = "shp";
+			this.ExportFileDialog1.Filter = "Shapefiles (*.shp)|*.shp";
+			// 
 			// MainForm
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
@@ -129,11 +144,13 @@ namespace SPIDER
 		internal System.Windows.Forms.ToolStripMenuItem FileToolStripMenuItem;
 		internal System.Windows.Forms.ToolStripMenuItem OpenToolStripMenuItem;
 		internal System.Windows.Forms.ToolStripMenuItem SaveToolStripMenuItem;
+		internal System.Windows.Forms.ToolStripMenuItem ExportShapesToolStripMenuItem;
 		internal System.Windows.Forms.ToolStripMenuItem ViewToolStripMenuItem;
 		internal System.Windows.Forms.ToolStripMenuItem CrimesToolStripMenuItem;
 		internal System.Windows.Forms.ToolStripMenuItem BasesToolStripMenuItem;
 		internal System.Windows.Forms.OpenFileDialog OpenFileDialog1;
 		internal System.Windows.Forms.SaveFileDialog SaveFileDialog1;
+		internal System.Windows.Forms.SaveFileDialog ExportFileDialog1;
 
 		/// <summary>
 		/// Mean radius of the earth in miles, the map's unit.
@@ -228,6 +245,25 @@ namespace SPIDER
 		{
 			if (SaveFileDialog1.ShowDialog() == DialogResult.OK)
 				mainCrimeSeriesDataSet.WriteXml(SaveFileDialog1.FileName, XmlWriteMode.WriteSchema);
+		}
+
+		/// <summary>
+		/// Exports the crimes, bases and the shapes on the map as shapefiles named after the chosen
+		/// file, while a note asks the user to wait.
+		/// </summary>
+		private void ExportShapesToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			if (ExportFileDialog1.ShowDialog() != DialogResult.OK)
+				return;
+			ExportDialog wait = new ExportDialog();
+			wait.Show(this);
+			wait.Refresh();
+			// The export upper-cases its path and splits it at the last backslash, as on Windows:
+			// it gets the bare file name in the chosen folder, made current as the Windows dialog
+			// does.
+			Directory.SetCurrentDirectory(Path.GetDirectoryName(ExportFileDialog1.FileName));
+			new SHPExport().exportMappointShapes(map, @".\" + Path.GetFileName(ExportFileDialog1.FileName));
+			wait.Close();
 		}
 
 		private void CrimesToolStripMenuItem_Click(object sender, EventArgs e)
