@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using ShapeFileLibrary;
 using Xunit;
 
+[Collection("Forms")]
 public class ShapeFileTests
 {
     // Reads a shapefile of any type back. Call it on a thread of SpiderTests.OnUiThread.

@@ -11,6 +11,9 @@ using SPIDER;
 using SPIDER.My;
 using Xunit;
 
+// Forms and their dialogs are answered through the one list of open forms: these tests run
+// one at a time.
+[Collection("Forms")]
 public class SpiderTests
 {
     // Runs a test on a thread of its own, so that it gets its own default forms (MyProject.Forms
@@ -70,12 +73,11 @@ public class SpiderTests
         return main;
     }
 
-    static DataRow AddCrime(MainForm main, string label, double lat, double lon, int hour, string user2, bool used)
+    static void AddCrime(MainForm main, string label, double lat, double lon, int hour, string user2, bool used)
     {
         DataRow r = main.mainCrimeSeriesDataSet.Crimes.NewRow();
         r["Label"] = label; r["Latitude"] = lat; r["Longitude"] = lon; r["Hour"] = hour; r["User2"] = user2; r["UsedInCalc"] = used;
         main.mainCrimeSeriesDataSet.Crimes.Rows.Add(r);
-        return r;
     }
 
     static bool[] Used(DataTable t)
@@ -87,11 +89,6 @@ public class SpiderTests
     {
         command.PerformClick();
         return Application.OpenForms.OfType<T>().Last();
-    }
-
-    static void ClickNamed(Control parent, string name)
-    {
-        ((Button)parent.Controls[name]).PerformClick();
     }
 
     [Fact]
@@ -207,7 +204,7 @@ public class SpiderTests
             f.txtExpression.Text = value;
             f.OK_Button.PerformClick();
         });
-        ClickNamed(grid.CrimesGridFormFlowLayoutPanel, "btnSelectCases");
+        ((Button)grid.CrimesGridFormFlowLayoutPanel.Controls["btnSelectCases"]).PerformClick();
     }
 
     [Fact]
