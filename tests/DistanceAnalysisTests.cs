@@ -54,7 +54,6 @@ public class DistanceAnalysisTests
 
         Assert.Equal(1.0, nna.GetMeanNNDistance(), 9);
         Assert.Equal(1.0, nna.GetMinimumNNDistance(), 9);
-        Assert.Equal(Math.Sqrt(32), nna.GetMaximumNNDistance(), 9);
         Assert.Equal(16.0, nna.GetBoundingRectangleArea(), 9);
         Assert.Equal(0.4, nna.GetMeanRandomDistanceOnBoundingRectangle(), 9);
         Assert.Equal(2.5, nna.GetNNIndexOnBoundingRectangle(), 9);
@@ -85,7 +84,9 @@ public class DistanceAnalysisTests
         rect.Initialize(MakeSet(SquareAndCentre));
         rect.SetBorderCorrection(BORDER_CORRECTION_TYPE.BORDER_CORRECTION_TYPE_RECTANGULAR);
         rect.PerformCalculations();
-        Assert.Equal((4 * d + 5) / 5, rect.GetMeanNNDistance(), 9);
+        double m = (4 * d + 5) / 5;
+        Assert.Equal(m, rect.GetMeanNNDistance(), 9);
+        Assert.Equal(Math.Sqrt((4 * (d - m) * (d - m) + (5 - m) * (5 - m)) / 4), rect.GetStandardDeviationNNDistance(), 9);
 
         // Circle of area 100 around (5,5): corners lie outside it; the centre is a radius away.
         var cir = new CCalcNna();

@@ -561,9 +561,8 @@ public class CCalcNna
             dUIZTest = 0.0;
             dPointCount = (double)nPointCount;
             dMeanNN = this.m_dSumNearest / dPointCount;
-            // Uses the nearest times second-nearest product sum with n-1, not a plain variance of
-            // nearest distances.
-            dStdDev = Math.Sqrt((this.m_dSumProdNearest - this.m_dSumSecNearest / dPointCount * dMeanNN * dPointCount) / (double)(nPointCount - 1u));
+            // Sample standard deviation of the nearest distances, with n-1.
+            dStdDev = Math.Sqrt((this.m_dSumSqNearest - this.m_dSumNearest / dPointCount * dMeanNN * dPointCount) / (double)(nPointCount - 1u));
             if (this.m_pPointSet.GetDistanceType() == DISTANCE_TYPE.DISTANCE_TYPE_PROJECTED)
             {
                 dBRArea = (dMaxX - dMinX) * (dMaxY - dMinY);
