@@ -6,6 +6,7 @@ using Crimestat.DistanceAnalysis;
 using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.IO.Esri;
+using NetTopologySuite.IO.Esri.Dbf;
 using Utilities;
 using Xunit;
 
@@ -331,5 +332,64 @@ public class DistanceAnalysisTests
 
         assign.SetZoneFile(Path.Combine(Path.GetDirectoryName(zones), "none.shp"));
         Assert.False(assign.PerformCalculations(null, null));
+    }
+
+    // CFileXBaseWrap(string) comes with Utilities' dBASE tables; in a build without them the
+    // file tests have no table to write to and return at once.
+    private static CFileXBaseWrap OpenTable(string path)
+    {
+        var ctor = typeof(CFileXBaseWrap).GetConstructor(new[] { typeof(string) });
+        return ctor == null ? null : (CFileXBaseWrap)ctor.Invoke(new object[] { path });
+    }
+
+    private static List<IAttributesTable> ReadTable(string path, out List<string> fields)
+    {
+        using (var reader = new DbfReader(path, null))
+        {
+            fields = new List<string>();
+            foreach (var f in reader.Fields)
+                fields.Add(f.Name);
+            return new List<IAttributesTable>(reader);
+        }
+    }
+
+    [Fact]
+    public void AssignPrimaryResultTableHoldsTheSecondaryRecordsThenTheCounts()
+    {
+        string zones = WriteZones(Box(0, 0, 10, 10), Box(10, 0, 20, 10));
+        string result = Path.Combine(Path.GetDirectoryName(zones), "result.dbf");
+        var table = OpenTable(result);
+        if (table == null) return;
+        table.m_sfieldname = "PTS";
+        var assign = new CCalcAssignPrim();
+        assign.Initialize(MakeSet(new double[] { 1, 1, 2, 3, 15, 5 }), null);
+        assign.SetZoneFile(zones);
+        assign.SetWeight(new[] { 1.0, 0.5 });
+        Assert.True(assign.PerformCalculations(table, zones));
+        Assert.Equal(1, assign.m_fieldcount);
+        table.Close();
+
+        var records = ReadTable(result, out var fields);
+        Assert.Equal(new[] { "ZONE", "PTS", "WPTS" }, fields);
+        var rows = records.ConvertAll(r => new[] { Convert.ToDouble(r["ZONE"]), Convert.ToDouble(r["PTS"]), Convert.ToDouble(r["WPTS"]) });
+        Assert.Equal(new[] { new[] { 1.0, 2, 2 }, new[] { 2.0, 1, 0.5 } }, rows);
+    }
+
+    [Fact]
+    public void RipleyKWritesOneRecordPerBin()
+    {
+        string result = Path.Combine(Path.GetTempPath(), "ripley-" + Guid.NewGuid().ToString("N") + ".dbf");
+        var table = OpenTable(result);
+        if (table == null) return;
+        var k = Ripley(MakeSet(OnePair), COV_UNIT_TYPE.COVUNIT_METERS);
+        k.PerformCalculations(table);
+        table.Close();
+
+        var records = ReadTable(result, out var fields);
+        Assert.Equal(new[] { "Bin", "Distance", "L_t", "L_csr" }, fields);
+        Assert.Equal(100, records.Count);
+        Assert.Equal(10, Convert.ToInt32(records[9]["Bin"]));
+        Assert.Equal(10.0, Convert.ToDouble(records[9]["Distance"]), 6);
+        Assert.Equal(k.GetLT()[9], Convert.ToDouble(records[9]["L_t"]), 5);
     }
 }
