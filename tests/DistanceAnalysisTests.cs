@@ -334,14 +334,6 @@ public class DistanceAnalysisTests
         Assert.False(assign.PerformCalculations(null, null));
     }
 
-    // CFileXBaseWrap(string) comes with Utilities' dBASE tables; in a build without them the
-    // file tests have no table to write to and return at once.
-    private static CFileXBaseWrap OpenTable(string path)
-    {
-        var ctor = typeof(CFileXBaseWrap).GetConstructor(new[] { typeof(string) });
-        return ctor == null ? null : (CFileXBaseWrap)ctor.Invoke(new object[] { path });
-    }
-
     private static List<IAttributesTable> ReadTable(string path, out List<string> fields)
     {
         using (var reader = new DbfReader(path, null))
@@ -358,8 +350,7 @@ public class DistanceAnalysisTests
     {
         string zones = WriteZones(Box(0, 0, 10, 10), Box(10, 0, 20, 10));
         string result = Path.Combine(Path.GetDirectoryName(zones), "result.dbf");
-        var table = OpenTable(result);
-        if (table == null) return;
+        var table = new CFileXBaseWrap(result);
         table.m_sfieldname = "PTS";
         var assign = new CCalcAssignPrim();
         assign.Initialize(MakeSet(new double[] { 1, 1, 2, 3, 15, 5 }), null);
@@ -379,8 +370,7 @@ public class DistanceAnalysisTests
     public void RipleyKWritesOneRecordPerBin()
     {
         string result = Path.Combine(Path.GetTempPath(), "ripley-" + Guid.NewGuid().ToString("N") + ".dbf");
-        var table = OpenTable(result);
-        if (table == null) return;
+        var table = new CFileXBaseWrap(result);
         var k = Ripley(MakeSet(OnePair), COV_UNIT_TYPE.COVUNIT_METERS);
         k.PerformCalculations(table);
         table.Close();
