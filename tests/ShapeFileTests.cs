@@ -127,13 +127,6 @@ public class ShapeFileTests
         polygon.AddPoint(5, 5, true);
         Assert.Equal(new[] { 0, 4 }, polygon.Parts.ToArray());
 
-        Assert.Throws<ShapeDefinitionException>(() => new SHPMultiPointRecord().AddPoint(0, 0, true));
-        Assert.Throws<ShapeDefinitionException>(() => new SHPPointRecord(0, 0).AddPoint(1, 1));
-    }
-
-    [Fact]
-    public void PolygonMPartNeedsFourPointsBeforeTheNext()
-    {
         var r = new SHPPolygonMRecord();
         r.AddPointM(0, 0, 1, true);
         r.AddPointM(1, 0, 1, false);
@@ -142,5 +135,8 @@ public class ShapeFileTests
         r.AddPointM(0, 0, 1, false);
         r.AddPointM(5, 5, 2, true);
         Assert.Equal(new[] { 0, 4 }, r.Parts.ToArray());
+
+        Assert.Throws<ShapeDefinitionException>(() => new SHPMultiPointRecord().AddPoint(0, 0, true));
+        Assert.Throws<ShapeDefinitionException>(() => new SHPPointRecord(0, 0).AddPoint(1, 1));
     }
 }
