@@ -1,14 +1,17 @@
 using System;
+using System.Collections;
 using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Interpolation;
 using MapPoint;
 using ShapeFileLibrary;
 using SPIDER;
 using SPIDER.My;
+using Utilities;
 using Xunit;
 
 // Forms and their dialogs are answered through the one list of open forms: these tests run
@@ -268,6 +271,77 @@ public class SpiderTests
             Assert.Equal(new[] { true, true }, Used(main.mainCrimeSeriesDataSet.Bases));
             grid.BasesGridFormClearAllButton.PerformClick();
             Assert.Equal(new[] { false, false }, Used(main.mainCrimeSeriesDataSet.Bases));
+        });
+    }
+
+    [Fact]
+    public void RefreshDisplayDrawsTheMarkedCrimesAnalysisAndDropsItWhenNoneIsMarked()
+    {
+        OnUiThread(() =>
+        {
+            MainForm main = ShowMain();
+            double[] lat = { 40.10, 40.12, 40.15, 40.11 }, lon = { -75.10, -75.16, -75.12, -75.13 };
+            for (int k = 0; k < 4; k++)
+                AddCrime(main, "C" + k, lat[k], lon[k], 9, null, true);
+            AddCrime(main, "Far", 41.0, -74.0, 9, null, false);
+            main.RefreshDisplay();
+
+            // The analyses' own results over the four marked crimes.
+            var set = new CPointSet();
+            set.initialize(DISTANCE_TYPE.DISTANCE_TYPE_SPHERICAL, MEASURE_TYPE.MEASURE_TYPE_DIRECT, UNIT_TYPE.UNIT_TYPE_DEGREES, TIME_UNIT_TYPE.TIME_UNIT_TYPE_DAYS, true, false, false, false, false);
+            var q = new Queue();
+            for (int k = 0; k < 4; k++)
+                q.Enqueue(new CSpatialPoint(set.getDistanceFunction(), lon[k], lat[k]));
+            set.BuildPointArray(q);
+            var mcmd = new CCalcMcmd();
+            mcmd.PerformCalculations(set, 0, null);
+            var mcsd = new CCalcMcsd();
+            mcsd.PerformCalculations(set, 0, null);
+            double rotation = 0, x = 0, y = 0, area = 0;
+            new CStdDevEllipse(set).GetStdEllipse(ref rotation, ref x, ref y, ref area);
+            var grid = new CGridPointSet(lon.Min(), lat.Min(), lon.Max() - lon.Min(), lat.Max() - lat.Min(), MainForm.NEF_GRID_COLUMNS, DISTANCE_TYPE.DISTANCE_TYPE_SPHERICAL, MEASURE_TYPE.MEASURE_TYPE_DIRECT, UNIT_TYPE.UNIT_TYPE_DEGREES, TIME_UNIT_TYPE.TIME_UNIT_TYPE_DAYS);
+            var param = new CCalcKernelDensityParams();
+            param.setKernelSingleSource(KERNEL_SOURCE.KERNEL_SOURCE_PRIMARY);
+            param.setKernelSingleMethod(KERNEL_DENSITY_CALC.KERNEL_DENSITY_CALC_NEGATIVE_EXP);
+            param.setKernelSingleBandwidth(KERNEL_BANDWIDTH.KERNEL_BANDWIDTH_FIXED_INTERVAL);
+            param.setKernelSingleInterval(MainForm.NEF_INTERVAL_MILES);
+            param.setKernelSingleUnit(COV_UNIT_TYPE.COVUNIT_MILES);
+            param.setKernelSingleOutUnit(COV_UNIT_TYPE.COVUNIT_MILES);
+            param.setCalculationMethod(KERNEL_SINGLE_CALC.KERNEL_SINGLE_CALC_PROBABILITY);
+            var kde = new CCalcKernelDensity();
+            kde.Initialize(set, null, grid, param);
+            kde.PerformCalculations(0, null);
+            double[] scores = kde.getDensityValues();
+
+            double milesPerDegree = 3958.8 * Math.PI / 180;
+            Assert.Equal(mcmd.GetMinDistanceCenterX(), main.CMDLonProperty, 12);
+            Assert.Equal(mcmd.GetMinDistanceCenterY(), main.CMDLatProperty, 12);
+            Assert.Equal(6, main.map.Pushpins.Count);
+            MapPoint.Shape domain = main.map.Shapes.Single(s => s.Name == "offenseDomainRectangle");
+            Assert.Equal(new[] { 40.125, -75.13 }, new[] { Math.Round(domain.Location.Latitude, 9), Math.Round(domain.Location.Longitude, 9) });
+            Assert.Equal(0.05 * milesPerDegree, domain.Height, 9);
+            Assert.Equal(0.06 * milesPerDegree * Math.Cos(40.125 * Math.PI / 180), domain.Width, 9);
+            MapPoint.Shape circle = main.map.Shapes.Single(s => s.Name == "ProfileCircle");
+            Assert.Equal(GeoAutoShapeType.geoShapeRadius, circle.AutoShapeType);
+            Assert.Equal(main.CMDLatProperty, circle.Location.Latitude);
+            Assert.Equal(2 * mcsd.GetStdDis() / 1609.344, circle.Width, 9);
+            // The Y axis, turned clockwise from north, spans twice its length's northward share.
+            Location[] axis = (Location[])main.map.Shapes.Where(s => s.Type == GeoShapeType.geoLine).Last().Vertices;
+            Assert.Equal(2 * y / 1609.344 * Math.Cos(rotation) / milesPerDegree, axis[1].Latitude - axis[0].Latitude, 9);
+            Assert.Equal(set.GetMeanY(), (axis[0].Latitude + axis[1].Latitude) / 2, 9);
+            MapPoint.Shape[] cells = main.map.Shapes.Where(s => s.Name.StartsWith("NEF")).ToArray();
+            Assert.Equal(90, cells.Length);
+            Assert.Equal(new[] { "NEF1", "NEF90" }, new[] { cells[0].Name, cells[89].Name });
+            Assert.Equal(scores.Select(v => v.ToString()), cells.Select(c => c.Text));
+            Assert.Equal(1.0, scores.Sum(), 9);
+            Assert.Equal(0.05 / 9 * milesPerDegree, cells[0].Height, 9);
+
+            foreach (DataRow r in main.mainCrimeSeriesDataSet.Crimes.Rows)
+                r["UsedInCalc"] = false;
+            main.RefreshDisplay();
+            Assert.Empty(main.map.Shapes);
+            Assert.Equal(5, main.map.Pushpins.Count);
+            Assert.Equal(0.0, main.CMDLonProperty);
         });
     }
 

@@ -1,11 +1,14 @@
 using Microsoft.VisualBasic;
 using System;
+using System.Collections;
 using System.Data;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using Interpolation;
 using MapPoint;
+using Utilities;
 
 namespace SPIDER
 {
@@ -158,9 +161,31 @@ namespace SPIDER
 		private const double EARTH_RADIUS_MILES = 3958.8;
 
 		/// <summary>
+		/// Miles along a degree of latitude (or of longitude at the equator).
+		/// </summary>
+		private const double MILES_PER_DEGREE = EARTH_RADIUS_MILES * Math.PI / 180.0;
+
+		/// <summary>
 		/// Size in miles of the circle drawn around a highlighted crime or base.
 		/// </summary>
 		private const double HIGHLIGHT_CIRCLE_MILES = 0.2;
+
+		/// <summary>
+		/// Fewest marked crimes the analysis is drawn for: the standard distance deviation divides
+		/// by their count less two.
+		/// </summary>
+		private const int ANALYSIS_MIN_CRIMES = 3;
+
+		/// <summary>
+		/// Cells across the offense domain in the NEF grid; its rows follow from the domain's
+		/// height, as CGridPointSet makes them.
+		/// </summary>
+		internal const uint NEF_GRID_COLUMNS = 10;
+
+		/// <summary>
+		/// Bandwidth in miles of the negative exponential kernel that scores the NEF cells.
+		/// </summary>
+		internal const double NEF_INTERVAL_MILES = 2.0;
 
 		/// <summary>
 		/// The program's one crime series. The grids, the map and the export all work on it.
@@ -184,12 +209,18 @@ namespace SPIDER
 
 		/// <summary>
 		/// Redraws the map from the main data set: a pushpin for each crime and base with a place,
-		/// and a small circle around each one marked Highlight.
+		/// a small circle around each one marked Highlight, and the analysis of the crimes marked
+		/// UsedInCalc.
 		/// </summary>
 		public void RefreshDisplay()
 		{
 			map.Shapes.Clear();
 			map.Pushpins.Clear();
+			CMDLonProperty = 0;
+			CMDLatProperty = 0;
+			CPointSet crimes = new CPointSet();
+			crimes.initialize(DISTANCE_TYPE.DISTANCE_TYPE_SPHERICAL, MEASURE_TYPE.MEASURE_TYPE_DIRECT, UNIT_TYPE.UNIT_TYPE_DEGREES, TIME_UNIT_TYPE.TIME_UNIT_TYPE_DAYS, true, false, false, false, false);
+			Queue used = new Queue();
 			foreach (DataTable t in new DataTable[] { mainCrimeSeriesDataSet.Crimes, mainCrimeSeriesDataSet.Bases })
 			{
 				foreach (DataRow r in t.Rows)
@@ -200,11 +231,100 @@ namespace SPIDER
 					map.AddPushpin(loc, r["Label"].ToString());
 					if (!r.IsNull("Highlight") && (bool)r["Highlight"])
 						map.Shapes.AddShape(GeoAutoShapeType.geoShapeRadius, loc, HIGHLIGHT_CIRCLE_MILES, HIGHLIGHT_CIRCLE_MILES).Name = "Highlight";
+					if (t == mainCrimeSeriesDataSet.Crimes && !r.IsNull("UsedInCalc") && (bool)r["UsedInCalc"])
+						used.Enqueue(new CSpatialPoint(crimes.getDistanceFunction(), loc.Longitude, loc.Latitude));
 				}
 			}
-			// The analysis of the series (centre of minimum distance, offense domain, axes,
-			// profile circle and NEF cells) is drawn here once its libraries join SPIDER.
+			// The analysis of the marked crimes; with fewer than it needs, pins only and a centre of
+			// minimum distance of 0.
+			if (used.Count >= ANALYSIS_MIN_CRIMES)
+			{
+				crimes.BuildPointArray(used);
+				DrawAnalysis(crimes);
+			}
 			map.Invalidate();
+		}
+
+		/// <summary>
+		/// Draws the analysis of the crimes, longitude/latitude points: the centre of minimum
+		/// distance (kept in CMDLonProperty/CMDLatProperty), the offense domain (their bounding
+		/// box), the axes of their standard deviational ellipse, the profile circle (one standard
+		/// distance deviation around the centre of minimum distance) and the NEF cells, the domain
+		/// split into a grid whose cells hold their negative exponential kernel density.
+		/// </summary>
+		private void DrawAnalysis(CPointSet crimes)
+		{
+			// Spherical distances are in meters.
+			double metersPerMile = crimes.getDistConversion(COV_UNIT_TYPE.COVUNIT_MILES);
+			CCalcMcmd mcmd = new CCalcMcmd();
+			mcmd.PerformCalculations(crimes, 0, null);
+			CMDLonProperty = mcmd.GetMinDistanceCenterX();
+			CMDLatProperty = mcmd.GetMinDistanceCenterY();
+			Location cmd = new Location(CMDLatProperty, CMDLonProperty);
+			map.AddPushpin(cmd, "CMD");
+
+			double minLon = 0, minLat = 0, maxLon = 0, maxLat = 0;
+			crimes.GetBound(ref minLon, ref minLat, ref maxLon, ref maxLat);
+			Location centre = new Location((minLat + maxLat) / 2.0, (minLon + maxLon) / 2.0);
+			double height = (maxLat - minLat) * MILES_PER_DEGREE;
+			map.Shapes.AddShape(GeoAutoShapeType.geoShapeRectangle, centre, MilesEast(centre.Latitude, maxLon - minLon), height).Name = "offenseDomainRectangle";
+
+			// The ellipse's Y axis is turned clockwise from north by its rotation, its X axis from
+			// east; both pass through the mean centre.
+			double rotation = 0, x = 0, y = 0, area = 0, meanLon = 0, meanLat = 0, total = 0;
+			new CStdDevEllipse(crimes).GetStdEllipse(ref rotation, ref x, ref y, ref area);
+			crimes.GetMean(ref meanLon, ref meanLat, ref total);
+			x /= metersPerMile;
+			y /= metersPerMile;
+			AddAxis(meanLat, meanLon, x * Math.Cos(rotation), -x * Math.Sin(rotation));
+			AddAxis(meanLat, meanLon, y * Math.Sin(rotation), y * Math.Cos(rotation));
+
+			CCalcMcsd mcsd = new CCalcMcsd();
+			mcsd.PerformCalculations(crimes, 0, null);
+			double diameter = 2.0 * mcsd.GetStdDis() / metersPerMile;
+			map.Shapes.AddShape(GeoAutoShapeType.geoShapeRadius, cmd, diameter, diameter).Name = "ProfileCircle";
+
+			CGridPointSet grid = new CGridPointSet(minLon, minLat, maxLon - minLon, maxLat - minLat, NEF_GRID_COLUMNS, DISTANCE_TYPE.DISTANCE_TYPE_SPHERICAL, MEASURE_TYPE.MEASURE_TYPE_DIRECT, UNIT_TYPE.UNIT_TYPE_DEGREES, TIME_UNIT_TYPE.TIME_UNIT_TYPE_DAYS);
+			CCalcKernelDensityParams param = new CCalcKernelDensityParams();
+			param.setKernelSingleSource(KERNEL_SOURCE.KERNEL_SOURCE_PRIMARY);
+			param.setKernelSingleMethod(KERNEL_DENSITY_CALC.KERNEL_DENSITY_CALC_NEGATIVE_EXP);
+			param.setKernelSingleBandwidth(KERNEL_BANDWIDTH.KERNEL_BANDWIDTH_FIXED_INTERVAL);
+			param.setKernelSingleInterval(NEF_INTERVAL_MILES);
+			param.setKernelSingleUnit(COV_UNIT_TYPE.COVUNIT_MILES);
+			param.setKernelSingleOutUnit(COV_UNIT_TYPE.COVUNIT_MILES);
+			param.setCalculationMethod(KERNEL_SINGLE_CALC.KERNEL_SINGLE_CALC_PROBABILITY);
+			CCalcKernelDensity kde = new CCalcKernelDensity();
+			kde.Initialize(crimes, null, grid, param);
+			kde.PerformCalculations(0, null);
+			double[] scores = kde.getDensityValues();
+			// One cell a grid point, row by row from the south-west corner.
+			double cellLon = (maxLon - minLon) / grid.GetColumnCount();
+			for (uint i = 0; i < grid.GetPointCount(); i++)
+			{
+				CSpatialPoint point = grid.GetPoint(i);
+				MapPoint.Shape cell = map.Shapes.AddShape(GeoAutoShapeType.geoShapeRectangle, new Location(point.m_dYValue, point.m_dXValue), MilesEast(point.m_dYValue, cellLon), height / grid.GetRowCount());
+				cell.Name = "NEF" + (i + 1);
+				cell.Text = scores[i].ToString();
+			}
+		}
+
+		/// <summary>
+		/// Draws a line through (lat, lon) between the points east and north miles away from it on
+		/// either side.
+		/// </summary>
+		private void AddAxis(double lat, double lon, double east, double north)
+		{
+			double dLat = north / MILES_PER_DEGREE;
+			double dLon = east / MilesEast(lat, 1.0);
+			map.Shapes.AddLine(new Location(lat - dLat, lon - dLon), new Location(lat + dLat, lon + dLon));
+		}
+
+		/// <summary>
+		/// Miles across dLon degrees of longitude at latitude lat.
+		/// </summary>
+		private static double MilesEast(double lat, double dLon)
+		{
+			return dLon * MILES_PER_DEGREE * Math.Cos(lat * Math.PI / 180.0);
 		}
 
 		/// <summary>
