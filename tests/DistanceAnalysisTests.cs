@@ -153,6 +153,8 @@ public class DistanceAnalysisTests
         Assert.Equal(4.0, rail.ComputeEdgeWeight(Pt(set, 10, 0), 2), 6);
         Assert.Equal(rail.CalcKSimple(1, 2), rail.ComputeEdgeWeight(Pt(set, 5, 9), 2), 9);
         Assert.Equal(rail.CalcKBoth(1, 1.5, 2), rail.ComputeEdgeWeight(Pt(set, 1, 8.5), 2), 9);
+        // Both edges reached but not the corner (1.6, 1.6 away, radius 2): two separate arcs cut.
+        Assert.Equal(Math.PI / (Math.PI - 2 * Math.Acos(0.8)), rail.ComputeEdgeWeight(Pt(set, 1.6, 8.4), 2), 6);
         Assert.Equal(2.3834, rail.ComputeEdgeWeight(Pt(set, -1, 5), 2), 9);
     }
 

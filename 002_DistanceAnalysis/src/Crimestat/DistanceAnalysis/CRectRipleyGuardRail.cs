@@ -16,7 +16,8 @@ namespace Crimestat.DistanceAnalysis
         /// <summary>
         /// A point beyond a rail returns the same cap as the circular rail. A search circle that
         /// reaches neither the nearer side nor the nearer top or bottom rail gives 1; one that
-        /// reaches one of them is cut by one edge, and one that reaches both by a corner.
+        /// reaches one of them is cut by one edge. One that reaches both is cut by a corner when
+        /// it holds the corner, else by two edges whose cut-off arcs do not meet.
         /// </summary>
         public override unsafe double ComputeEdgeWeight(CSpatialPoint pPoint, double dSearchRadius)
         {
@@ -26,7 +27,11 @@ namespace Crimestat.DistanceAnalysis
             if (nHorz < 0 || nVert < 0)
                 return 2.3834;
             if (dSearchRadius > nHorz && dSearchRadius > nVert)
-                return CalcKBoth(nHorz, nVert, dSearchRadius);
+            {
+                if (dSearchRadius * dSearchRadius > nHorz * nHorz + nVert * nVert)
+                    return CalcKBoth(nHorz, nVert, dSearchRadius);
+                return 3.14159265 / (3.14159265 - System.Math.Acos(nHorz / dSearchRadius) - System.Math.Acos(nVert / dSearchRadius));
+            }
             if (dSearchRadius > nHorz)
                 return CalcKSimple(nHorz, dSearchRadius);
             if (dSearchRadius > nVert)
