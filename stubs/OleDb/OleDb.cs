@@ -19,7 +19,6 @@ namespace System.Data.OleDb
         public void Open()
         {
             folder = Regex.Match(ConnectionString, @"Data Source=([^;]*)", RegexOptions.IgnoreCase).Groups[1].Value.Trim();
-            if (!Directory.Exists(folder)) throw new DirectoryNotFoundException("'" + folder + "' is not a valid path.");
         }
 
         public void Close()
@@ -32,19 +31,12 @@ namespace System.Data.OleDb
         }
     }
 
-    internal class OleDbParameter
+    // Jet's parameters are positional, so only their values are kept, in order.
+    internal class OleDbParameterCollection : List<object>
     {
-        public string ParameterName;
-        public object Value;
-    }
-
-    internal class OleDbParameterCollection : List<OleDbParameter>
-    {
-        public OleDbParameter AddWithValue(string parameterName, object value)
+        public void AddWithValue(string parameterName, object value)
         {
-            OleDbParameter p = new OleDbParameter { ParameterName = parameterName, Value = value };
-            Add(p);
-            return p;
+            Add(value);
         }
     }
 
@@ -79,8 +71,7 @@ namespace System.Data.OleDb
                     switch (f.Groups[2].Value.ToUpperInvariant())
                     {
                         case "CHAR":
-                        case "TEXT":
-                            fields.Add(new DbfCharacterField(f.Groups[1].Value, f.Groups[3].Success ? int.Parse(f.Groups[3].Value) : 255));
+                            fields.Add(new DbfCharacterField(f.Groups[1].Value, int.Parse(f.Groups[3].Value)));
                             break;
                         case "DOUBLE":
                             fields.Add(new DbfNumericDoubleField(f.Groups[1].Value));
@@ -99,14 +90,12 @@ namespace System.Data.OleDb
                 List<DbfField> fields;
                 List<object[]> rows = ReadTable(path, out fields);
                 string[] names = m.Groups[2].Value.Split(',');
-                if (names.Length != Parameters.Count) throw new InvalidOperationException("No value given for one or more required parameters.");
                 object[] row = new object[fields.Count];
                 for (int i = 0; i < names.Length; i++)
                 {
                     string name = names[i].Trim().Trim('[', ']');
                     int k = fields.FindIndex(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
-                    if (k < 0) throw new InvalidOperationException("The INSERT INTO statement contains the unknown field name '" + name + "'.");
-                    object value = Parameters[i].Value;
+                    object value = Parameters[i];
                     row[k] = value == null || value is DBNull ? null : fields[k].FieldType == DbfType.Character ? (object)value.ToString() : Convert.ToDouble(value);
                 }
                 rows.Add(row);
