@@ -101,11 +101,9 @@ public partial class CMultiData
         {
             for (nFile = 0U; nFile < this.m_nFileCount; nFile++)
             {
-                GCHandle h = GCHandle.FromIntPtr(this.m_pDataFile[nFile]->m_hObject);
-                ((IDisposable)h.Target).Dispose();
-                h.Free();
+                Module1.CloseHandle((void*)this.m_pDataFile[nFile]->m_hObject);
                 Marshal.FreeHGlobal((IntPtr)this.m_pDataFile[nFile]);
-                GCHandle.FromIntPtr(this.m_pSeparators[nFile].m_hString).Free();
+                Module1.CloseHandle((void*)this.m_pSeparators[nFile].m_hString);
             }
             Marshal.FreeHGlobal((IntPtr)this.m_pDataFile);
             Marshal.FreeHGlobal((IntPtr)this.m_pColumns);

@@ -73,14 +73,7 @@ public static unsafe partial class Module1
 	{
 		if (pFile == null)
 			return;
-		if (pFile->m_hObject != IntPtr.Zero)
-		{
-			GCHandle h = GCHandle.FromIntPtr(pFile->m_hObject);
-			IDisposable d = h.Target as IDisposable;
-			if (d != null)
-				d.Dispose();
-			h.Free();
-		}
-		Marshal.FreeHGlobal((IntPtr)pFile);
+		CloseHandle((void*)pFile->m_hObject);
+		delete(pFile);
 	}
 }
