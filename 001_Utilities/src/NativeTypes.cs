@@ -2,14 +2,13 @@ using System;
 using System.Runtime.InteropServices;
 
 // The native writer and reader records that 001's classes hold by pointer. Each is allocated with
-// Marshal.AllocHGlobal; m_hObject is a GCHandle (as IntPtr) of the managed object doing the work
-// (CFileMIF: the .mif writer, m_hMid the .mid writer), and the other fields sit at the byte offsets
-// the classes read.
+// Marshal.AllocHGlobal; m_hObject, where a record has one, is a GCHandle (as IntPtr) of the managed
+// object doing the work (CFileMIF: the .mif writer, m_hMid the .mid writer), and the other fields
+// sit at the byte offsets the classes read.
 
 [StructLayout(LayoutKind.Explicit, Size = 32)]
 public struct CFileUtils
 {
-	[FieldOffset(0)] public IntPtr m_hObject;
 }
 
 [StructLayout(LayoutKind.Explicit, Size = 32)]
@@ -28,7 +27,6 @@ public struct CFileMIF
 [StructLayout(LayoutKind.Explicit, Size = 40)]
 public struct CFileMIF2
 {
-	[FieldOffset(0)] public IntPtr m_hObject;
 	[FieldOffset(36)] public int m_bSegLoad;
 }
 
@@ -43,7 +41,6 @@ public struct CFileShp
 [StructLayout(LayoutKind.Explicit, Size = 88)]
 public struct CFileShp2
 {
-	[FieldOffset(0)] public IntPtr m_hObject;
 	[FieldOffset(84)] public int m_bSegLoad;
 }
 

@@ -169,7 +169,7 @@ namespace Utilities
 			double w = 1;
 			double t = 0;
 
-			if (pData == null || m_nPointCount >= (uint)pData.GetRowCount())
+			if (m_nPointCount >= (uint)pData.GetRowCount())
 			{
 				return null;
 			}

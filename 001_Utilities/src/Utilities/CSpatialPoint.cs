@@ -37,7 +37,7 @@ namespace Utilities
 		/// </summary>
 		public bool IsValid()
 		{
-			return !(double.IsNaN(m_dXValue) || double.IsInfinity(m_dXValue) || double.IsNaN(m_dYValue) || double.IsInfinity(m_dYValue));
+			return Module1._finite(m_dXValue) != 0 && Module1._finite(m_dYValue) != 0;
 		}
 		protected virtual void Dispose(bool disposing)
 		{
