@@ -46,11 +46,6 @@ public partial class CDistanceMatrix
         this.pDistanceMap = CMemoryMappedDistance.getMap(pFrom, pTo);
     }
 
-    public string GetName()
-    {
-        return this.m_sName;
-    }
-
     /// <summary>
     /// The matrix of this pair of sets kept in the static map, made and kept there on first use.
     /// </summary>

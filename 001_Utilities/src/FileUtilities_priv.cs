@@ -18,7 +18,7 @@ public partial class CFileUtilsPub
     /// </summary>
     public void SplitPath(ref string name, ref string dir, ref string file)
     {
-        string sPath = name ?? "";
+        string sPath = name;
         int nSlash = Math.Max(sPath.LastIndexOf('\\'), sPath.LastIndexOf('/'));
         this.sDir = sPath.Substring(0, nSlash + 1);
         string sFile = sPath.Substring(nSlash + 1);
@@ -101,7 +101,7 @@ public partial class CFileMIFPub
                 pMif.WriteLine("{0} {1}", CFileUtilsPub.Num(adPoints[2 * i]), CFileUtilsPub.Num(adPoints[2 * i + 1]));
             }
         }
-        CFileUtilsPub.Target<StreamWriter>(this.m_pFileMif->m_hMid).WriteLine("\"{0}\",{1},{2}", (name ?? "").Replace("\"", "'"), CFileUtilsPub.Num(dValue), nCount);
+        CFileUtilsPub.Target<StreamWriter>(this.m_pFileMif->m_hMid).WriteLine("\"{0}\",{1},{2}", name.Replace("\"", "'"), CFileUtilsPub.Num(dValue), nCount);
         return true;
     }
 
@@ -129,7 +129,7 @@ public partial class CFileSurfer
     {
         StreamWriter pFile = CFileUtilsPub.Target<StreamWriter>(this.m_File->m_hFile);
         int nPoints = adPoints.Length / 2;
-        pFile.WriteLine("{0},1,\"{1}\"", nPoints, (name ?? "").Replace("\"", "'"));
+        pFile.WriteLine("{0},1,\"{1}\"", nPoints, name.Replace("\"", "'"));
         for (int i = 0; i < nPoints; i++)
         {
             pFile.WriteLine("{0},{1}", CFileUtilsPub.Num(adPoints[2 * i]), CFileUtilsPub.Num(adPoints[2 * i + 1]));
@@ -156,7 +156,7 @@ public partial class CFileKMLPub
         StreamWriter pFile = new StreamWriter(sBase + ".kml");
         this.m_pFileKML->m_hObject = CFileUtilsPub.Handle(pFile);
         pFile.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
-        pFile.WriteLine("<kml xmlns=\"http://www.opengis.net/kml/2.2\"><Document><name>{0}</name>", SecurityElement.Escape(sDocument ?? ""));
+        pFile.WriteLine("<kml xmlns=\"http://www.opengis.net/kml/2.2\"><Document><name>{0}</name>", SecurityElement.Escape(sDocument));
     }
 
     public unsafe bool Write(string name, int shapeType, double[] adPoints, double dValue, int nCount)
@@ -166,7 +166,7 @@ public partial class CFileKMLPub
         string[] asClose = { "</coordinates></Point>", "</coordinates></LineString>", "</coordinates></LinearRing></outerBoundaryIs></Polygon>" };
         int nKind = shapeType == 1 ? 0 : (shapeType == 5 ? 2 : 1);
         pFile.WriteLine("<Placemark><name>{0}</name><ExtendedData><Data name=\"Value\"><value>{1}</value></Data><Data name=\"Points\"><value>{2}</value></Data></ExtendedData>",
-            SecurityElement.Escape(name ?? ""), CFileUtilsPub.Num(dValue), nCount);
+            SecurityElement.Escape(name), CFileUtilsPub.Num(dValue), nCount);
         pFile.Write(asOpen[nKind]);
         for (int i = 0; i + 1 < adPoints.Length; i += 2)
         {
@@ -238,7 +238,7 @@ public partial class CFileShape
         {
             pWriter.Geometry = new MultiLineString(new LineString[] { new LineString(aCoords.ToArray()) });
         }
-        pWriter.Fields[0].Value = name ?? "";
+        pWriter.Fields[0].Value = name;
         pWriter.Fields[1].Value = dValue;
         pWriter.Fields[2].Value = nCount;
         pWriter.Write();

@@ -23,8 +23,6 @@ namespace Utilities
 		/// </summary>
 		public bool saveToFile2(CFileOutput pOutput, int nPointCount)
 		{
-			if (pOutput == null || m_adPoints == null)
-				return false;
 			return pOutput.Write(m_sName, m_nShapeType, m_adPoints, 0.0, nPointCount);
 		}
 		protected virtual void Dispose(bool disposing)
