@@ -440,7 +440,7 @@ public partial class CCalcKernelDensity
                         dist = Math.Abs(distances[k] / conversion);
                         if (dist > inter) continue;
                         CSpatialPoint pCurLoc = loc.GetPoint(k);
-                        // The weight falls as exp(-5 d / h), under 1% at the bandwidth h, and locations
+                        // The weight is exp(-5 d / h), under 1% at the bandwidth h, and locations
                         // beyond the bandwidth are cut off.
                         sum = Math.Exp(-5.0 * dist / inter) * pCurLoc.m_dWeight * pCurLoc.m_dIntensity + sum;
                     }
