@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using Utilities;
 
 /// <summary>
@@ -21,7 +20,6 @@ public partial class CCalcStac
     {
         m_pPointSet = pPointSet;
         pOldPointSet = pPointSet;
-        bOwnPointSet = false;
         bSimulating = false;
         m_pStacParams = pStacParams;
         m_nScanType = pStacParams.m_nScanType;
@@ -62,10 +60,9 @@ public partial class CCalcStac
     }
 
     /// <summary>
-    /// One scan of m_pPointSet. Each lattice node's circle lists in m_aPointArray the points
-    /// inside the boundary that it holds, when they are at least the minimum (a hit, also listed
-    /// in m_pHits); the hits become the sets SortEllipses merges. Null when the lattice would have
-    /// more than 250000 nodes.
+    /// One scan of m_pPointSet. Each lattice node's circle holding at least the minimum of the
+    /// points inside the boundary is a hit, queued as the set of those points for SortEllipses to
+    /// merge. Null when the lattice would have more than 250000 nodes.
     /// </summary>
     protected unsafe CStacResult ScanClusters()
     {
@@ -99,10 +96,6 @@ public partial class CCalcStac
             if (nLatticeX * nLatticeY > 250000)
                 return null;
         }
-        m_nColumns = nLatticeX;
-        m_nRows = nLatticeY;
-        m_dStepX = dIncX;
-        m_dStepY = dIncY;
 
         bool[] abInside = new bool[nPoints];
         m_nGoodPoints = 0;
@@ -114,11 +107,6 @@ public partial class CCalcStac
                 m_nGoodPoints++;
         }
 
-        List<IntPtr> aHits = new List<IntPtr>();
-        m_pHits = (CPtrList*)Marshal.AllocHGlobal(sizeof(CPtrList));
-        m_pHits->m_hData = GCHandle.ToIntPtr(GCHandle.Alloc(aHits));
-        m_aPointArray = (CUIntArray**)Marshal.AllocHGlobal(nLatticeX * nLatticeY * sizeof(IntPtr));
-        m_nGoodHits = 0;
         for (row = 0; row < nLatticeY; row++)
         {
             for (col = 0; col < nLatticeX; col++)
@@ -138,34 +126,10 @@ public partial class CCalcStac
                     if (abInside[i] && m_pPointSet.GetPoint(i).Distance(cx, cy) <= m_dActiveRadius)
                         aInside.Add(i);
                 }
-                CUIntArray* pNode = null;
                 if (aInside.Count > 0 && aInside.Count >= m_nMinPointPerCluster)
-                {
-                    pNode = (CUIntArray*)Marshal.AllocHGlobal(sizeof(CUIntArray));
-                    pNode->m_hData = GCHandle.ToIntPtr(GCHandle.Alloc(aInside));
-                    aHits.Add((IntPtr)pNode);
-                    m_nGoodHits++;
-                }
-                m_aPointArray[row * nLatticeX + col] = pNode;
+                    m_pSetHits.Enqueue(new CSet(aInside));
             }
         }
-
-        foreach (IntPtr pHit in aHits)
-            m_pSetHits.Enqueue(new CSet((List<uint>)GCHandle.FromIntPtr(((CUIntArray*)pHit)->m_hData).Target));
-        for (int n = 0; n < nLatticeX * nLatticeY; n++)
-        {
-            if (m_aPointArray[n] != null)
-            {
-                GCHandle.FromIntPtr(m_aPointArray[n]->m_hData).Free();
-                Marshal.FreeHGlobal((IntPtr)m_aPointArray[n]);
-            }
-        }
-        Marshal.FreeHGlobal((IntPtr)m_aPointArray);
-        m_aPointArray = null;
-        GCHandle.FromIntPtr(m_pHits->m_hData).Free();
-        Marshal.FreeHGlobal((IntPtr)m_pHits);
-        m_pHits = null;
-
         return SortEllipses();
     }
 

@@ -300,7 +300,7 @@ public partial class CCalcStac
     protected Utilities.CPointSet pOldPointSet;
 
     /// <summary>
-    /// Unmanaged pointer fields: each scan (ScanClusters) allocates and frees them.
+    /// Unmanaged pointer fields. Their memory is owned and freed outside what this class shows.
     /// </summary>
     protected unsafe CUIntArray** m_aPointArray;
 
