@@ -51,7 +51,7 @@ public partial class CCalcGearyCCorr
         double[] adC = new double[m_nBins];
         for (uint k = 0; k < m_nBins; k++)
         {
-            adC[k] = pBins[k].dValue = (count - 1.0) * pBins[k].dSum / (2.0 * pBins[k].dSumW * count * zvariance);
+            adC[k] = (count - 1.0) * pBins[k].dSum / (2.0 * pBins[k].dSumW * count * zvariance);
         }
         return adC;
     }
@@ -77,7 +77,7 @@ public partial class CCalcGearyCCorr
 
         if (m_nMaxSimulations > 0)
         {
-            double[,] aadSim = new double[m_nBins, m_nMaxSimulations];
+            double[][] aadSim = new double[m_nMaxSimulations][];
             isSimRun = true;
             m_nState = 2;
             m_aadSimResults = (G_BIN**)CCorrelogramBins.Allocate((uint)m_nMaxSimulations, sizeof(G_BIN*));
@@ -86,9 +86,7 @@ public partial class CCalcGearyCCorr
                 m_nCurrentSimulation = s;
                 m_aadSimResults[s] = (G_BIN*)CCorrelogramBins.Allocate(m_nBins, sizeof(G_BIN));
                 StartSimulation();
-                double[] adC = ComputeBins(m_aadSimResults[s]);
-                for (k = 0; k < m_nBins; k++)
-                    aadSim[k, s] = adC[k];
+                aadSim[s] = ComputeBins(m_aadSimResults[s]);
             }
             for (k = 0; k < count; k++)
                 m_pPointSet.GetPoint(k).m_dIntensity = intensity[k];
@@ -108,22 +106,9 @@ public partial class CCalcGearyCCorr
     /// </summary>
     public unsafe virtual void CleanUp()
     {
-        int i;
-        Module1.delete(m_apBins);
+        CCorrelogramBins.Free(m_apBins, (void**)m_aadSimResults, m_nMaxSimulations, simPercentile);
         m_apBins = null;
-        if (m_aadSimResults != null)
-        {
-            for (i = 0; i < m_nMaxSimulations; i++)
-                Module1.delete(m_aadSimResults[i]);
-            Module1.delete(m_aadSimResults);
-            m_aadSimResults = null;
-        }
-        if (simPercentile != null)
-        {
-            for (i = 0; i < 6; i++)
-                Module1.delete(simPercentile[i]);
-            Module1.delete(simPercentile);
-            simPercentile = null;
-        }
+        m_aadSimResults = null;
+        simPercentile = null;
     }
 }

@@ -32,7 +32,6 @@ public partial class CCalcGetisOrdGGCorr
             pBin->dSum += w * dProduct;
             if (m_nState == 1)
             {
-                m_nTotalGNum += w * dProduct;
                 m_nTotalGDem += dProduct;
             }
         }
@@ -46,7 +45,7 @@ public partial class CCalcGetisOrdGGCorr
         double[] adG = new double[m_nBins];
         for (uint k = 0; k < m_nBins; k++)
         {
-            adG[k] = pBins[k].dValue = pBins[k].dSum / m_nTotalGDem;
+            adG[k] = pBins[k].dSum / m_nTotalGDem;
         }
         return adG;
     }
@@ -70,7 +69,7 @@ public partial class CCalcGetisOrdGGCorr
 
         if (m_nMaxSimulations > 0)
         {
-            double[,] aadSim = new double[m_nBins, m_nMaxSimulations];
+            double[][] aadSim = new double[m_nMaxSimulations][];
             isSimRun = true;
             m_nState = 2;
             m_aadSimResults = (GO_BIN**)CCorrelogramBins.Allocate((uint)m_nMaxSimulations, sizeof(GO_BIN*));
@@ -79,9 +78,7 @@ public partial class CCalcGetisOrdGGCorr
                 m_nCurrentSimulation = s;
                 m_aadSimResults[s] = (GO_BIN*)CCorrelogramBins.Allocate(m_nBins, sizeof(GO_BIN));
                 StartSimulation();
-                double[] adG = ComputeBins(m_aadSimResults[s]);
-                for (k = 0; k < m_nBins; k++)
-                    aadSim[k, s] = adG[k];
+                aadSim[s] = ComputeBins(m_aadSimResults[s]);
             }
             for (k = 0; k < count; k++)
                 m_pPointSet.GetPoint(k).m_dIntensity = intensity[k];
@@ -101,22 +98,9 @@ public partial class CCalcGetisOrdGGCorr
     /// </summary>
     public unsafe virtual void CleanUp()
     {
-        int i;
-        Module1.delete(m_apBins);
+        CCorrelogramBins.Free(m_apBins, (void**)m_aadSimResults, m_nMaxSimulations, simPercentile);
         m_apBins = null;
-        if (m_aadSimResults != null)
-        {
-            for (i = 0; i < m_nMaxSimulations; i++)
-                Module1.delete(m_aadSimResults[i]);
-            Module1.delete(m_aadSimResults);
-            m_aadSimResults = null;
-        }
-        if (simPercentile != null)
-        {
-            for (i = 0; i < 6; i++)
-                Module1.delete(simPercentile[i]);
-            Module1.delete(simPercentile);
-            simPercentile = null;
-        }
+        m_aadSimResults = null;
+        simPercentile = null;
     }
 }

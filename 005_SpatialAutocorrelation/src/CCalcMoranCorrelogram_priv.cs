@@ -49,7 +49,7 @@ public partial class CCalcMoranCorrelogram
         double[] adI = new double[m_nBins];
         for (uint k = 0; k < m_nBins; k++)
         {
-            adI[k] = pBins[k].dValue = pBins[k].dSum / (pBins[k].dSumW * zvariance);
+            adI[k] = pBins[k].dSum / (pBins[k].dSumW * zvariance);
         }
         return adI;
     }
@@ -74,7 +74,7 @@ public partial class CCalcMoranCorrelogram
 
         if (m_nMaxSimulations > 0)
         {
-            double[,] aadSim = new double[m_nBins, m_nMaxSimulations];
+            double[][] aadSim = new double[m_nMaxSimulations][];
             isSimRun = true;
             m_nState = 2;
             m_aadSimResults = (DistanceBin**)CCorrelogramBins.Allocate((uint)m_nMaxSimulations, sizeof(DistanceBin*));
@@ -83,9 +83,7 @@ public partial class CCalcMoranCorrelogram
                 m_nCurrentSimulation = s;
                 m_aadSimResults[s] = (DistanceBin*)CCorrelogramBins.Allocate(m_nBins, sizeof(DistanceBin));
                 StartSimulation();
-                double[] adI = ComputeBins(m_aadSimResults[s]);
-                for (k = 0; k < m_nBins; k++)
-                    aadSim[k, s] = adI[k];
+                aadSim[s] = ComputeBins(m_aadSimResults[s]);
             }
             for (k = 0; k < count; k++)
                 m_pPointSet.GetPoint(k).m_dIntensity = intensity[k];

@@ -80,12 +80,13 @@ public static class CCorrelogramBins
     }
 
     /// <summary>
-    /// The six envelope rows (see s_adFractions) of the simulation values [bin, simulation].
+    /// The six envelope rows (see s_adFractions) of each bin's values over the simulations
+    /// [simulation][bin].
     /// </summary>
-    public static unsafe double** GetEnvelopes(double[,] aadValues)
+    public static unsafe double** GetEnvelopes(double[][] aadValues)
     {
-        int nBins = aadValues.GetLength(0);
-        int nSims = aadValues.GetLength(1);
+        int nSims = aadValues.Length;
+        int nBins = aadValues[0].Length;
         double** ppRows = (double**)Allocate(6, sizeof(double*));
         double[] adSorted = new double[nSims];
         int r, k, s, n;
@@ -97,7 +98,7 @@ public static class CCorrelogramBins
         {
             for (s = 0; s < nSims; s++)
             {
-                adSorted[s] = aadValues[k, s];
+                adSorted[s] = aadValues[s][k];
             }
             Array.Sort(adSorted);
             for (r = 0; r < 6; r++)
@@ -109,6 +110,27 @@ public static class CCorrelogramBins
             }
         }
         return ppRows;
+    }
+
+    /// <summary>
+    /// Frees a run's bins, the bins of its nSims simulations and the six envelope rows.
+    /// </summary>
+    public static unsafe void Free(void* pBins, void** ppSimBins, int nSims, double** ppEnvelopes)
+    {
+        int i;
+        Module1.delete(pBins);
+        if (ppSimBins != null)
+        {
+            for (i = 0; i < nSims; i++)
+                Module1.delete(ppSimBins[i]);
+            Module1.delete(ppSimBins);
+        }
+        if (ppEnvelopes != null)
+        {
+            for (i = 0; i < 6; i++)
+                Module1.delete(ppEnvelopes[i]);
+            Module1.delete(ppEnvelopes);
+        }
     }
 
     public static unsafe double[] GetRow(double** ppRows, int r, uint n)
