@@ -157,7 +157,6 @@ public class SpatialAutocorrelationTests
         Assert.Equal(4 * Math.PI * Math.Sqrt(40.0), area, 9);
     }
 
-    // Waits on 001's CFileOutput.Write (map files).
     [Fact]
     public void MapFilesOfEachCalculation()
     {
@@ -240,7 +239,8 @@ public class SpatialAutocorrelationTests
         // the randomization Z must use: (0.665265 + 1/3) / sqrt(0.4985997).
         Assert.Equal(1.414213, clustered.GetRandZScore(), 5);
         Assert.Contains("Moran's \"I\" .......................: 0.665265", clustered.GetResult());
-        // Checkerboard: four unlike sides (weight 1), two like diagonals (weight 1/sqrt(2)).
+        // Checkerboard: four unlike sides (weight 1), two like diagonals (weight 1/sqrt(2)). This
+        // second calculation in the process must run over its own set, not the first one's.
         var checker = Moran(MakeSet(Checkerboard), false);
         Assert.Equal(4 * (-1 + 0.5 * Math.Sqrt(0.5) / 1) / (4 + 2 * Math.Sqrt(0.5)), checker.GetMoran(), 9);
 
@@ -258,15 +258,6 @@ public class SpatialAutocorrelationTests
         var set = MakeSet(Checkerboard, true, UNIT_TYPE.UNIT_TYPE_KILOMETERS);
         Assert.Equal(-0.333448, Moran(set, true).GetMoran(), 6);
         Assert.Equal(1.000086, Geary(set, true).GetGearyC(), 6);
-    }
-
-    [Fact]
-    public void SecondCalculationUsesItsOwnSet()
-    {
-        Assert.Equal(0.665265, Moran(MakeSet(Clustered), false).GetMoran(), 6);
-        Assert.Equal(-0.477592, Moran(MakeSet(Checkerboard), false).GetMoran(), 6);
-        Assert.Equal(0.251051, Geary(MakeSet(Clustered), false).GetGearyC(), 6);
-        Assert.Equal(1.108194, Geary(MakeSet(Checkerboard), false).GetGearyC(), 6);
     }
 
     private class MoranProbe : CCalcMoranCorrelogram
