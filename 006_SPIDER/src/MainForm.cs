@@ -1,9 +1,7 @@
-using Microsoft.VisualBasic;
 using System;
 using System.Collections;
 using System.Data;
 using System.Diagnostics;
-using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using Interpolation;
