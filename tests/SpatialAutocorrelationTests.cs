@@ -45,6 +45,17 @@ public class SpatialAutocorrelationTests
     }
 
     [Fact]
+    public void GeometricAndHarmonicMeansAreWeightedByIntensity()
+    {
+        // x 1, 2, 4 weighing 2, 1, 1: exp((2 ln 1 + ln 2 + ln 4) / 4) = 2^0.75; 4 / (2 + 1/2 + 1/4) = 16/11.
+        var calc = new CCalcMcsd();
+        calc.PerformCalculations(MakeSet(new double[] { 1, 2, 2, 2, 2, 1, 4, 2, 1 }), 0, null);
+        Assert.Equal(Math.Pow(2.0, 0.75), calc.GetGeometricMeanX(), 9);
+        Assert.Equal(16.0 / 11.0, calc.GetHarmonicMeanX(), 9);
+        Assert.Equal(2.0, calc.GetGeometricMeanY(), 9);
+    }
+
+    [Fact]
     public void EmptySetIsRefusedWithItsReportText()
     {
         var empty = MakeSet(new double[0]);
@@ -111,6 +122,18 @@ public class SpatialAutocorrelationTests
         Assert.Equal(1.0, calc.m_dEllipsePointArray[0], 5);
         Assert.Equal(-1.0, calc.m_dEllipsePointArray[1], 5);
         Assert.Equal(-2.0, calc.m_dEllipse2PointArray[1], 5);
+    }
+
+    [Fact]
+    public void EllipseWithIntensitiesCentresAndDividesByTheSameWeights()
+    {
+        // Weighted by 1, 1, 1, 3 the centre is (0, 0) and the cross sum 0: axes sqrt(2 / (6 - 2))
+        // and sqrt((9 + 3) / (6 - 2)), each scaled by sqrt(2).
+        var calc = new CCalcSde();
+        calc.PerformCalculations(MakeSet(new double[] { -1, 0, 1, 1, 0, 1, 0, 3, 1, 0, -1, 3 }), 0, null);
+        Assert.Equal(0.0, calc.GetRotateAngle(), 9);
+        Assert.Equal(1.0, calc.GetStdXAxis(), 9);
+        Assert.Equal(Math.Sqrt(6.0), calc.GetStdYAxis(), 9);
     }
 
     [Fact]
@@ -254,10 +277,15 @@ public class SpatialAutocorrelationTests
     [Fact]
     public void SmallDistanceAdjustmentWeighsPairsByLowOverLowPlusDistance()
     {
-        // Kilometres: low = 1609.344, so the checkerboard's sides and diagonals weigh nearly alike.
-        var set = MakeSet(Checkerboard, true, UNIT_TYPE.UNIT_TYPE_KILOMETERS);
-        Assert.Equal(-0.333448, Moran(set, true).GetMoran(), 6);
-        Assert.Equal(1.000086, Geary(set, true).GetGearyC(), 6);
+        // Low is one mile in the set's unit: sides weigh low / (low + 1), diagonals low / (low + sqrt(2)).
+        // I = (wd - 2 ws) / (2 ws + wd) and C = 3 ws / (2 ws + wd) over the checkerboard's pairs.
+        foreach (var unitLow in new[] { Tuple.Create(UNIT_TYPE.UNIT_TYPE_METERS, 1609.344), Tuple.Create(UNIT_TYPE.UNIT_TYPE_FEET, 5280.0) })
+        {
+            var set = MakeSet(Checkerboard, true, unitLow.Item1);
+            double low = unitLow.Item2, ws = low / (low + 1), wd = low / (low + Math.Sqrt(2.0));
+            Assert.Equal((wd - 2 * ws) / (2 * ws + wd), Moran(set, true).GetMoran(), 9);
+            Assert.Equal(3 * ws / (2 * ws + wd), Geary(set, true).GetGearyC(), 9);
+        }
     }
 
     private class MoranProbe : CCalcMoranCorrelogram
@@ -318,6 +346,22 @@ public class SpatialAutocorrelationTests
         Assert.Equal(142.130222, geary.getDistances()[1], 6);
         Assert.Contains("Geary Correlogram:", geary.GetResult());
         geary.CleanUp();
+        // Adjusted, in metres: the same sums with each pair weighing low / (low + d), low one mile.
+        var set = MakeSet(Corners);
+        var adjusted = new CCalcGearyCCorr();
+        adjusted.initialize(set, 2, 0, COV_UNIT_TYPE.COVUNIT_METERS, false, true);
+        adjusted.PerformCalculations();
+        double sumW = 0, unlikeW = 0;
+        for (uint i = 0; i < 8; i++)
+            for (uint j = i + 1; j < 8; j++)
+            {
+                CSpatialPoint a = set.GetPoint(i), b = set.GetPoint(j);
+                double d = a.Distance(b.m_dXValue, b.m_dYValue), w = 1609.344 / (1609.344 + d);
+                sumW += d > 50 ? w : 0;
+                unlikeW += d > 50 && a.m_dIntensity != b.m_dIntensity ? w : 0;
+            }
+        Assert.Equal(7 * unlikeW / (4 * sumW), adjusted.getGearyCB()[1], 9);
+        adjusted.CleanUp();
         // Getis-Ord: of the six products of ones, two lie inside the corners and four between
         // the two corners of ones; every pair counted once, so the bins' G sum to 1.
         var getis = new CCalcGetisOrdGGCorr();

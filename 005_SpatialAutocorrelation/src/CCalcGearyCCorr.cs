@@ -107,13 +107,13 @@ public partial class CCalcGearyCCorr
         // depends only on the unit of measurement, so it can be set now.
         switch (m_pPointSet.GetUnitType())
         {
-            case UNIT_TYPE.UNIT_TYPE_KILOMETERS:
+            case UNIT_TYPE.UNIT_TYPE_METERS:
             case UNIT_TYPE.UNIT_TYPE_DEGREES:
                 // Same low values as CSapdAdjIterator, so the two weightings stay consistent.
-                m_dLowValue = 1609.344; // 1 mile
+                m_dLowValue = 1609.344; // 1 mile in metres (degrees' distances are metres)
                 break;
-            case UNIT_TYPE.UNIT_TYPE_MILES:
-                m_dLowValue = 5280; // 1 mile
+            case UNIT_TYPE.UNIT_TYPE_FEET:
+                m_dLowValue = 5280; // 1 mile in feet
                 break;
             default:
                 m_dLowValue = 0;

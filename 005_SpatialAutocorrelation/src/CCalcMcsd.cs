@@ -131,37 +131,36 @@ public class CCalcMcsd
                     dSumDis = Math.Pow(pt.Distance(dMeanX, dMeanY), 2.0) * temph + dSumDis;
                     intens = temph + intens;
 
-                    // Log and reciprocal sums for the geometric and harmonic means
-                    double cublasX = temph * tempX;
-                    // Logs are taken of the absolute value and subtracted for negative products,
-                    // keeping the sign in the sum. A zero product is skipped.
-                    if (cublasX < 0.0)
+                    // Weighted log and reciprocal sums for the geometric and harmonic means:
+                    // exp(sum w ln x / sum w) and sum w / sum (w / x), with w intensity times weight.
+                    // Logs are taken of the absolute value and subtracted for negative values,
+                    // keeping the sign in the sum. A zero value is skipped.
+                    if (tempX < 0.0)
                     {
-                        cumLnX = cumLnX - Math.Log(Math.Abs(cublasX));
+                        cumLnX = cumLnX - temph * Math.Log(Math.Abs(tempX));
                     }
-                    else if (cublasX > 0.0)
+                    else if (tempX > 0.0)
                     {
-                        cumLnX = Math.Log(cublasX) + cumLnX;
+                        cumLnX = temph * Math.Log(tempX) + cumLnX;
                     }
-                    double cublasY = temph * tempY;
-                    if (cublasY < 0.0)
+                    if (tempY < 0.0)
                     {
-                        cumLnY = cumLnY - Math.Log(Math.Abs(cublasY));
+                        cumLnY = cumLnY - temph * Math.Log(Math.Abs(tempY));
                     }
-                    else if (cublasY > 0.0)
+                    else if (tempY > 0.0)
                     {
-                        cumLnY = Math.Log(cublasY) + cumLnY;
+                        cumLnY = temph * Math.Log(tempY) + cumLnY;
                     }
 
-                    // Zero products are left out of the reciprocal sums so they cannot add an
+                    // Zero values are left out of the reciprocal sums so they cannot add an
                     // infinity.
-                    if (cublasX != 0.0)
+                    if (tempX != 0.0)
                     {
-                        cumInvX = 1.0 / cublasX + cumInvX;
+                        cumInvX = temph / tempX + cumInvX;
                     }
-                    if (cublasY != 0.0)
+                    if (tempY != 0.0)
                     {
-                        cumInvY = 1.0 / cublasY + cumInvY;
+                        cumInvY = temph / tempY + cumInvY;
                     }
                 }
                 while (i < fin);

@@ -30,13 +30,14 @@ public class CSapdAdjIterator : CSapdIterator
         CSapdAdjIterator.m_pIterator = null;
         switch (nUnitType)
         {
-            case UNIT_TYPE.UNIT_TYPE_KILOMETERS:
+            case UNIT_TYPE.UNIT_TYPE_METERS:
             case UNIT_TYPE.UNIT_TYPE_DEGREES:
-                // One mile expressed in the base unit of these types, so one mile apart gives
-                // weight 0.5.
+                // One mile in metres (degrees' distances are metres too), so one mile apart
+                // gives weight 0.5.
                 m_dLowValue = 1609.344;
                 return;
-            case UNIT_TYPE.UNIT_TYPE_MILES:
+            case UNIT_TYPE.UNIT_TYPE_FEET:
+                // One mile in feet.
                 m_dLowValue = 5280.0;
                 return;
         }

@@ -66,7 +66,8 @@ public class CStdDevEllipse : Utilities.CPointAccumulator
 	    if( !m_bComputed )
 	    {
 		    count = pps.GetPointCount();
-            pps.GetMean( ref Mx, ref My, ref Num, true, false );
+            // The centre and the divisor use intensity times weight, as the sums below do.
+            pps.GetMean( ref Mx, ref My, ref Num, true, true );
 
             Utilities.DISTANCE_TYPE dtype = pps.GetDistanceType();
             Utilities.UNIT_TYPE utype = pps.GetUnitType();
