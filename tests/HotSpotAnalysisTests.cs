@@ -231,6 +231,16 @@ public class HotSpotAnalysisTests
         return MakeSet(Block(15, 15).Concat(Block(85, 15)).Concat(Block(15, 85)).Concat(Block(85, 85)).Concat(Scatter));
     }
 
+    private class RnnhProbe : CCalcClusterRNNH
+    {
+        // The first-order threshold looked up for (x, y), and the one stored for cell k.
+        public unsafe double[] Thresholds(double x, double y, int k)
+        {
+            m_nOrder = 1;
+            return new[] { getThreshold(new CSpatialPoint(pGrid.getDistanceFunction(), x, y)), aRisk[k] };
+        }
+    }
+
     [Fact]
     public void RiskAdjustedClustersSkipTheBlockWhereTheRiskIsDense()
     {
@@ -252,7 +262,7 @@ public class HotSpotAnalysisTests
         var risk = new CRnnhParams();
         risk.m_nKernelSensitivity = 10;
 
-        var calc = new CCalcClusterRNNH();
+        var calc = new RnnhProbe();
         calc.initialize(RiskPoints(), 5, COV_UNIT_TYPE.COVUNIT_METERS, 0.5, 1.0, MakeSet(people), risk, kernel);
         // A fixed search distance is plain NNH's: the risk-adjusted thresholds stand.
         calc.setFixedDistance(0.5, COV_UNIT_TYPE.COVUNIT_METERS);
@@ -260,6 +270,10 @@ public class HotSpotAnalysisTests
         ResultCluster[] res = Clusters(calc);
         Assert.Equal(new[] { "15,15", "85,15", "85,85" }, res.Select(c => Math.Round(c.dMeanX, 6) + "," + Math.Round(c.dMeanY, 6)).OrderBy(s => s));
         Assert.All(res, c => Assert.Equal(9u, c.nPoints));
+        // The 10 m cells start at the people's corner (0, 0): (10.5, 80.5) is in the dense cell,
+        // column 1 of row 8, and (2, 3), below and left of the first cell's centre, in cell 0.
+        foreach (double[] t in new[] { calc.Thresholds(10.5, 80.5, 81), calc.Thresholds(2, 3, 0) })
+            Assert.Equal(t[1], t[0]);
 
         // Without the risk every block is a cluster.
         var plain = new CCalcClusterNNH();
@@ -424,6 +438,9 @@ public class HotSpotAnalysisTests
         Assert.True(sim[0].nPoints >= 3);
         Assert.True(sim[0].dArea <= sim[11].dArea);
         Assert.True(sim[11].dDensity > 0);
+        // The boundary stays the data's, not the last random set's.
+        Assert.Equal(new[] { 0.0, 0.0, 18.0, 18.0 }, new[] { calc.GetBoundaryMinX(), calc.GetBoundaryMinY(), calc.GetBoundaryMaxX(), calc.GetBoundaryMaxY() });
+        Assert.Equal(49, calc.GetPointsInsideBoundary());
     }
 
     [Fact]

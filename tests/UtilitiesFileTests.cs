@@ -246,6 +246,10 @@ public class UtilitiesFileTests
         Assert.True(file.SetOutputType(128));
         Assert.True(file.Write(Path.Combine(dir, "density.txt"), grid, values));
         Assert.Equal(new[] { "ncols 3", "nrows 2", "xllcenter 5", "yllcenter 5", "cellsize 10", "4 5 6", "1 2 3" }, File.ReadAllLines(Path.Combine(dir, "density.asc")));
+        // 100 by 60 in 4 columns: cells 25 wide and 20 high, so the rows are centred on 10, 30 and 50.
+        var oblong = new CGridPointSet(0, 0, 100, 60, 4u, DISTANCE_TYPE.DISTANCE_TYPE_PROJECTED, MEASURE_TYPE.MEASURE_TYPE_DIRECT, UNIT_TYPE.UNIT_TYPE_METERS, TIME_UNIT_TYPE.TIME_UNIT_TYPE_DAYS);
+        Assert.True(file.Write(Path.Combine(dir, "oblong.txt"), oblong, new double[12]));
+        Assert.Equal(new[] { "ncols 4", "nrows 3", "xllcenter 12.5", "yllcenter 10", "dx 25", "dy 20" }, File.ReadAllLines(Path.Combine(dir, "oblong.asc")).Take(6));
 
         // As polygons, one a cell named by row and column, each with its value.
         var cells = new CFilePseudoGrid(new CFileOutput("", Path.Combine(dir, "cells.bln"), 4));

@@ -352,7 +352,7 @@ public partial class CFilePseudoGrid
 /// <summary>
 /// A plain ASCII grid of one value a point of a grid set (rows of GetColumnCount values, the set's
 /// points row by row from the lowest y): output type 32 is a Surfer ASCII grid (.grd, "DSAA"), 128
-/// an ArcInfo ASCII grid (.asc), whose cell size is the spacing of the x values.
+/// an ArcInfo ASCII grid (.asc), whose cell size is the spacing of the x and y values.
 /// </summary>
 public partial class CFileGrid
 {
@@ -394,7 +394,19 @@ public partial class CFileGrid
             pFile.WriteLine("nrows {0}", nRows);
             pFile.WriteLine("xllcenter {0}", CFileUtilsPub.Num(pGrid.m_dMinX));
             pFile.WriteLine("yllcenter {0}", CFileUtilsPub.Num(pGrid.m_dMinY));
-            pFile.WriteLine("cellsize {0}", CFileUtilsPub.Num(nColumns > 1U ? (pGrid.m_dMaxX - pGrid.m_dMinX) / (nColumns - 1U) : (pGrid.m_dMaxY - pGrid.m_dMinY) / Math.Max(nRows - 1U, 1U)));
+            // A single column or row takes the other direction's spacing; cells that are not
+            // square give dx and dy in place of cellsize.
+            string sDX = CFileUtilsPub.Num(nColumns > 1U ? (pGrid.m_dMaxX - pGrid.m_dMinX) / (nColumns - 1U) : (pGrid.m_dMaxY - pGrid.m_dMinY) / Math.Max(nRows - 1U, 1U));
+            string sDY = nRows > 1U ? CFileUtilsPub.Num((pGrid.m_dMaxY - pGrid.m_dMinY) / (nRows - 1U)) : sDX;
+            if (sDX == sDY)
+            {
+                pFile.WriteLine("cellsize {0}", sDX);
+            }
+            else
+            {
+                pFile.WriteLine("dx {0}", sDX);
+                pFile.WriteLine("dy {0}", sDY);
+            }
         }
         // Surfer's rows go up from the lowest y; ArcInfo's come down from the highest.
         for (uint nRow = 0U; nRow < nRows; nRow++)

@@ -159,7 +159,8 @@ public partial class CCalcClusterRNNH : CCalcClusterNNH
             CPointSet pg = this.pGrid;
             double minx = 0.0, miny = 0.0, maxx = 0.0, maxy = 0.0;
 
-            pg.GetBound(ref minx, ref miny, ref maxx, ref maxy);
+            // The cells span the risk set's bounds, the rectangle the grid was built on.
+            this.pRiskData.GetBound(ref minx, ref miny, ref maxx, ref maxy);
 
             double dx = maxx - minx;
             double colSize = dx / pg.GetColumnCount();
@@ -241,17 +242,17 @@ public partial class CCalcClusterRNNH : CCalcClusterNNH
             return base.getThreshold(p);
 
         double xmin = 0.0, ymin = 0.0, xmax = 0.0, ymax = 0.0;
-        this.pGrid.GetBound(ref xmin, ref ymin, ref xmax, ref ymax);
+        this.pRiskData.GetBound(ref xmin, ref ymin, ref xmax, ref ymax);
         double dx = xmax - xmin;
         double colSize = dx / pGrid.GetColumnCount();
         double dy = ymax - ymin;
         double rowSize = dy / this.pGrid.GetRowCount();
         int xorgs = (int)Math.Floor((p.m_dXValue - xmin) / colSize);
-        // A point on the maximum edge would index one past the last column or row, so it is
-        // clamped to the last cell.
-        int x = xorgs < (int)this.pGrid.GetColumnCount() ? xorgs : (int)this.pGrid.GetColumnCount() - 1;
+        // A point on or beyond the maximum edge would index past the last column or row, so it is
+        // clamped to the last cell; one below the minimum edge takes the first.
+        int x = xorgs < (int)this.pGrid.GetColumnCount() ? Math.Max(xorgs, 0) : (int)this.pGrid.GetColumnCount() - 1;
         int yorgs = (int)Math.Floor((p.m_dYValue - ymin) / rowSize);
-        int y = yorgs < (int)this.pGrid.GetRowCount() ? yorgs : (int)this.pGrid.GetRowCount() - 1;
+        int y = yorgs < (int)this.pGrid.GetRowCount() ? Math.Max(yorgs, 0) : (int)this.pGrid.GetRowCount() - 1;
 
         // Cells are stored in row-major order, with columns per row as the stride.
         double returnVal = this.aRisk[(int)pGrid.GetColumnCount() * y + x];

@@ -48,6 +48,10 @@ public partial class CCalcStac
 
         if (m_nNoOfSimRuns > 0)
         {
+            // Each scan sets the boundary and its count from its own points; the data's are kept
+            // for the getters.
+            double dMinX = m_dMinX, dMinY = m_dMinY, dMaxX = m_dMaxX, dMaxY = m_dMaxY;
+            int nGoodPoints = m_nGoodPoints;
             for (int run = 0; run < m_nNoOfSimRuns; run++)
             {
                 startSimulationRun(run);
@@ -55,6 +59,8 @@ public partial class CCalcStac
                 endSimulationRun();
             }
             simulationEnd();
+            m_dMinX = dMinX; m_dMinY = dMinY; m_dMaxX = dMaxX; m_dMaxY = dMaxY;
+            m_nGoodPoints = nGoodPoints;
         }
         return true;
     }
