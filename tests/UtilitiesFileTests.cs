@@ -192,6 +192,13 @@ public class UtilitiesFileTests
     }
 
     [Fact]
+    public unsafe void StaticMutexHoldsItsHandle()
+    {
+        CMutex* pMutex = CUtilities.createStaticMutex(null);
+        Assert.IsType<System.Threading.Mutex>(System.Runtime.InteropServices.GCHandle.FromIntPtr(pMutex->m_hObject).Target);
+    }
+
+    [Fact]
     public void ConvexHullOfAKnownSet()
     {
         // A 4 by 3 box with points inside and on its edges; the hull is its four corners, closed.
@@ -255,6 +262,8 @@ public class UtilitiesFileTests
         var cells = new CFilePseudoGrid(new CFileOutput("", Path.Combine(dir, "cells.bln"), 4));
         Assert.True(cells.Write(grid, values));
         cells.Close();
+        // As a using block does after Close.
+        cells.Dispose();
         var back = ReadBack(Path.Combine(dir, "cells"), 4);
         Assert.Equal(new[] { "R1C1", "R1C2", "R1C3", "R2C1", "R2C2", "R2C3" }, back.Select(f => f.Key));
         Assert.All(back, f => Assert.Equal(10, f.Value.Length));

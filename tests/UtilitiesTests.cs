@@ -117,6 +117,13 @@ public class UtilitiesTests
             Assert.Equal(new[] { 8u, 2u, 4u }, new[] { grid.GetPointCount(), grid.GetRowCount(), grid.GetColumnCount() });
             Assert.Equal(new[] { 12.5, 12.5 }, new[] { grid.GetPoint(0).m_dXValue, grid.GetPoint(0).m_dYValue });
         }
+        // One row of 4: still a cell a point, each 25 wide.
+        using (var grid = new CGridPointSet(0, 0, 100, 10, 4u, DISTANCE_TYPE.DISTANCE_TYPE_PROJECTED, MEASURE_TYPE.MEASURE_TYPE_DIRECT, UNIT_TYPE.UNIT_TYPE_METERS, TIME_UNIT_TYPE.TIME_UNIT_TYPE_DAYS))
+        {
+            CPointSet cells = grid.getCells();
+            Assert.Equal(4u, cells.GetPointCount());
+            Assert.Equal(25.0, cells.GetPoint(3).m_dWeight - cells.GetPoint(3).m_dXValue, 9);
+        }
     }
 
     private static unsafe double[] Row(CDistanceMatrix matrix, uint row)
@@ -143,6 +150,11 @@ public class UtilitiesTests
         Assert.NotSame(unique, CDistanceMatrix.GetUniqueMatrix(from, to));
         Assert.Equal(new[] { 5.0, 5.0, 4.0 }, Row(unique, 1));
         Assert.Null(unique.GetParameters(2));
+
+        // CDistanceCalc keeps the pair's shared matrix.
+        var calc = new CDistanceCalc();
+        calc.Intialize(from, to, "");
+        Assert.Same(shared, calc.dMatrix);
 
         shared.removePointSetFromMap(from, to);
         Assert.NotSame(shared, CDistanceMatrix.GetMatrix(from, to));
@@ -188,6 +200,48 @@ public class UtilitiesTests
             File.Delete(path);
         }
         Assert.Null(CMemoryMappedDistance.getMap(from, to));
+    }
+
+    [Fact]
+    public void DistanceFileOfMoreThanFourGigabytes()
+    {
+        // 23171 points a set: the last row starts past 2^32 bytes. The file is sparse; only the
+        // header and the last row's first cells are written.
+        const uint n = 23171;
+        double[] xy = new double[2 * n];
+        for (int i = 0; i < n; i++)
+        {
+            xy[2 * i] = i;
+            xy[2 * i + 1] = 0.5;
+        }
+        CPointSet from = MakePoints(xy);
+        CPointSet to = MakePoints(xy);
+        string path = Path.Combine(Path.GetTempPath(), "util-dist-" + Guid.NewGuid() + ".bin");
+        using (var w = new BinaryWriter(File.Create(path)))
+        {
+            w.Write(n);
+            w.Write(n);
+            w.Write(from.getSignature());
+            w.Write(to.getSignature());
+            w.BaseStream.SetLength(4096L + 8L * n * n);
+            w.BaseStream.Position = 4096L + 8L * n * (n - 1);
+            w.Write(7.0);
+            w.Write(8.0);
+        }
+        CMemoryMappedDistance map = CMemoryMappedDistance.open(path, from, to);
+        try
+        {
+            Assert.Equal(8.0, map.getCell(n - 1, 1));
+            unsafe
+            {
+                Assert.Equal(7.0, map.getRow(n - 1)[0]);
+            }
+        }
+        finally
+        {
+            map.Dispose();
+            File.Delete(path);
+        }
     }
 
     [Fact]

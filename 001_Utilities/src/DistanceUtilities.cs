@@ -179,10 +179,11 @@ public partial class CDistanceMatrix : CRowIterator
         param = new CRowIteratorParam(this, nRow, nCount);
         adValues = param.m_adValues;
 
-        // The param is built before this check, so an out-of-range row still creates one before
-        // null is returned.
+        // The param is built before this check, so an out-of-range row disposes it before null is
+        // returned.
         if (nRow >= nRowCount)
         {
+            param.Dispose();
             return null;
         }
 
@@ -312,9 +313,9 @@ public partial class CMemoryMappedDistance : System.IDisposable
     public unsafe double getCell(uint row, uint col)
     {
         // Cells begin after a 4096-byte header and are stored row-major as 8-byte doubles. For
-        // nCols 10, cell (2,3) lies at 4096 + (10*2+3)*8 = 4280. The offset is computed in 32 bits
+        // nCols 10, cell (2,3) lies at 4096 + (10*2+3)*8 = 4280. The offset is computed in 64 bits
         // before being added.
-        return *(double*)((byte*)this.pMapAddress + 4096 + (int)((this.nCols * row + col) * 8U));
+        return *(double*)((byte*)this.pMapAddress + 4096 + ((long)this.nCols * row + col) * 8L);
     }
 
     /// <summary>
@@ -323,7 +324,7 @@ public partial class CMemoryMappedDistance : System.IDisposable
     /// </summary>
     public unsafe double* getRow(uint row)
     {
-        return (double*)((byte*)this.pMapAddress + 4096 + (int)(this.nCols * row * 8U));
+        return (double*)((byte*)this.pMapAddress + 4096 + (long)this.nCols * row * 8L);
     }
     private static System.Collections.Hashtable pMap = new System.Collections.Hashtable();
     private static System.Threading.Mutex pStaticMutex = CDistanceUtilities.createStaticMutex("MemoryMappedDistance");
@@ -365,7 +366,7 @@ public class CDistanceCalc : System.IDisposable
 
     public void Intialize(CPointSet pFrom, CPointSet pTo, string fName)
     {
-        CDistanceMatrix.GetMatrix(pFrom, pTo);
+        this.dMatrix = CDistanceMatrix.GetMatrix(pFrom, pTo);
     }
 
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)

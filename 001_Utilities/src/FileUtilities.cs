@@ -223,9 +223,11 @@ public class CUtilities : IDisposable
 
     public static unsafe CMutex* createStaticMutex(char* lpszPartialName)
     {
-        // The mutex handle is recorded in the static object list so it is kept for the life of the
-        // process.
-        return (CMutex*)registerStaticObject((CObject*)Module1.CreateMutexW(null, 1, lpszPartialName));
+        // The mutex, holding its handle, is recorded in the static object list so it is kept for
+        // the life of the process.
+        CMutex* pMutex = (CMutex*)Module1.@new(sizeof(CMutex));
+        pMutex->m_hObject = (IntPtr)Module1.CreateMutexW(null, 1, lpszPartialName);
+        return (CMutex*)registerStaticObject((CObject*)pMutex);
     }
 
     /// <summary>
@@ -328,7 +330,7 @@ public partial class CFilePseudoGrid : CFileUtilsPub, IDisposable
 
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        if (disposing)
+        if (disposing && null != this.m_pOutput)
         {
             this.m_pOutput.close();
             this.m_pOutput = null;

@@ -643,12 +643,12 @@ namespace Utilities
 				*ygrid = pPoint.m_dYValue - dCellHieght;
 				// With a second point, the first cell's left and bottom edges are moved so that
 				// the first cell mirrors the gap to its neighbours. GetPoint(cols) is the first
-				// point of the second row.
+				// point of the second row; a single row keeps its bottom edge.
 				if (count > 1)
 				{
 					double cw1, ch1;
 					cw1 = GetPoint(1).m_dXValue - (pPoint.m_dXValue + dCellWidth);
-					ch1 = GetPoint(cols).m_dYValue - (pPoint.m_dYValue + dCellHieght);
+					ch1 = rows > 1 ? GetPoint(cols).m_dYValue - (pPoint.m_dYValue + dCellHieght) : dCellHieght;
 					*xgrid = pPoint.m_dXValue - cw1;
 					*ygrid = pPoint.m_dYValue - ch1;
 
