@@ -79,6 +79,8 @@ public class DistanceAnalysisTests
         plain.Initialize(MakeSet(SquareAndCentre));
         plain.PerformCalculations();
         Assert.Equal(d, plain.GetMeanNNDistance(), 9);
+        // The largest nearest distance, not the diagonal (14.1) nor the first pair's 10.
+        Assert.Equal(d, plain.GetMaximumNNDistance(), 9);
 
         // Rectangle = bounding box: corners lie on it and add no candidate; the centre is 5 away.
         var rect = new CCalcNna();
@@ -180,7 +182,8 @@ public class DistanceAnalysisTests
         Assert.Equal(0.010, k.GetDistances()[9], 12);
         Assert.Equal(0.0, k.GetLT()[8]);
         Assert.Equal(Math.Sqrt(90000.0 * 2 / 9 / 3.1415927) / 1000, k.GetLT()[9], 12);
-        Assert.Equal(Math.Sqrt(90000.0 / 3.1415927) / 1000, k.GetLCSR()[99], 12);
+        // Under complete spatial randomness K(d) = pi d^2, so L(d) = d: bin 100 is 100 m.
+        Assert.Equal(0.100, k.GetLCSR()[99], 12);
         Assert.Null(k.GetLTMin());
     }
 
@@ -206,10 +209,10 @@ public class DistanceAnalysisTests
     public void RipleyKBorderCorrectionRaisesTheCountsNearTheBorder()
     {
         // At 10, (0,0) sits in a corner (weight 4) and (0,10) on the left edge with the bottom
-        // just reached (weight 2); each row count becomes count * (log(weight) + 1).
+        // just reached (weight 2); each row count becomes count * weight.
         var rect = Ripley(MakeSet(OnePair), COV_UNIT_TYPE.COVUNIT_METERS, BORDER_CORRECTION_TYPE.BORDER_CORRECTION_TYPE_RECTANGULAR);
         rect.PerformCalculations(null);
-        double dCount = Math.Log(4) + 1 + Math.Log(2) + 1;
+        double dCount = 4 + 2;
         Assert.Equal(Math.Sqrt(90000.0 * dCount / 9 / 3.1415927), rect.GetLT()[9], 5);
 
         var plain = Ripley(MakeSet(OnePair), COV_UNIT_TYPE.COVUNIT_METERS);

@@ -63,8 +63,8 @@ public class CCalcNna
         this.m_nMeasureType = pPointSet.GetMeasureType();
         this.m_pGuardRail = null;
         this.m_aRandom = null;
-        // Min and max seed from the first pair so later rows only widen them; with fewer than two
-        // points both stay zero.
+        // Min seeds from the first pair so later rows only lower it, and max starts at zero so the
+        // rows' nearest distances raise it; with fewer than two points the min stays zero.
         if (this.m_pPointSet.GetPointCount() > 1u)
         {
             CSpatialPoint pFirstPoint = this.m_pPointSet.GetPoint(0u);
@@ -77,7 +77,7 @@ public class CCalcNna
         {
             this.m_dMinDistance = 0.0;
         }
-        this.m_dMaxDistance = this.m_dMinDistance;
+        this.m_dMaxDistance = 0.0;
     }
     public void SetBorderCorrection(BORDER_CORRECTION_TYPE nNnaBorderCorrection)
     {
@@ -321,8 +321,8 @@ public class CCalcNna
         }
     }
     /// <summary>
-    /// For one row: tracks the nearest and second-nearest distances, the k smallest distances, and
-    /// the global min and max, then adds them to running sums.
+    /// For one row: tracks the nearest and second-nearest distances, the k smallest distances, the
+    /// global min and the largest nearest distance, then adds them to running sums.
     /// </summary>
     unsafe protected void ProcessDistanceRow(CRowIteratorParam pParam)
     {
@@ -405,10 +405,6 @@ public class CCalcNna
                         {
                             dMinDistance = dDistance;
                         }
-                        if (dDistance > dMaxDistance)
-                        {
-                            dMaxDistance = dDistance;
-                        }
                         if (dDistance < dNearest)
                         {
                             dSecNearest = dNearest;
@@ -437,6 +433,10 @@ public class CCalcNna
                     nCol = nCol + 1u;
                 }
                 while (nCol < nPointCount);
+            }
+            if (dNearest > dMaxDistance)
+            {
+                dMaxDistance = dNearest;
             }
             nIndex = 0u;
             if (0u < this.m_nMaxNearestPoint)
@@ -569,7 +569,7 @@ public class CCalcNna
             }
             else
             {
-                dBRArea = Math.Cos(dMeanY * 0.01745328251994) * (dMaxX - dMinX) * (dMaxY - dMinY) * 1.23476544e10;
+                dBRArea = Math.Cos(dMeanY * 0.01745329251994) * (dMaxX - dMinX) * (dMaxY - dMinY) * 1.23476544e10;
             }
             // Expected random mean is 0.5/sqrt(density); e.g. 100 points on area 400 give density
             // 0.25 and 1.0.

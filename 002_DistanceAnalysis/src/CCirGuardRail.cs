@@ -87,7 +87,7 @@ internal partial class CCirGuardRail : IGuardRail, System.IDisposable
 
                     // For non-Euclidean data the degree box is scaled by the cosine of the mean
                     // latitude and a fixed factor to give an area.
-                    dArea = Math.Cos(dMeanY * 0.01745328251994) * (dMaxX - dMinX) * (dMaxY - dMinY) * 1.23476544e10;
+                    dArea = Math.Cos(dMeanY * 0.01745329251994) * (dMaxX - dMinX) * (dMaxY - dMinY) * 1.23476544e10;
                 }
             }
             this.m_pPointSet.GetMean(ref this.m_dCenterX, ref this.m_dCenterY, ref dCenterZ);

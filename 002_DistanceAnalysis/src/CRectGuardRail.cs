@@ -143,7 +143,7 @@ internal partial class CRectGuardRail : IGuardRail, IDisposable
                 dWidth = this.m_dRailMaxX - this.m_dRailMinX;
                 dHeight = this.m_dRailMaxY - this.m_dRailMinY;
 
-                dBoundArea = Math.Cos(dMeanY * 0.01745328251994) * dWidth * dHeight * 1.23476544e10;
+                dBoundArea = Math.Cos(dMeanY * 0.01745329251994) * dWidth * dHeight * 1.23476544e10;
             }
 
             // With no specified area the scale below is zero and the rails equal the bounding box.

@@ -361,15 +361,13 @@ namespace Crimestat.DistanceAnalysis
 
 			if (m_nState == 1)
 			{
-				double nS = m_pPointSet.GetPointCount();
-				// Under complete spatial randomness the expected pair count grows linearly across
-				// the bins, up to n*n in the last bin.
-				double nV = nS * nS / m_nBins;
                 m_adLt = CalculateLArray();
 				m_adLcsr = (double *)Marshal.AllocHGlobal((int)(m_nBins * sizeof(double))).ToPointer();
 
+				// Under complete spatial randomness K(d) = pi*d*d, so the expected L is the bin's
+				// distance itself.
 				for (uint i = 0; i < m_nBins; i ++) 
-					m_adLcsr[i] = System.Math.Sqrt(m_dCoefficient * ((i + 1) * nV) / (m_dDenominator * m_pPointSet.GetPointCount()) / 3.1415927);
+					m_adLcsr[i] = m_dBinIntervals * (i + 1);
 
 				if (m_nMaxSimulations > 0)
 				{
@@ -505,9 +503,9 @@ namespace Crimestat.DistanceAnalysis
 					CSpatialPoint pPoint = p.GetPoint(pParam.m_nRow);
 
 					double nD = m_dBinIntervals * (i + 1);
-					// The edge factor is applied as log(w)+1. A factor of 1 therefore leaves the
-					// count unchanged.
-					double nE = System.Math.Log(m_pGuardRail.ComputeEdgeWeight(pPoint, nD)) + 1;
+					// The count is scaled by the edge weight, the inverse of the circle's share
+					// inside the border. A weight of 1 therefore leaves the count unchanged.
+					double nE = m_pGuardRail.ComputeEdgeWeight(pPoint, nD);
 
 					result[i] = result[i] * nE;
 				}
