@@ -168,6 +168,19 @@ public class HotSpotAnalysisTests
         fixedDist.PerformCalculations();
         Assert.Equal(new uint[] { 5 }, Clusters(fixedDist).Select(c => c.nPoints));
 
+        // A minimum below 3 is raised to 3: a pair 1 m apart is no cluster. One above 10000 falls
+        // back to 10: a 4 by 4 grid 1 m apart gives an inner point 10 neighbours within 2.1 m.
+        var pair = new CCalcClusterNNH();
+        pair.initialize(MakeSet(new double[] { 20, 20, 21, 20 }.Concat(Scatter)), 2, COV_UNIT_TYPE.COVUNIT_METERS, 0.5, 1.0);
+        pair.setFixedDistance(1.2, COV_UNIT_TYPE.COVUNIT_METERS);
+        pair.PerformCalculations();
+        Assert.Empty(Clusters(pair));
+        var huge = new CCalcClusterNNH();
+        huge.initialize(MakeSet(Enumerable.Range(0, 16).SelectMany(k => new double[] { 20 + k % 4, 20 + k / 4 }).Concat(Scatter)), 20000, COV_UNIT_TYPE.COVUNIT_METERS, 0.5, 1.0);
+        huge.setFixedDistance(2.1, COV_UNIT_TYPE.COVUNIT_METERS);
+        huge.PerformCalculations();
+        Assert.Equal(new uint[] { 11 }, Clusters(huge).Select(c => c.nPoints));
+
         // Four points are too few to search.
         var few = new CCalcClusterNNH();
         few.initialize(MakeSet(new double[] { 0, 0, 1, 0, 0, 1, 1, 1 }), 3, COV_UNIT_TYPE.COVUNIT_METERS, 0.5, 1.0);

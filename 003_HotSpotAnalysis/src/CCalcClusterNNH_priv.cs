@@ -200,7 +200,7 @@ public partial class CCalcClusterNNH
         else
         {
             // convert the angle to degrees ...
-            dblRotation /= 0.01745328251994;
+            dblRotation /= 0.01745329251994;
 
             // now save the cluster
             ResultCluster pCluster = new ResultCluster();
@@ -268,7 +268,6 @@ public partial class CCalcClusterNNH
         m_pEllipses = new System.Collections.Queue();
 
         m_nMinPoints = minpoints;
-        nSavedMinPoints = minpoints;
         m_dSignificance = significance;
         // Halves the extra above one. A multiple of 2 gives 1.5 and a multiple of 1 gives 1.
         m_dMultiplier = (clustermult - 1.0) * 0.5 + 1.0;
@@ -286,6 +285,7 @@ public partial class CCalcClusterNNH
             m_nMinPoints = 10;
         else if (loopCount < 3)
             m_nMinPoints = 3;
+        nSavedMinPoints = m_nMinPoints;
     }
 
     /// <summary>
@@ -476,7 +476,7 @@ public partial class CCalcClusterNNH
 
     private void simulationEnd()
     {
-        // Eleven slots: the first five take low-end values, the rest high-end ones.
+        // Eleven slots: the first six take low-end values, the rest high-end ones.
         nSimClusters = new int[11];
         nSimClusterArea = new double[11];
         nSimPoints = new int[11];
@@ -492,7 +492,7 @@ public partial class CCalcClusterNNH
 
         for (int x = 0; x < 11; x++)
         {
-            bool bLower = x < 5;
+            bool bLower = x < 6;
             nSimClusters[x] = arClusters[x].nEllipseCount;
             nSimClusterArea[x] = bLower ? arMinArea[x].dMinArea : arMaxArea[x].dMaxArea;
             nSimPoints[x] = bLower ? arMinPoints[x].nMinPointCount : arMaxPoints[x].nMaxPointCount;

@@ -47,7 +47,7 @@ public partial class CCalcKernelDensity
         m_dMinSample = kDenParam.getKernelSingleMinSample();
         m_bUseWeight = kDenParam.getKernelSingleWeight();
         m_bUseIntensity = kDenParam.getKernelSingleIntensity();
-        m_adResultArray = null; adCellAreas = null;
+        m_adResultArray = null; Marshal.FreeHGlobal((IntPtr)adCellAreas); adCellAreas = null;
         m_pRefPointSet = pRefPointSet;
         m_dSampleSize = 0.0;
 

@@ -162,7 +162,7 @@ public partial class CCalcStac
             pCluster.nCluster = (uint)k + 1;
             pCluster.dMeanX = xMean;
             pCluster.dMeanY = yMean;
-            pCluster.dAngle = dRotation / 0.01745328251994;
+            pCluster.dAngle = dRotation / 0.01745329251994;
             pCluster.dXAxis = dXAxis / dConversion;
             pCluster.dYAxis = dYAxis / dConversion;
             pCluster.dArea = dArea * dEllipseStdDev * dEllipseStdDev / (dConversion * dConversion);

@@ -129,6 +129,7 @@ public unsafe virtual bool PerformCalculations()
 	if(nClusters < 2)
 	{
 	   	cresult.AddError("Too few clusters {0:D}!", nClusters);
+		Marshal.FreeHGlobal((IntPtr)dSeeds);
 		return false;
 	}
 
@@ -140,6 +141,7 @@ public unsafe virtual bool PerformCalculations()
 	if(point <= nClusters)
 	{
 	   	cresult.AddError("There are less points {0:D} than clusters {1:D}!",(uint)point,nClusters);
+		Marshal.FreeHGlobal((IntPtr)dSeeds);
 		return false;
 	} // end if
 	
@@ -210,7 +212,7 @@ public unsafe virtual bool PerformCalculations()
 			pEllipses[k].GetPointSet().GetMean(ref xMean,ref yMean,ref nClusterPts);
 
 			// Converts radians to degrees. The constant is pi/180, so pi/2 becomes 90.
-			dTheta /= 0.01745328251994;
+			dTheta /= 0.01745329251994;
 			dXAxis = m_dMultiplier * dXAxis;
 			dYAxis = m_dMultiplier * dYAxis;
 			mult = m_dMultiplier;
@@ -290,6 +292,7 @@ public unsafe virtual bool PerformCalculations()
 			p1 = p1 + 2;
 		} while (k < nClusters);
 	} // end for
+	Marshal.FreeHGlobal((IntPtr)dSeeds);
 	
 	// This is the total over all points, not just clustered ones. point is always greater than
 	// nClusters here, so the division is never by zero.
