@@ -88,6 +88,32 @@ public class ShapeFileTests
     }
 
     [Fact]
+    public void ReadFileWritesBackWhole()
+    {
+        Directory.CreateDirectory("SHPTEST");
+        SpiderTests.OnUiThread(() =>
+        {
+            foreach (ShapeFile.SHAPETYPE type in new[] { ShapeFile.SHAPETYPE.SHAPETYPE_POINT, ShapeFile.SHAPETYPE.SHAPETYPE_POLYLINE,
+                ShapeFile.SHAPETYPE.SHAPETYPE_POLYGON, ShapeFile.SHAPETYPE.SHAPETYPE_MULTIPOINT, ShapeFile.SHAPETYPE.SHAPETYPE_POLYGON_M })
+            {
+                string path = @".\SHPTEST\AGAIN" + (int)type + ".SHP";
+                ShapeFile file = new ShapeFile(type, path);
+                file.AddAttribute("Name", "CHAR(20)");
+                SHPRecord w = Record(type, 1);
+                w.AddAttribute("Name", "record 1");
+                file.AddRecord(w);
+                SpiderTests.Quietly(file.Write);
+                byte[] written = File.ReadAllBytes(path);
+
+                // Read and written again, the file keeps its records' boxes and its table's rows.
+                SpiderTests.Quietly(ReadBack(path).Write);
+                Assert.Equal(written, File.ReadAllBytes(path));
+                Assert.Equal(w.Attributes, ReadBack(path).SHPRecords[0].Attributes);
+            }
+        });
+    }
+
+    [Fact]
     public void ReadRefusesAFileOfAnotherType()
     {
         Directory.CreateDirectory("SHPTEST");

@@ -48,10 +48,10 @@ namespace ShapeFileLibrary
         public override void ReadContent(BinaryReader br)
         {
             br.ReadInt32();  // type is irrelevant here since we use polylines anyway
-            br.ReadDouble(); // XMin
-            br.ReadDouble(); // YMin
-            br.ReadDouble(); // XMax
-            br.ReadDouble(); // YMax
+            XMin = br.ReadDouble();
+            YMin = br.ReadDouble();
+            XMax = br.ReadDouble();
+            YMax = br.ReadDouble();
             int numParts = br.ReadInt32();
             int numPoints = br.ReadInt32();
 

@@ -174,10 +174,10 @@ namespace ShapeFileLibrary
         public override void ReadContent(BinaryReader br)
         {
             br.ReadInt32();
-            double xMin = br.ReadDouble();
-            double yMin = br.ReadDouble();
-            double xMax = br.ReadDouble();
-            double yMax = br.ReadDouble();
+            this.XMin = br.ReadDouble();
+            this.YMin = br.ReadDouble();
+            this.XMax = br.ReadDouble();
+            this.YMax = br.ReadDouble();
             int numParts = br.ReadInt32();
             int numPoints = br.ReadInt32();
             while (numParts > 0)
@@ -194,8 +194,8 @@ namespace ShapeFileLibrary
                 --numPoints;
             }
             // The M range and the M values follow the points, as WriteContent puts them.
-            double mMin = br.ReadDouble();
-            double mMax = br.ReadDouble();
+            this.MMin = br.ReadDouble();
+            this.MMax = br.ReadDouble();
             foreach (PointM p in this.Points)
             {
                 p.M = br.ReadDouble();

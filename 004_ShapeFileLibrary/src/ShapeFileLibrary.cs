@@ -170,7 +170,7 @@ namespace ShapeFileLibrary
         {
             bool d = false;
             ShapeFileHeader s;
-            BinaryReader br;
+            BinaryReader br = null;
 
             try
             {
@@ -214,6 +214,7 @@ namespace ShapeFileLibrary
             }
             catch (Exception ex)
             {
+                if (br != null) br.Close();
                 Interaction.MsgBox("Error reading SHP file:  " + SHPPath + "\r\n" + ex.Message, MsgBoxStyle.OkOnly, null);
                 d = false;
             }
@@ -264,9 +265,13 @@ namespace ShapeFileLibrary
                     r.ReadContent(br);
 
                     SHPRecords.Add(r);
+                    DBFRecords.Add(new DBFRecord(r.Attributes));
                 }
             }
             catch (System.IO.EndOfStreamException)
+            {
+            }
+            finally
             {
                 br.Close();
             }
@@ -288,6 +293,9 @@ namespace ShapeFileLibrary
                 }
             }
             catch (System.IO.EndOfStreamException)
+            {
+            }
+            finally
             {
                 br.Close();
             }
@@ -495,6 +503,7 @@ namespace ShapeFileLibrary
                     cmd.ExecuteNonQuery();
                 }
 
+                conn.Close();
                 File.Move(dataDir + @"\" + tempFile, dataDir + @"\" + dataFile);
 
 
@@ -554,13 +563,12 @@ namespace ShapeFileLibrary
 
         public override void ReadContent(System.IO.BinaryReader br)
         {
-            // The stored shape type and bounding box are read only to move past them. Their values
-            // are discarded.
+            // The stored shape type is read only to move past it. Its value is discarded.
             br.ReadInt32();
-            br.ReadDouble();
-            br.ReadDouble();
-            br.ReadDouble();
-            br.ReadDouble();
+            XMin = br.ReadDouble();
+            YMin = br.ReadDouble();
+            XMax = br.ReadDouble();
+            YMax = br.ReadDouble();
             int numParts = br.ReadInt32();
             int numPoints = br.ReadInt32();
 
@@ -644,10 +652,10 @@ namespace ShapeFileLibrary
         public override void ReadContent(System.IO.BinaryReader br)
         {
             br.ReadInt32();
-            br.ReadDouble();
-            br.ReadDouble();
-            br.ReadDouble();
-            br.ReadDouble();
+            XMin = br.ReadDouble();
+            YMin = br.ReadDouble();
+            XMax = br.ReadDouble();
+            YMax = br.ReadDouble();
             int numPoints = br.ReadInt32();
 
             for (; numPoints > 0; numPoints--)
