@@ -222,6 +222,9 @@ public class SpiderTests
             CrimesGridForm grid = Open<CrimesGridForm>(main.CrimesToolStripMenuItem);
             SelectCases(grid, "Hour", ">=", "12");
             Assert.Equal(new[] { false, true, true }, Used(main.mainCrimeSeriesDataSet.Crimes));
+            // Closing the grid redraws the map with its three crimes.
+            grid.Close();
+            Assert.Equal(3, main.map.Pushpins.Count);
         });
     }
 

@@ -546,6 +546,7 @@ namespace SPIDER
 				theDataSet.Tables["UserFields"].Rows[0]["VisibleUser10"] = f.chkVisibleUser10.Checked;
 				SetupUserFieldHeadings();
 			}
+			f.Dispose();
 		}
 
 		/// <summary>
@@ -638,37 +639,41 @@ namespace SPIDER
 							// Put parentheses around the value.
 							f.txtExpression.Text = "(" + f.txtExpression.Text + ")";
 						// The combo lists user captions, but the filter needs the real column
-						// name, so a chosen caption is swapped for its UserN column. The checks
-						// run in order on the already-changed text, so a caption that equals a
-						// later caption or a later UserN name is converted again.
-						if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser1"])
+						// name, so a chosen caption is swapped for its UserN column, once: the
+						// first caption it equals wins.
+						if (f.cboColumns.SelectedIndex >= 0 && f.cboColumns.SelectedIndex < 7 && f.cboColumns.Text == (string)f.cboColumns.SelectedItem)
+						{
+							// One of the seven fixed columns picked from the list keeps its name,
+							// even where a caption repeats it.
+						}
+						else if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser1"])
 							// Convert to the COLUMN NAME (CaptionUser1).
 							f.cboColumns.Text = "User1";
-						if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser2"])
+						else if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser2"])
 							// Convert to the COLUMN NAME (CaptionUser2).
 							f.cboColumns.Text = "User2";
-						if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser3"])
+						else if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser3"])
 							// Convert to the COLUMN NAME (CaptionUser3).
 							f.cboColumns.Text = "User3";
-						if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser4"])
+						else if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser4"])
 							// Convert to the COLUMN NAME (CaptionUser4).
 							f.cboColumns.Text = "User4";
-						if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser5"])
+						else if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser5"])
 							// Convert to the COLUMN NAME (CaptionUser5).
 							f.cboColumns.Text = "User5";
-						if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser6"])
+						else if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser6"])
 							// Convert to the COLUMN NAME (CaptionUser6).
 							f.cboColumns.Text = "User6";
-						if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser7"])
+						else if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser7"])
 							// Convert to the COLUMN NAME (CaptionUser7).
 							f.cboColumns.Text = "User7";
-						if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser8"])
+						else if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser8"])
 							// Convert to the COLUMN NAME (CaptionUser8).
 							f.cboColumns.Text = "User8";
-						if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser9"])
+						else if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser9"])
 							// Convert to the COLUMN NAME (CaptionUser9).
 							f.cboColumns.Text = "User9";
-						if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser10"])
+						else if (f.cboColumns.Text == (string)theDataSet.Tables["UserFields"].Rows[0]["CaptionUser10"])
 							// Convert to the COLUMN NAME (CaptionUser10).
 							f.cboColumns.Text = "User10";
 						// Brackets let column names with spaces or reserved words work in the
@@ -683,6 +688,7 @@ namespace SPIDER
 						// Select only selected cases.
 						foreach (var r in rows)
 							r["UsedInCalc"] = true;
+						changed = true;
 					}
 				}
 				catch (Exception ex)
@@ -690,6 +696,7 @@ namespace SPIDER
 					MessageBox.Show(ex.Message + "\n\n" + query);
 				}
 			}
+			f.Dispose();
 		}
 	}
 }
