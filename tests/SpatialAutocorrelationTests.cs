@@ -279,7 +279,7 @@ public class SpatialAutocorrelationTests
     {
         // Low is one mile in the set's unit: sides weigh low / (low + 1), diagonals low / (low + sqrt(2)).
         // I = (wd - 2 ws) / (2 ws + wd) and C = 3 ws / (2 ws + wd) over the checkerboard's pairs.
-        foreach (var unitLow in new[] { Tuple.Create(UNIT_TYPE.UNIT_TYPE_METERS, 1609.344), Tuple.Create(UNIT_TYPE.UNIT_TYPE_FEET, 5280.0) })
+        foreach (var unitLow in new[] { Tuple.Create(UNIT_TYPE.UNIT_TYPE_METERS, 1609.344), Tuple.Create(UNIT_TYPE.UNIT_TYPE_FEET, 5280.0), Tuple.Create(UNIT_TYPE.UNIT_TYPE_MILES, 1.0), Tuple.Create(UNIT_TYPE.UNIT_TYPE_KILOMETERS, 1.609344) })
         {
             var set = MakeSet(Checkerboard, true, unitLow.Item1);
             double low = unitLow.Item2, ws = low / (low + 1), wd = low / (low + Math.Sqrt(2.0));
@@ -370,6 +370,47 @@ public class SpatialAutocorrelationTests
         Assert.Equal(new[] { 1.0 / 3.0, 2.0 / 3.0 }, getis.getGetisOrdGB(), new Tolerance(1e-9));
         Assert.Contains("Getis-Ord Correlogram:", getis.GetResult());
         getis.CleanUp();
+    }
+
+    private class GetisProbe : CCalcGetisOrdGGCorr
+    {
+        public GetisProbe() { isAdjSmall = true; }
+    }
+
+    [Fact]
+    public void AdjustedCorrelogramsTakeOneMileInTheSetsUnit()
+    {
+        // The corners in miles and in kilometres: each pair weighs low / (low + d), low one mile.
+        foreach (var unitLow in new[] { Tuple.Create(UNIT_TYPE.UNIT_TYPE_MILES, 1.0), Tuple.Create(UNIT_TYPE.UNIT_TYPE_KILOMETERS, 1.609344) })
+        {
+            var set = MakeSet(Corners, true, unitLow.Item1);
+            double low = unitLow.Item2, sumW = 0, likeW = 0, onesW = 0;
+            for (uint i = 0; i < 8; i++)
+                for (uint j = i + 1; j < 8; j++)
+                {
+                    CSpatialPoint a = set.GetPoint(i), b = set.GetPoint(j);
+                    double d = a.Distance(b.m_dXValue, b.m_dYValue), w = d > 50 ? low / (low + d) : 0;
+                    sumW += w;
+                    likeW += a.m_dIntensity == b.m_dIntensity ? w : 0;
+                    onesW += a.m_dIntensity * b.m_dIntensity * w;
+                }
+            var moran = new CCalcMoranCorrelogram();
+            moran.initialize(set, 2, 0, COV_UNIT_TYPE.COVUNIT_MILES, false, true);
+            moran.PerformCalculations();
+            Assert.Equal((2 * likeW - sumW) / sumW, moran.getMoransIB()[1], 9);
+            moran.CleanUp();
+            var geary = new CCalcGearyCCorr();
+            geary.initialize(set, 2, 0, COV_UNIT_TYPE.COVUNIT_MILES, false, true);
+            geary.PerformCalculations();
+            Assert.Equal(7 * (sumW - likeW) / (4 * sumW), geary.getGearyCB()[1], 9);
+            geary.CleanUp();
+            // G: the far pairs of ones over the six products of ones.
+            var getis = new GetisProbe();
+            getis.initialize(set, 2, 0, COV_UNIT_TYPE.COVUNIT_MILES);
+            getis.PerformCalculations();
+            Assert.Equal(onesW / 6, getis.getGetisOrdGB()[1], 9);
+            getis.CleanUp();
+        }
     }
 
     private static void AssertEnvelopes(double[] expected, double[] min, double[] low99, double[] low95, double[] high95, double[] high99, double[] max)

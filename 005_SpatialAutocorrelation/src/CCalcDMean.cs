@@ -264,8 +264,8 @@ public class CCalcDMean
 	protected void ComputeMean(CPointSet pPointSet,CConvertXYToAngular
 		pConverter,_DMEAN_DATA data,_DMEAN_DATA weighted)
 	{
-		// This is degrees-to-radians (pi/180), rounded slightly differently from Math.PI/180.
-		const double pi180th = 0.01745328251994;
+		// This is degrees-to-radians (pi/180).
+		const double pi180th = 0.01745329251994;
 		double dY = 0.0;
 		uint i = 0;
 		const uint istep = 100;

@@ -59,7 +59,7 @@ public partial class CCalcGearyC : CCalcSapd
 		cresult.AddReport("");
 		cresult.AddReport("    Sample size .......................: {0:D}",
 			new object[]{m_pPointSet.GetPointCount()});
-		cresult.AddReport("    Measurement type ..................: ",
+		cresult.AddReport("    Measurement type ..................: {0}",
 			new object[]{m_pPointSet.getMeasureTypeName()});
 		cresult.AddReportTime("    Start time.........................: ");
 		cresult.AddReport("");

@@ -116,7 +116,7 @@ public partial class CCalcGearyCCorr
                 m_dLowValue = 5280; // 1 mile in feet
                 break;
             default:
-                m_dLowValue = 0;
+                m_dLowValue = CPointSet.getDistConversion(m_pPointSet.GetUnitType(), COV_UNIT_TYPE.COVUNIT_MILES); // 1 mile in the set's unit
                 break;
         }
 

@@ -147,18 +147,18 @@ public partial class CCalcGetisOrdGGCorr
         dFactor = 1.0 / CPointSet.getDistConversion(nUnit, (COV_UNIT_TYPE)nOutUnit);
 
 
-        // Determine the low value of the measurement unit
+        // Determine the low value of the measurement unit: one mile in the set's distance unit
         switch (nUnit)
         {
             case Utilities.UNIT_TYPE.UNIT_TYPE_FEET:
                 m_dLowValue = 5280.0;
                 break;
             case Utilities.UNIT_TYPE.UNIT_TYPE_METERS:
-            case Utilities.UNIT_TYPE.UNIT_TYPE_MILES:
+            case Utilities.UNIT_TYPE.UNIT_TYPE_DEGREES:
                 m_dLowValue = 1609.344;
                 break;
             default:
-                m_dLowValue = 0.0;
+                m_dLowValue = CPointSet.getDistConversion(nUnit, COV_UNIT_TYPE.COVUNIT_MILES);
                 break;
         }
 

@@ -189,18 +189,17 @@ public partial class CCalcMoranCorrelogram
         // set the lowest value to compute T based on the normal distribution
         switch (ut)
         {
-            // The low value is one mile in the input unit: 5280 for feet, 1609.344 for meters. Any
-            // other unit gets 0.
+            // The low value is one mile in the input unit: 5280 for feet, 1609.344 for meters (and
+            // degrees, whose distances are meters), 1 for miles and so on for the other units.
             case UNIT_TYPE.UNIT_TYPE_FEET:
                 m_dLowValue = 5280; /* 5280 feet is one mile */
                 break;
-            case UNIT_TYPE.UNIT_TYPE_MILES:
-            // Mile units fall through to the meter value here.
+            case UNIT_TYPE.UNIT_TYPE_DEGREES:
             case UNIT_TYPE.UNIT_TYPE_METERS:
                 m_dLowValue = 1609.344; /* 1609.344 meters is one mile */
                 break;
             default:
-                m_dLowValue = 0;
+                m_dLowValue = m_pPointSet.getDistConversion(COV_UNIT_TYPE.COVUNIT_MILES);
                 break;
         }
 

@@ -62,13 +62,13 @@ public class CCalcSde : System.IDisposable
         uint i;
         // The outlines are the saved SDE and 2SDE shapes: full axes of twice the deviations, the
         // angle in degrees.
-        CUtilsEllipse ell1 = new CUtilsEllipse(dStdXaxis * 2, dStdYaxis * 2, dMeanX, dMeanY, dRotateAngle / 0.01745328251994);
+        CUtilsEllipse ell1 = new CUtilsEllipse(dStdXaxis * 2, dStdYaxis * 2, dMeanX, dMeanY, dRotateAngle / 0.01745329251994);
         ell1.ComputePoints(100, "");
         m_dEllipsePointArray = new double[ell1.m_nPoints * 2];
         for (i = 0; i < ell1.m_nPoints * 2; i++)
             m_dEllipsePointArray[i] = ell1.m_adPoints[i];
 
-        CUtilsEllipse ell2 = new CUtilsEllipse(dStd2Xaxis * 2, dStd2Yaxis * 2, dMeanX, dMeanY, dRotateAngle / 0.01745328251994);
+        CUtilsEllipse ell2 = new CUtilsEllipse(dStd2Xaxis * 2, dStd2Yaxis * 2, dMeanX, dMeanY, dRotateAngle / 0.01745329251994);
         ell2.ComputePoints(100);
         m_dEllipse2PointArray = new double[ell2.m_nPoints * 2];
         for (i = 0; i < ell2.m_nPoints * 2; i++)
@@ -129,7 +129,7 @@ public class CCalcSde : System.IDisposable
 
         // The angle is converted from radians to degrees by dividing by pi/180. For example,
         // 0.7854 rad gives about 45 degrees.
-        angle = angle / 0.01745328251994;
+        angle = angle / 0.01745329251994;
 
         Object[] args1 = { angle };
         cresult.AddReport("    Clockwise angle of Y-axis rotation..:  {0:F6} degrees", args1);
@@ -162,7 +162,7 @@ public class CCalcSde : System.IDisposable
 
         // This overwrites angle with the 2X ellipse angle in degrees, and that value is what the
         // file output below uses.
-        angle = angle / 0.01745328251994;
+        angle = angle / 0.01745329251994;
 
         cresult.AddReport("Standard Deviational Ellipse (2X):");
         cresult.AddReport("----------------------------------");

@@ -41,9 +41,8 @@ public class CSapdAdjIterator : CSapdIterator
                 m_dLowValue = 5280.0;
                 return;
         }
-        // For other unit types the low value is zero, so every weight is zero except 0/0 at zero
-        // distance, which gives NaN and is then zeroed.
-        m_dLowValue = 0.0;
+        // The other unit types take one mile in their own unit (1 for miles).
+        m_dLowValue = CPointSet.getDistConversion(nUnitType, COV_UNIT_TYPE.COVUNIT_MILES);
     }
 
     public override double CalculateWeight(double dDistance)
