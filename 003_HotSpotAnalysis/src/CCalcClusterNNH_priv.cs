@@ -455,7 +455,7 @@ public partial class CCalcClusterNNH
         else
         {
             pOldPointSet.GetMean(ref dmeanx, ref dmeany, ref dmeansq);
-            double dmean = Math.Cos(dmeany * 0.01745328251994);
+            double dmean = Math.Cos(dmeany * 0.01745329251994);
             // In spherical mode the box in degrees is scaled by the cosine of the mean latitude
             // and a fixed factor before taking the ratio.
             area = dmean * (zx2 - zx1) * (zy2 - zy1) * 1.23476544e+10;

@@ -174,7 +174,7 @@ public partial class CCalcClusterRNNH : CCalcClusterNNH
                 pRiskData.GetMean(ref xmean, ref ymean, ref zmean);
                 // For spherical distances the cell area in degrees becomes square metres, using
                 // 111120 m per degree and the cosine of the mean latitude.
-                threshold = Math.Cos(ymean * 0.017453282519940) * (111120.0 * 111120.0) * threshold;
+                threshold = Math.Cos(ymean * 0.017453292519940) * (111120.0 * 111120.0) * threshold;
             }
             uint k;
             for (k = 0; k < pg.GetPointCount(); ++k)

@@ -462,7 +462,7 @@ public partial class CCalcStac
             this.pOldPointSet.GetMean(ref midlon, ref midlat, ref boundingArea);
             // For non-Euclidean data the degree box becomes an area scaled by the cosine of the
             // mean latitude. The constant converts degrees to radians.
-            boundingArea = Math.Cos(midlat * 0.01745328251994) * (rgt - lft) * (top - bot) * 12347654400;
+            boundingArea = Math.Cos(midlat * 0.01745329251994) * (rgt - lft) * (top - bot) * 12347654400;
         }
         // d is the linear scale factor. For example, a stated area 4 times the box area gives d =
         // 2, so each side grows by half its width on both ends.

@@ -402,7 +402,7 @@ namespace Utilities
 			NormalizeLatitude(ref dPointLat, ref dAdjLong);
 			// Computed with the latitude after normalization, and the 180-degree longitude shift
 			// from crossing a pole is added in.
-			double dLong = (dProjPointX - dProjCenterX) / (Math.Cos(dPointLat * 0.01745328251994) * 6366707.019494 * 2.0 * 3.1415927 / 360.0) + dCenterLong + dAdjLong;
+			double dLong = (dProjPointX - dProjCenterX) / (Math.Cos(dPointLat * 0.01745329251994) * 6366707.019494 * 2.0 * 3.1415927 / 360.0) + dCenterLong + dAdjLong;
 			dPointLong = dLong;
 			if (dLong > 360.0)
 			{
@@ -577,7 +577,7 @@ namespace Utilities
 			{
 				ComputeMean();
 			}
-			return Math.Cos(m_adMeanY[0] * 0.01745328251994) * (maxx - minx) * (maxy - miny) * 1.23476544E+10;
+			return Math.Cos(m_adMeanY[0] * 0.01745329251994) * (maxx - minx) * (maxy - miny) * 1.23476544E+10;
 
 		}
 		public double calcDistance(double x1, double y1, double x2, double y2)
