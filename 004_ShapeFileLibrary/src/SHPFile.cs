@@ -74,7 +74,7 @@ namespace ShapeFileLibrary
         public override void WriteContent(BinaryWriter bw)
         {
             // Every record is written with shape type 3, whatever type was read.
-            bw.Write((int)3); // POLYLINE irrespective of the type of the Projection
+            bw.Write((int)ShapeFile.SHAPETYPE.SHAPETYPE_POLYLINE);
             bw.Write(XMin);
             bw.Write(YMin);
             bw.Write(XMax);

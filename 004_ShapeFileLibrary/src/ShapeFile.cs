@@ -85,9 +85,9 @@ namespace ShapeFileLibrary
                 n = n.Substring(0, 10);
             }
             string v = value;
-            if (v.Length > 100)
+            if (v.Length > ShapeFile.DBF_MAX_FIELD_WIDTH)
             {
-                v = v.Substring(0, 100);
+                v = v.Substring(0, ShapeFile.DBF_MAX_FIELD_WIDTH);
             }
             this.Attributes.Add(n, v);
         }
@@ -138,7 +138,7 @@ namespace ShapeFileLibrary
         public override void WriteContent(BinaryWriter bw)
         {
             // Shape type 1 is written first, followed by X and Y.
-            bw.Write(1);
+            bw.Write((int)ShapeFile.SHAPETYPE.SHAPETYPE_POINT);
             bw.Write(Points[0].X);
             bw.Write(Points[0].Y);
         }
@@ -206,7 +206,7 @@ namespace ShapeFileLibrary
         {
             // Shape type 25 is written first. Then come the box, the counts, the part starts, the
             // XY pairs, the M range and the M values, in that order.
-            bw.Write(25);
+            bw.Write((int)ShapeFile.SHAPETYPE.SHAPETYPE_POLYGON_M);
             bw.Write(XMin);
             bw.Write(YMin);
             bw.Write(XMax);

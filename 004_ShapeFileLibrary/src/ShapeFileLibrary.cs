@@ -334,7 +334,7 @@ namespace ShapeFileLibrary
             {
                 // Every column is declared as CHAR(100), whatever its type in the source table, so
                 // a later Write stores all values as text.
-                AddAttribute(col.ColumnName, "CHAR(" + 100.ToString() + ")");//setting max at 100 characters
+                AddAttribute(col.ColumnName, "CHAR(" + DBF_MAX_FIELD_WIDTH.ToString() + ")");//setting max at 100 characters
 
                 int pos = 0;
                 foreach (DataRow cellRow in dt.Rows)
