@@ -24,8 +24,8 @@ namespace ShapeFileLibrary
 
         public void Write(BinaryWriter bw)
         {
-            bw.Write(System.Net.IPAddress.HostToNetworkOrder((int)Offset));
-            bw.Write(System.Net.IPAddress.HostToNetworkOrder((int)ContentLength));
+            bw.Write(System.Net.IPAddress.HostToNetworkOrder(Offset));
+            bw.Write(System.Net.IPAddress.HostToNetworkOrder(ContentLength));
         }
     };
 
@@ -79,18 +79,18 @@ namespace ShapeFileLibrary
             bw.Write(YMin);
             bw.Write(XMax);
             bw.Write(YMax);
-            bw.Write((int)Parts.Count);
-            bw.Write((int)Points.Count);
+            bw.Write(Parts.Count);
+            bw.Write(Points.Count);
 
             foreach (int Part in Parts)
             {
-                bw.Write((int)Part);
+                bw.Write(Part);
             }
 
             foreach (Point P in Points)
             {
-                bw.Write((double)P.X);
-                bw.Write((double)P.Y);
+                bw.Write(P.X);
+                bw.Write(P.Y);
             }
         }
 

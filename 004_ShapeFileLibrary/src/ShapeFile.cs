@@ -302,8 +302,7 @@ namespace ShapeFileLibrary
         public int GetSizeInWords()
         {
             // The header is a fixed 100 bytes, which is 50 words.
-            int size = 50;
-            return size;
+            return 50;
         }
 
         public void Read(BinaryReader br)

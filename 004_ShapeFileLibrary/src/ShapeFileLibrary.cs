@@ -73,7 +73,7 @@ namespace ShapeFileLibrary
             theFileNameWithoutExtension = theFileName.Substring(0, theFileName.LastIndexOf("."));
 
             //ensure that it is a shp file
-            ext = theFileName.Substring(theFileName.LastIndexOf(".")).ToLower();
+            ext = theFileName.Substring(theFileName.LastIndexOf("."));
             if (ext.ToUpper() != ".SHP")
             {
                 throw new SHPFileBadExtensionException();
@@ -322,7 +322,6 @@ namespace ShapeFileLibrary
             conn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0; Data Source=" + dataDir + ";Extended Properties=\"dBASE IV;User ID=;Password=\"";
             conn.Open();
             cmd = new OleDbCommand("select * from [" + tempFile + "]", conn);
-            cmd.Connection = conn;
             adapter = new OleDbDataAdapter(cmd);
 
             dt = new DataTable();
@@ -445,7 +444,7 @@ namespace ShapeFileLibrary
                 bool firstField = true;
                 foreach (string attName in Attributes.Keys)
                 {
-                    if (firstField == true)
+                    if (firstField)
                     {
                         firstField = false;
                     }
