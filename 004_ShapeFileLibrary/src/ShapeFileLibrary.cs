@@ -110,17 +110,17 @@ namespace ShapeFileLibrary
             newrecord.RecordNumber = SHPRecords.Count + 1;
             newrecord.ContentLength = newrecord.GetSizeInWords();
 
-            SHXRecord s = new SHXRecord();
+            SHXRecord indexRecord = new SHXRecord();
             // The index offset is the main file's length before this record is appended, which is
             // where the record starts. With an empty file it equals the header's size in words, so
             // the first record points just past the header.
-            s.Offset = SHPFileHeader.FileLength;
-            s.ContentLength = newrecord.GetSizeInWords();
-            SHXRecords.Add(s);
+            indexRecord.Offset = SHPFileHeader.FileLength;
+            indexRecord.ContentLength = newrecord.GetSizeInWords();
+            SHXRecords.Add(indexRecord);
 
             // The index file grows by one fixed-size entry per record, in the same order as
             // SHPRecords.
-            SHXFileHeader.FileLength = SHXFileHeader.FileLength + s.GetSizeInWords();
+            SHXFileHeader.FileLength = SHXFileHeader.FileLength + indexRecord.GetSizeInWords();
 
             SHPRecords.Add(newrecord);
             // The extra 4 words are the 8-byte record header (record number and content length)
@@ -128,8 +128,7 @@ namespace ShapeFileLibrary
             // 16-bit words.
             SHPFileHeader.FileLength = SHPFileHeader.FileLength + 4 + newrecord.ContentLength;
 
-            DBFRecord a = new DBFRecord(newrecord.Attributes);
-            DBFRecords.Add(a);
+            DBFRecords.Add(new DBFRecord(newrecord.Attributes));
 
             if (newrecord.XMin < Xmin) { Xmin = newrecord.XMin; }
             if (newrecord.XMax > Xmax) { Xmax = newrecord.XMax; }
@@ -143,21 +142,21 @@ namespace ShapeFileLibrary
 
         public void AddAttribute(string attName, string attType)
         {
-            string a = null;
+            string name = null;
             // Names are cut to 10 characters to fit dBASE field names. Two names that match in
             // their first 10 characters collapse into one key, and the type of the first one added
             // is kept.
             if (attName.Length > 10)
             {
-                a = attName.Substring(0, 10);
+                name = attName.Substring(0, 10);
             }
             else
             {
-                a = attName;
+                name = attName;
             }
-            if (!Attributes.ContainsKey(a))
+            if (!Attributes.ContainsKey(name))
             {
-                Attributes.Add(a, attType);
+                Attributes.Add(name, attType);
             }
         }
 
@@ -168,39 +167,39 @@ namespace ShapeFileLibrary
 
         public bool Read()
         {
-            bool d = false;
-            ShapeFileHeader s;
+            bool ok = false;
+            ShapeFileHeader header;
             BinaryReader br = null;
 
             try
             {
                 // The header is read into a separate object first, so the type can be checked
                 // before any records are loaded.
-                s = new ShapeFileHeader(SHAPETYPE.SHAPETYPE_NULL);
+                header = new ShapeFileHeader(SHAPETYPE.SHAPETYPE_NULL);
                 br = new BinaryReader(File.OpenRead(SHPPath));
-                s.Read(br);
+                header.Read(br);
 
                 // SHAPETYPE_NULL means "accept whatever the file declares". Any other type must
                 // match the file exactly, or nothing is loaded.
                 if (FileShapeType == SHAPETYPE.SHAPETYPE_NULL)
                 {
-                    FileShapeType = (SHAPETYPE)s.ShapeType;
+                    FileShapeType = (SHAPETYPE)header.ShapeType;
                 }
-                else if (s.ShapeType != (int)FileShapeType)
+                else if (header.ShapeType != (int)FileShapeType)
                 {
                     br.Close();
                     Interaction.MsgBox("Shape file type doesn't match expected type", MsgBoxStyle.Critical, null);
                     return false;
                 }
 
-                Xmin = s.BoundingBoxXMin;
-                Ymin = s.BoundingBoxYMin;
-                Xmax = s.BoundingBoxXMax;
-                Ymax = s.BoundingBoxYMax;
-                Zmin = s.BoundingBoxZmin;
-                Zmax = s.BoundingBoxZmax;
-                Mmin = s.BoundingBoxMmin;
-                Mmax = s.BoundingBoxMmax;
+                Xmin = header.BoundingBoxXMin;
+                Ymin = header.BoundingBoxYMin;
+                Xmax = header.BoundingBoxXMax;
+                Ymax = header.BoundingBoxYMax;
+                Zmin = header.BoundingBoxZmin;
+                Zmax = header.BoundingBoxZmax;
+                Mmin = header.BoundingBoxMmin;
+                Mmax = header.BoundingBoxMmax;
 
                 br.Close();
 
@@ -210,15 +209,15 @@ namespace ShapeFileLibrary
                 ReadSHX();
                 ReadDBF();
 
-                d = true;
+                ok = true;
             }
             catch (Exception ex)
             {
                 if (br != null) br.Close();
                 Interaction.MsgBox("Error reading SHP file:  " + SHPPath + "\r\n" + ex.Message, MsgBoxStyle.OkOnly, null);
-                d = false;
+                ok = false;
             }
-            return d;
+            return ok;
         }
 
         private void ReadSHP()
