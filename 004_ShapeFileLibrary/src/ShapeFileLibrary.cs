@@ -519,7 +519,7 @@ namespace ShapeFileLibrary
 
 
 	//=================================================================
-	// SHPException
+	// SHPFileBadExtensionException
 	//=================================================================
     public class SHPFileBadExtensionException : Exception
 	{
@@ -529,7 +529,7 @@ namespace ShapeFileLibrary
 	}
 
 	//=================================================================
-	// SHPException
+	// SHPFileShapeTypeException
 	//=================================================================
     public class SHPFileShapeTypeException : Exception
 	{
