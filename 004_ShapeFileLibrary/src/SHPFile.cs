@@ -24,8 +24,8 @@ namespace ShapeFileLibrary
 
         public void Write(BinaryWriter bw)
         {
-            bw.Write(System.Net.IPAddress.HostToNetworkOrder((int)Offset));
-            bw.Write(System.Net.IPAddress.HostToNetworkOrder((int)ContentLength));
+            bw.Write(System.Net.IPAddress.HostToNetworkOrder(Offset));
+            bw.Write(System.Net.IPAddress.HostToNetworkOrder(ContentLength));
         }
     };
 
@@ -74,23 +74,23 @@ namespace ShapeFileLibrary
         public override void WriteContent(BinaryWriter bw)
         {
             // Every record is written with shape type 3, whatever type was read.
-            bw.Write((int)3); // POLYLINE irrespective of the type of the Projection
+            bw.Write((int)ShapeFile.SHAPETYPE.SHAPETYPE_POLYLINE);
             bw.Write(XMin);
             bw.Write(YMin);
             bw.Write(XMax);
             bw.Write(YMax);
-            bw.Write((int)Parts.Count);
-            bw.Write((int)Points.Count);
+            bw.Write(Parts.Count);
+            bw.Write(Points.Count);
 
             foreach (int Part in Parts)
             {
-                bw.Write((int)Part);
+                bw.Write(Part);
             }
 
             foreach (Point P in Points)
             {
-                bw.Write((double)P.X);
-                bw.Write((double)P.Y);
+                bw.Write(P.X);
+                bw.Write(P.Y);
             }
         }
 

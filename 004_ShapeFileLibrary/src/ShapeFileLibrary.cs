@@ -73,7 +73,7 @@ namespace ShapeFileLibrary
             theFileNameWithoutExtension = theFileName.Substring(0, theFileName.LastIndexOf("."));
 
             //ensure that it is a shp file
-            ext = theFileName.Substring(theFileName.LastIndexOf(".")).ToLower();
+            ext = theFileName.Substring(theFileName.LastIndexOf("."));
             if (ext.ToUpper() != ".SHP")
             {
                 throw new SHPFileBadExtensionException();
@@ -110,17 +110,17 @@ namespace ShapeFileLibrary
             newrecord.RecordNumber = SHPRecords.Count + 1;
             newrecord.ContentLength = newrecord.GetSizeInWords();
 
-            SHXRecord s = new SHXRecord();
+            SHXRecord indexRecord = new SHXRecord();
             // The index offset is the main file's length before this record is appended, which is
             // where the record starts. With an empty file it equals the header's size in words, so
             // the first record points just past the header.
-            s.Offset = SHPFileHeader.FileLength;
-            s.ContentLength = newrecord.GetSizeInWords();
-            SHXRecords.Add(s);
+            indexRecord.Offset = SHPFileHeader.FileLength;
+            indexRecord.ContentLength = newrecord.GetSizeInWords();
+            SHXRecords.Add(indexRecord);
 
             // The index file grows by one fixed-size entry per record, in the same order as
             // SHPRecords.
-            SHXFileHeader.FileLength = SHXFileHeader.FileLength + s.GetSizeInWords();
+            SHXFileHeader.FileLength = SHXFileHeader.FileLength + indexRecord.GetSizeInWords();
 
             SHPRecords.Add(newrecord);
             // The extra 4 words are the 8-byte record header (record number and content length)
@@ -128,8 +128,7 @@ namespace ShapeFileLibrary
             // 16-bit words.
             SHPFileHeader.FileLength = SHPFileHeader.FileLength + 4 + newrecord.ContentLength;
 
-            DBFRecord a = new DBFRecord(newrecord.Attributes);
-            DBFRecords.Add(a);
+            DBFRecords.Add(new DBFRecord(newrecord.Attributes));
 
             if (newrecord.XMin < Xmin) { Xmin = newrecord.XMin; }
             if (newrecord.XMax > Xmax) { Xmax = newrecord.XMax; }
@@ -143,21 +142,21 @@ namespace ShapeFileLibrary
 
         public void AddAttribute(string attName, string attType)
         {
-            string a = null;
+            string name = null;
             // Names are cut to 10 characters to fit dBASE field names. Two names that match in
             // their first 10 characters collapse into one key, and the type of the first one added
             // is kept.
             if (attName.Length > 10)
             {
-                a = attName.Substring(0, 10);
+                name = attName.Substring(0, 10);
             }
             else
             {
-                a = attName;
+                name = attName;
             }
-            if (!Attributes.ContainsKey(a))
+            if (!Attributes.ContainsKey(name))
             {
-                Attributes.Add(a, attType);
+                Attributes.Add(name, attType);
             }
         }
 
@@ -168,39 +167,39 @@ namespace ShapeFileLibrary
 
         public bool Read()
         {
-            bool d = false;
-            ShapeFileHeader s;
+            bool ok = false;
+            ShapeFileHeader header;
             BinaryReader br = null;
 
             try
             {
                 // The header is read into a separate object first, so the type can be checked
                 // before any records are loaded.
-                s = new ShapeFileHeader(SHAPETYPE.SHAPETYPE_NULL);
+                header = new ShapeFileHeader(SHAPETYPE.SHAPETYPE_NULL);
                 br = new BinaryReader(File.OpenRead(SHPPath));
-                s.Read(br);
+                header.Read(br);
 
                 // SHAPETYPE_NULL means "accept whatever the file declares". Any other type must
                 // match the file exactly, or nothing is loaded.
                 if (FileShapeType == SHAPETYPE.SHAPETYPE_NULL)
                 {
-                    FileShapeType = (SHAPETYPE)s.ShapeType;
+                    FileShapeType = (SHAPETYPE)header.ShapeType;
                 }
-                else if (s.ShapeType != (int)FileShapeType)
+                else if (header.ShapeType != (int)FileShapeType)
                 {
                     br.Close();
                     Interaction.MsgBox("Shape file type doesn't match expected type", MsgBoxStyle.Critical, null);
                     return false;
                 }
 
-                Xmin = s.BoundingBoxXMin;
-                Ymin = s.BoundingBoxYMin;
-                Xmax = s.BoundingBoxXMax;
-                Ymax = s.BoundingBoxYMax;
-                Zmin = s.BoundingBoxZmin;
-                Zmax = s.BoundingBoxZmax;
-                Mmin = s.BoundingBoxMmin;
-                Mmax = s.BoundingBoxMmax;
+                Xmin = header.BoundingBoxXMin;
+                Ymin = header.BoundingBoxYMin;
+                Xmax = header.BoundingBoxXMax;
+                Ymax = header.BoundingBoxYMax;
+                Zmin = header.BoundingBoxZmin;
+                Zmax = header.BoundingBoxZmax;
+                Mmin = header.BoundingBoxMmin;
+                Mmax = header.BoundingBoxMmax;
 
                 br.Close();
 
@@ -210,15 +209,15 @@ namespace ShapeFileLibrary
                 ReadSHX();
                 ReadDBF();
 
-                d = true;
+                ok = true;
             }
             catch (Exception ex)
             {
                 if (br != null) br.Close();
                 Interaction.MsgBox("Error reading SHP file:  " + SHPPath + "\r\n" + ex.Message, MsgBoxStyle.OkOnly, null);
-                d = false;
+                ok = false;
             }
-            return d;
+            return ok;
         }
 
         private void ReadSHP()
@@ -322,7 +321,6 @@ namespace ShapeFileLibrary
             conn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0; Data Source=" + dataDir + ";Extended Properties=\"dBASE IV;User ID=;Password=\"";
             conn.Open();
             cmd = new OleDbCommand("select * from [" + tempFile + "]", conn);
-            cmd.Connection = conn;
             adapter = new OleDbDataAdapter(cmd);
 
             dt = new DataTable();
@@ -334,7 +332,7 @@ namespace ShapeFileLibrary
             {
                 // Every column is declared as CHAR(100), whatever its type in the source table, so
                 // a later Write stores all values as text.
-                AddAttribute(col.ColumnName, "CHAR(" + 100.ToString() + ")");//setting max at 100 characters
+                AddAttribute(col.ColumnName, "CHAR(" + DBF_MAX_FIELD_WIDTH.ToString() + ")");//setting max at 100 characters
 
                 int pos = 0;
                 foreach (DataRow cellRow in dt.Rows)
@@ -445,7 +443,7 @@ namespace ShapeFileLibrary
                 bool firstField = true;
                 foreach (string attName in Attributes.Keys)
                 {
-                    if (firstField == true)
+                    if (firstField)
                     {
                         firstField = false;
                     }
@@ -521,7 +519,7 @@ namespace ShapeFileLibrary
 
 
 	//=================================================================
-	// SHPException
+	// SHPFileBadExtensionException
 	//=================================================================
     public class SHPFileBadExtensionException : Exception
 	{
@@ -531,7 +529,7 @@ namespace ShapeFileLibrary
 	}
 
 	//=================================================================
-	// SHPException
+	// SHPFileShapeTypeException
 	//=================================================================
     public class SHPFileShapeTypeException : Exception
 	{
