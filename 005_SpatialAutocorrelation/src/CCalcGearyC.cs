@@ -21,7 +21,7 @@ public partial class CCalcGearyC : CCalcSapd
 
 	// -----------------------------------------------------------------------------------
 
-	public virtual void Initialize(CPointSet pPointSet, CPointSet pSecPointSet,
+	public new virtual void Initialize(CPointSet pPointSet, CPointSet pSecPointSet,
 		bool isAdjsmalldistances)
 	{
 		
@@ -42,7 +42,7 @@ public partial class CCalcGearyC : CCalcSapd
 
 	// -----------------------------------------------------------------------------------
 
-	public virtual bool PerformCalculations()
+	public new virtual bool PerformCalculations()
 		
 	{
 		// Geary's C depends on intensity deviations. Without intensities, only the skip notice is
@@ -92,7 +92,7 @@ public partial class CCalcGearyC : CCalcSapd
 		m_dSumSqSumWij = Math.Pow(pLocalParam.m_stTotal.dSumWj,2.0) + m_dSumSqSumWij;
 	}
 
-	public void ProcessDistanceRows(uint nStart, uint nEnd, bool pbCancelledFlag)
+	public new void ProcessDistanceRows(uint nStart, uint nEnd, bool pbCancelledFlag)
 	{
 		var i = nStart;
 
@@ -106,12 +106,12 @@ public partial class CCalcGearyC : CCalcSapd
 		}
 	}
 
-	protected virtual bool RequireDistanceAdjustment()
+	protected new virtual bool RequireDistanceAdjustment()
 	{
 		return false;
 	}
 
-	protected virtual void PerformFinalCalculations()
+	protected new virtual void PerformFinalCalculations()
 	{
 		var dNumPoints = m_pPointSet.GetPointCount();
 		var dAdjustNum = dNumPoints - 1.0;
@@ -212,7 +212,7 @@ public partial class CCalcGearyC : CCalcSapd
 		return dStdDev;
 	}
 
-	public double GetNormSig()
+	public new double GetNormSig()
 	{
 		return dNormSig;
 	}

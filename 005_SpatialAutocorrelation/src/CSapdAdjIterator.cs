@@ -12,7 +12,7 @@ public class CSapdAdjIterator : CSapdIterator
 
     protected double m_dLowValue;
 
-    public static CSapdAdjIterator GetIterator(CPointSet pPointSet)
+    public static new CSapdAdjIterator GetIterator(CPointSet pPointSet)
     {
         if (CSapdAdjIterator.m_pIterator == null && pPointSet.HasIntensityData())
         {
