@@ -37,11 +37,6 @@ public class CCalcSde : System.IDisposable
         cresult = new CResult();
     }
 
-    private void su()
-    {
-
-    }
-
     /// <summary>
     /// There are no resources to release, but subclasses can override this.
     /// </summary>
