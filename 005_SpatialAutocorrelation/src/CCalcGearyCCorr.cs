@@ -7,7 +7,7 @@ public partial class CCalcGearyCCorr
     private double m_dMaxDistance;
     private double m_dMaxDistancePtSet;
     private double m_dBinIntervals;
-    private double zmin;
+    private double zmean;
     private double zvariance;
     private unsafe double* Imin;
     private unsafe double* Imax;

@@ -17,7 +17,7 @@ public partial class CCalcGetisOrdGGCorr
     protected uint m_nBins;
     protected double m_dMaxDistance, m_dMaxDistancePtSet;
     protected double m_dBinIntervals;
-    protected double zmin;
+    protected double zmean;
     protected double zvariance;
     protected unsafe GO_BIN *m_apBins;
     protected int m_nFileType;
@@ -135,7 +135,7 @@ public partial class CCalcGetisOrdGGCorr
         // count is read again on the next use; both reads come from the same point set, so the
         // value is the same.
         count = m_pPointSet.GetPointCount();
-        zmin = m_pPointSet.GetMeanI();
+        zmean = m_pPointSet.GetMeanI();
         zvariance = m_pPointSet.getVarianceI();
 
         count = m_pPointSet.GetPointCount();

@@ -26,7 +26,7 @@ public partial class CCalcMoranCorrelogram
     protected uint count;
     protected double m_dLowValue;
 
-    protected double zmin; // mean intensity
+    protected double zmean; // mean intensity
     protected double zvariance;
     protected double minIntensity;
     protected double maxIntensity;
@@ -176,7 +176,7 @@ public partial class CCalcMoranCorrelogram
         // for variance computation
         count = pPointSet.GetPointCount();
 
-        zmin = m_pPointSet.GetMeanI();
+        zmean = m_pPointSet.GetMeanI();
 
         zvariance = m_pPointSet.getVarianceI();
         dFactor = 1 / m_pPointSet.getDistConversion(nOutUnit);

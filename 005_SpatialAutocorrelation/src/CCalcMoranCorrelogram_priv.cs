@@ -16,7 +16,7 @@ public partial class CCalcMoranCorrelogram
         uint i = pParam.m_nRow;
         uint j;
         double d, w;
-        double dZi = m_pPointSet.GetPoint(i).m_dIntensity - zmin;
+        double dZi = m_pPointSet.GetPoint(i).m_dIntensity - zmean;
         DistanceBin* pBin;
 
         if (m_nState == 0 && i == 0)
@@ -37,7 +37,7 @@ public partial class CCalcMoranCorrelogram
             w = CCorrelogramBins.Weight(isAdjSmall, m_dLowValue, d);
             pBin->nPairs++;
             pBin->dSumW += w;
-            pBin->dSum += w * dZi * (m_pPointSet.GetPoint(j).m_dIntensity - zmin);
+            pBin->dSum += w * dZi * (m_pPointSet.GetPoint(j).m_dIntensity - zmean);
         }
     }
 
