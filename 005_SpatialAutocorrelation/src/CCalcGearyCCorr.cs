@@ -25,7 +25,7 @@ public partial class CCalcGearyCCorr
     private int m_nCurrentSimulation;
     private int m_nFileType;
     private bool isAdjSmall;
-    private bool m_bindInt;
+    private bool m_bIndInt;
     private bool m_bInitializationComplete;
     private bool m_bMergeBin0;
     private bool isSimRun;
@@ -123,7 +123,7 @@ public partial class CCalcGearyCCorr
         int i;
         uint j;
         CDistanceMatrix pDistMatrix;
-        m_bindInt = pCalcIndIntervals;
+        m_bIndInt = pCalcIndIntervals;
 
         // Set the simulation ground work
         if (m_nMaxSimulations > 0)

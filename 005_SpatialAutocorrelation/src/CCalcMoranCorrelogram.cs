@@ -9,7 +9,7 @@ public partial class CCalcMoranCorrelogram
     private CResult cresult;
     unsafe protected DistanceBin** m_aadSimResults;
 
-    protected bool m_bindInt;
+    protected bool m_bIndInt;
     protected bool m_bInitializationComplete;
     protected bool m_bMergeBin0;
     protected uint m_nState;
@@ -184,7 +184,7 @@ public partial class CCalcMoranCorrelogram
         isAdjSmall = pIsAdjSmall;
 
         ut = m_pPointSet.GetUnitType();
-        m_bindInt = pCalcIndIntervals;
+        m_bIndInt = pCalcIndIntervals;
 
         // set the lowest value to compute T based on the normal distribution
         switch (ut)

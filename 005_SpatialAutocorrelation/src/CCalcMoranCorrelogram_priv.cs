@@ -21,7 +21,7 @@ public partial class CCalcMoranCorrelogram
 
         if (m_nState == 0 && i == 0)
         {
-            m_adPairDistances = m_bindInt ? new List<double>() : null;
+            m_adPairDistances = m_bIndInt ? new List<double>() : null;
         }
         for (j = i + 1; j < pParam.m_nColumns; j++)
         {
@@ -29,7 +29,7 @@ public partial class CCalcMoranCorrelogram
             if (m_nState == 0)
             {
                 m_dMaxDistance = Math.Max(m_dMaxDistance, d);
-                if (m_bindInt)
+                if (m_bIndInt)
                     m_adPairDistances.Add(d);
                 continue;
             }
