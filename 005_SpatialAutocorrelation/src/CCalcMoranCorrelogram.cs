@@ -385,7 +385,7 @@ public partial class CCalcMoranCorrelogram
         pDistMatrix.removePointSetFromMap(pLocalPointSet2, pLocalPointSet2);
     }
 
-    void ComputeDistanceMatrix(CDistanceMatrix pDistMatrix)
+    void ProcessDistanceRows(CDistanceMatrix pDistMatrix)
     {
         int i;
         uint nNoRows;

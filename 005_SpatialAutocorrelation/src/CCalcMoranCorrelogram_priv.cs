@@ -68,7 +68,7 @@ public partial class CCalcMoranCorrelogram
         m_apBins = (DistanceBin*)CCorrelogramBins.Allocate(m_nBins, sizeof(DistanceBin));
         m_nState = 1;
         CDistanceMatrix pDistMatrix = CDistanceMatrix.GetMatrix(m_pPointSet, m_pPointSet);
-        ComputeDistanceMatrix(pDistMatrix);
+        ProcessDistanceRows(pDistMatrix);
         pDistMatrix.removePointSetFromMap(m_pPointSet, m_pPointSet);
         m_aMoranIB = ComputeBins(m_apBins);
 
