@@ -138,19 +138,17 @@ public partial class CCalcGearyCCorr
             }
         }
 
-        CPointSet GetPointSet = m_pPointSet;
         // Each row of the matrix gives one point's weights and sums to ProcessDistanceRow.
-        pDistMatrix = CDistanceMatrix.GetMatrix(GetPointSet, GetPointSet);
+        pDistMatrix = CDistanceMatrix.GetMatrix(m_pPointSet, m_pPointSet);
         j = pDistMatrix.GetRowCount();
         for (i = 0; (uint)i < j; i++)
         {
             CRowIteratorParam pParam = pDistMatrix.GetParameters((uint)i);
             ProcessDistanceRow(pParam);
         }
-        CPointSet getPointSet = m_pPointSet;
         // Removes the matrix from the shared map so that a later request for this set builds a new
         // one.
-        pDistMatrix.removePointSetFromMap(getPointSet, getPointSet);
+        pDistMatrix.removePointSetFromMap(m_pPointSet, m_pPointSet);
     }
 
     public string GetResult()
@@ -280,18 +278,16 @@ public partial class CCalcGearyCCorr
         }
         Module1.delete((void*)(TempArray));
 
-        CPointSet GetPointSet = m_pPointSet;
         // A unique matrix is requested so that the weights are computed from the shuffled
         // intensities, not taken from the earlier matrix.
-        CDistanceMatrix pDistMatrix = CDistanceMatrix.GetUniqueMatrix(GetPointSet, GetPointSet);
+        CDistanceMatrix pDistMatrix = CDistanceMatrix.GetUniqueMatrix(m_pPointSet, m_pPointSet);
         uint nDistRow = pDistMatrix.GetRowCount();
         for (j = 0; j < nDistRow; j++)
         {
             CRowIteratorParam pParam = pDistMatrix.GetParameters((uint)j);
             ProcessDistanceRow(pParam);
         }
-        CPointSet cGetPointSet = m_pPointSet;
-        pDistMatrix.removePointSetFromMap(cGetPointSet, cGetPointSet);
+        pDistMatrix.removePointSetFromMap(m_pPointSet, m_pPointSet);
     }
 
     /// <summary>
@@ -300,11 +296,10 @@ public partial class CCalcGearyCCorr
     protected void ProcessDistanceRows(CDistanceMatrix pDistMatrix)
     {
         int i;
-        CDistanceMatrix pMatrix = pDistMatrix;
-        uint nDistRows = pMatrix.GetRowCount();
+        uint nDistRows = pDistMatrix.GetRowCount();
         for (i = 0; (uint)i < nDistRows; i++)
         {
-            CRowIteratorParam pParam = pMatrix.GetParameters((uint)i);
+            CRowIteratorParam pParam = pDistMatrix.GetParameters((uint)i);
             ProcessDistanceRow(pParam);
         }
     }

@@ -218,8 +218,7 @@ public partial class CCalcMoranCorrelogram
             }
         }
 
-        CPointSet pLocalPointSet = m_pPointSet;
-        pDistMatrix = CDistanceMatrix.GetMatrix(pLocalPointSet, pLocalPointSet);
+        pDistMatrix = CDistanceMatrix.GetMatrix(m_pPointSet, m_pPointSet);
 
         nNoRows = pDistMatrix.GetRowCount();
 
@@ -232,10 +231,9 @@ public partial class CCalcMoranCorrelogram
             }
         }
 
-        CPointSet pLocalPointSet2 = m_pPointSet;
         // Removing the matrix from the cache stops a later run from reusing distances that belong
         // to this pass.
-        pDistMatrix.removePointSetFromMap(pLocalPointSet2, pLocalPointSet2);
+        pDistMatrix.removePointSetFromMap(m_pPointSet, m_pPointSet);
     }
 
     /// <summary>
@@ -365,10 +363,9 @@ public partial class CCalcMoranCorrelogram
 
         // For each simulation, the old distance matrix will have to be deleted because it will
         // be in the distance cache
-        CPointSet pLocalPointSet = m_pPointSet;
         // A unique matrix is requested so that the cached matrix from an earlier pass is not
         // reused.
-        pDistMatrix = CDistanceMatrix.GetUniqueMatrix(pLocalPointSet, pLocalPointSet);
+        pDistMatrix = CDistanceMatrix.GetUniqueMatrix(m_pPointSet, m_pPointSet);
 
         nNoRows = pDistMatrix.GetRowCount();
 
@@ -381,8 +378,7 @@ public partial class CCalcMoranCorrelogram
             }
         }
 
-        CPointSet pLocalPointSet2 = m_pPointSet;
-        pDistMatrix.removePointSetFromMap(pLocalPointSet2, pLocalPointSet2);
+        pDistMatrix.removePointSetFromMap(m_pPointSet, m_pPointSet);
     }
 
     void ProcessDistanceRows(CDistanceMatrix pDistMatrix)
