@@ -85,10 +85,9 @@ public class CCalcDMean
 		// the "TMWT" file.
 		var fTriangulate = false;
 		var bHasWeights = false;
-		var pOwner = m_pOwnPointSet;
-		if (null != (object) pOwner)
+		if (null != m_pOwnPointSet)
 		{
-			ComputeMean(pOwner,m_pConverter,data,weighted);
+			ComputeMean(m_pOwnPointSet,m_pConverter,data,weighted);
 		}
 		else
 		{
@@ -103,7 +102,7 @@ public class CCalcDMean
 
 		// if have calculated polar-projections of the points, can triangulate
 		// the mean point as well
-		if (null != (object) m_pOwnPointSet)
+		if (null != m_pOwnPointSet)
 		{
 			cresult.AddReport("");
 			cresult.AddReport("    Intersection of mean angle           (X)        (Y)");
@@ -120,11 +119,10 @@ public class CCalcDMean
 
 			// compute directional mean of lower-left projection
 
-			var pLLP = m_pPrimary;
 			// The second argument selects the projection origin: 0 for lower-left and 1 for
 			// upper-right. Each origin casts a ray along its own mean angle, and the two rays are
 			// intersected below.
-			var pLLC = new CConvertXYToAngular(pLLP,0,0.0,0.0);
+			var pLLC = new CConvertXYToAngular(m_pPrimary,0,0.0,0.0);
 			double dLLX = 0.0;
 			double dLLY = 0.0;
 			pLLC.GetOrigin(ref dLLX,ref dLLY);
@@ -132,7 +130,7 @@ public class CCalcDMean
 			ComputeMean(pLLPoints,pLLC,lldata,llwdata);
 
 			// compute directional mean of upper-right projection
-			var pURC = new CConvertXYToAngular(pLLP,1,0.0,0.0);
+			var pURC = new CConvertXYToAngular(m_pPrimary,1,0.0,0.0);
 			double dURX = 0.0;
 			double dURY = 0.0;
 			pURC.GetOrigin(ref dURX,ref dURY);
@@ -200,17 +198,16 @@ public class CCalcDMean
 		cresult.AddReportTime("    End time....................: ");
 		// File output needs a non-zero file type and angles converted from XY. setOutput also
 		// returns null for types other than 2, 4, 8 and 10, and those are then silently skipped.
-		if (0 != m_iFileType && null != (object) m_pOwnPointSet)
+		if (0 != m_iFileType && null != m_pOwnPointSet)
 		{
 			// write the intersection of the means to a mif/mid file
 
 			var success = true;
 			var pIntersection = setOutput("DM", path, m_iFileType
 				,"Earth Projection", 1, 33);
-			if (null != (object) pIntersection)
+			if (null != pIntersection)
 			{
-				var dptr = data;
-				using (var pPoint = new CUtilsPoint("",dptr.dMeanX,dptr.dMeanY))
+				using (var pPoint = new CUtilsPoint("",data.dMeanX,data.dMeanY))
 				{
 					success = pPoint.saveToFile(pIntersection);
 					pIntersection.Dispose();
@@ -222,7 +219,7 @@ public class CCalcDMean
 			{
 				CFileOutput pTriagMif = setOutput("TM", path, m_iFileType,
 					"Earth Projection", 1, 33);
-				if (null != (object) pTriagMif)
+				if (null != pTriagMif)
 				{
 					using (var pTriagPoint = new CUtilsPoint("",dTriagX,dTriagY))
 					{
@@ -237,7 +234,7 @@ public class CCalcDMean
 			{
 				CFileOutput pTriagMif = setOutput("TMWT", path
 					 ,m_iFileType,"Earth Projection",1,33);
-				if (null != (object) pTriagMif)
+				if (null != pTriagMif)
 				{
 					using (var pTriagPoint = new CUtilsPoint("",dWTriagX,dWTriagY))
 					{
@@ -377,7 +374,7 @@ public class CCalcDMean
 
 		// compute polar projection only if we're generating a set of
 		// polar projected points
-		if (null != (object) pConverter)
+		if (null != pConverter)
 		{
 			// compute polar projection to the data
 
