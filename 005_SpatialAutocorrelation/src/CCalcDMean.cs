@@ -291,15 +291,15 @@ public class CCalcDMean
 				do
 				{
 					var pPoint = pPointSet.GetPoint(i++);
-					var awin = pPoint.m_dXValue * pi180th;
-					var asin = Math.Sin(awin);
-					var acos = Math.Cos(awin);
-					var tdir = pPoint.m_dYValue;
-					dSin += asin;
-					dCos += acos;
-					dRadSum += tdir;
-					dWgtedSin = (tdir * asin) + dWgtedSin;
-					dWgtedCos = (tdir * acos) + dWgtedCos;
+					var dAngle = pPoint.m_dXValue * pi180th;
+					var dSinAngle = Math.Sin(dAngle);
+					var dCosAngle = Math.Cos(dAngle);
+					var dRadius = pPoint.m_dYValue;
+					dSin += dSinAngle;
+					dCos += dCosAngle;
+					dRadSum += dRadius;
+					dWgtedSin = (dRadius * dSinAngle) + dWgtedSin;
+					dWgtedCos = (dRadius * dCosAngle) + dWgtedCos;
 				} 
 				while (i < iCounter);
 			}
@@ -309,13 +309,12 @@ public class CCalcDMean
 		var ang = Math.Atan2(dSin,dCos) / pi180th;
 
 		// compute variance------------
-		var fSum = iCount;
 		// One minus the mean resultant length. It is 0 when all angles agree and 1 when the unit
 		// vectors cancel. A zero count divides by zero here.
-		var dVar = 1.0 - Math.Sqrt(Math.Pow(dCos,2.0) + Math.Pow(dSin,2.0)) / fSum;
+		var dVar = 1.0 - Math.Sqrt(Math.Pow(dCos,2.0) + Math.Pow(dSin,2.0)) / iCount;
 
-		// compute mean direction-------------
-		var dMeanDir = dRadSum / fSum;
+		// compute mean distance-------------
+		var dMeanRadius = dRadSum / iCount;
 
 		// compute weighted mean angle----------
 		var wang = Math.Atan2(dWgtedSin,dWgtedCos) / pi180th;
@@ -325,7 +324,7 @@ public class CCalcDMean
 
 		data.dMean = ang;
 		data.dVariance = dVar;
-		data.dMeanRadius = dMeanDir;
+		data.dMeanRadius = dMeanRadius;
 		weighted.dMean = wang;
 		weighted.dVariance = wvar;
 		weighted.dMeanRadius = data.dMeanRadius;
