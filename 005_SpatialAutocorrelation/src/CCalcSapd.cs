@@ -93,34 +93,32 @@ public partial class CCalcSapd
         // I = n · Σ w_ij dz_i dz_j / (Σ dz_i² · Σ w_ij).
         dMoran = m_dMoranNumerator * dNumPoints / (m_dSumSqzdiff * m_dSumWeight);
 
-        var dExpValue = dNumPoints - 1.0;
-        dExpected = -(1.0 / dExpValue);
+        dExpected = -(1.0 / (dNumPoints - 1.0));
 
         var dsqNumPoints = Math.Pow(dNumPoints, 2.0);
         var dSquareOfWeights = Math.Pow(m_dSumWeight, 2.0);
 
-        var dDark            = dSquareOfWeights * 3.0;
+        var dThreeSqWeights  = dSquareOfWeights * 3.0;
         var dNormalityDenom  = 
-                    (m_dSumSqWeight * dsqNumPoints + dDark - 
+                    (m_dSumSqWeight * dsqNumPoints + dThreeSqWeights - 
                      m_dSumSqSumPointWt * dNumPoints) /
                      ((dsqNumPoints-1.0) * dSquareOfWeights) - dExpected * dExpected;
-        var dNormSignificance = Math.Sqrt(dNormalityDenom);
-        dNormSig = dNormSignificance;
-        dNormZScore = (dMoran - dExpected) / dNormSignificance;
+        dNormSig = Math.Sqrt(dNormalityDenom);
+        dNormZScore = (dMoran - dExpected) / dNormSig;
 
-        var dPowNum = Math.Sqrt(m_dSumSqzdiff / dNumPoints);
-        var dConstantPow = Math.Pow(dPowNum, 4.0) * dNumPoints;
+        var dStdDevZ = Math.Sqrt(m_dSumSqzdiff / dNumPoints);
+        var dKurtosisDenom = Math.Pow(dStdDevZ, 4.0) * dNumPoints;
         // The kurtosis of the deviations is Σdz⁴ / (n · (Σdz²/n)²). It is the only input that
         // makes the randomization variance differ from the normality one.
-        var mConst = m_dSumPow4zdiff / dConstantPow;
+        var dKurtosis = m_dSumPow4zdiff / dKurtosisDenom;
 
         // calculate the randomization Z-score
-        var dNumTemp2 = m_dSumSqWeight * (dsqNumPoints + 3.0 - dNumPoints * 3.0)
-                         + dDark - m_dSumSqSumPointWt * dNumPoints;
-        var dDenomTemp2 = m_dSumSqWeight * (dsqNumPoints-dNumPoints) +
+        var dCountTerm = m_dSumSqWeight * (dsqNumPoints + 3.0 - dNumPoints * 3.0)
+                         + dThreeSqWeights - m_dSumSqSumPointWt * dNumPoints;
+        var dKurtosisTerm = m_dSumSqWeight * (dsqNumPoints-dNumPoints) +
                      (dSquareOfWeights * 2.0 * 3.0) - m_dSumSqSumPointWt * (dNumPoints*2.0);
 
-        var dRandDenom = Math.Sqrt((dNumTemp2*dNumPoints - dDenomTemp2*mConst) /
+        var dRandDenom = Math.Sqrt((dCountTerm*dNumPoints - dKurtosisTerm*dKurtosis) /
                         ((dNumPoints-2.0) * (dNumPoints-1.0) * (dNumPoints-3.0) * dSquareOfWeights) - dExpected * dExpected);
         dRandZScore = (dMoran - dExpected) / dRandDenom;
         m_dNormZPValOneTail = CMathUtils.lookupProbability(dNormZScore, true);
