@@ -83,10 +83,9 @@ public partial class CCalcGearyC : CCalcSapd
 	public override void ProcessDistanceRow(CRowIteratorParam pParam)
 	{
 		var pLocalParam = (CSapdParameters) pParam;
-		var plocalStat = pLocalParam.m_stTotal;
 		// All sums here come from m_stTotal, so each row counts all of its neighbours.
-		m_dSumWijDZijSq = plocalStat.dSumWjDZijSq + m_dSumWijDZijSq;
-		m_dSumWij = plocalStat.dSumWj + m_dSumWij;
+		m_dSumWijDZijSq = pLocalParam.m_stTotal.dSumWjDZijSq + m_dSumWijDZijSq;
+		m_dSumWij = pLocalParam.m_stTotal.dSumWj + m_dSumWij;
 		m_dSumWijSq = pLocalParam.m_stTotal.dSumWjSq + m_dSumWijSq;
 		m_dSumDZiSq = Math.Pow(pLocalParam.m_dDeltaZi,2.0) + m_dSumDZiSq;
 		m_dSumSqSumWij = Math.Pow(pLocalParam.m_stTotal.dSumWj,2.0) + m_dSumSqSumWij;
@@ -127,18 +126,14 @@ public partial class CCalcGearyC : CCalcSapd
 		var dVarGearyC = num2 / denom1;
 		// Abs keeps the square root real if rounding leaves the variance slightly negative. A zero
 		// variance still gives an infinite Z.
-		var dStdDeviation = Math.Sqrt(Math.Abs(dVarGearyC));
-
-		dStdDev = dStdDeviation;
+		dStdDev = Math.Sqrt(Math.Abs(dVarGearyC));
 
 		// C below 1 means positive autocorrelation, so a negative Z here corresponds to
 		// clustering.
-		var dZtest = (dGearyC - 1.0) / dStdDeviation;
-
-		dNormSig = dZtest;
+		dNormSig = (dGearyC - 1.0) / dStdDev;
 
 		// calculate the p-value of the Z test 
-		ponetail = CMathUtils.lookupProbability(dZtest,true);
+		ponetail = CMathUtils.lookupProbability(dNormSig,true);
 		ptwotail = CMathUtils.lookupProbability(dNormSig,false);
 
 		// display result
