@@ -8,8 +8,8 @@ public partial class CCalcGetisOrdGGCorr
     /// Running numerator and denominator totals for the G statistic; initialize resets both to zero
     /// before any rows are processed.
     /// </summary>
-    protected double m_nTotalGNum;
-    protected double m_nTotalGDem;
+    protected double m_dTotalGNum;
+    protected double m_dTotalGDenom;
     protected unsafe double** simPercentileGS;
     protected bool m_bInitializationComplete;
     protected bool m_bMergeBin0;
@@ -120,8 +120,8 @@ public partial class CCalcGetisOrdGGCorr
         m_aGetisOrdGB95PctLow = null;
         m_aGetisOrdGB95PctHigh = null;
         m_aGetisOrdGB99PctHigh = null;
-        m_nTotalGNum = 0.0;
-        m_nTotalGDem = 0.0;
+        m_dTotalGNum = 0.0;
+        m_dTotalGDenom = 0.0;
         m_bMergeBin0 = false;
         m_apBins = null;
         m_aadSimResults = null;
@@ -144,7 +144,7 @@ public partial class CCalcGetisOrdGGCorr
         Utilities.UNIT_TYPE nUnit = m_pPointSet.GetUnitType();
 
         // Determine the conversion factor
-        dFactor = 1.0 / CPointSet.getDistConversion(nUnit, (COV_UNIT_TYPE)nOutUnit);
+        dFactor = 1.0 / CPointSet.getDistConversion(nUnit, nOutUnit);
 
 
         // Determine the low value of the measurement unit: one mile in the set's distance unit

@@ -32,7 +32,7 @@ public partial class CCalcGetisOrdGGCorr
             pBin->dSum += w * dProduct;
             if (m_nState == 1)
             {
-                m_nTotalGDem += dProduct;
+                m_dTotalGDenom += dProduct;
             }
         }
     }
@@ -45,7 +45,7 @@ public partial class CCalcGetisOrdGGCorr
         double[] adG = new double[m_nBins];
         for (uint k = 0; k < m_nBins; k++)
         {
-            adG[k] = pBins[k].dSum / m_nTotalGDem;
+            adG[k] = pBins[k].dSum / m_dTotalGDenom;
         }
         return adG;
     }
