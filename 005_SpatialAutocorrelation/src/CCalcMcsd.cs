@@ -91,7 +91,7 @@ public class CCalcMcsd
         uint progPercent;
 
         // Chunk size for 100 passes, rounded up so the chunks cover every point, as in CCalcMcmd.
-        progPercent = ((uint)count + 0x63) / 100;
+        progPercent = (count + 0x63) / 100;
         i = 0;
         dSumX = 0.0;
         dSumY = 0.0;
@@ -107,14 +107,14 @@ public class CCalcMcsd
         {
             uint fin = i + progPercent;
             if (fin > count)
-                fin = (uint)count;
+                fin = count;
 
             if (i < fin)
             {
                 do
                 {
                     // m_pPointSet.GetPoint returns CSpatialPoint
-                    pt = m_pPointSet.GetPoint((uint)i);
+                    pt = m_pPointSet.GetPoint(i);
                     i++;
 
                     tempX = pt.m_dXValue;

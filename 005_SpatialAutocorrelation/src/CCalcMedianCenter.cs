@@ -268,7 +268,7 @@ public class CCalcMedianCenter
         fName = prefix;
         outName = pFcHandler.InsertPrefix(ref nameBody, ref fName);
 
-        pFile = new CFileOutput((string)fName, (string)outName, m_iFileType);
+        pFile = new CFileOutput(fName, outName, m_iFileType);
 
         // A header set through setMIFHeader replaces the default projection, number and datum.
         if (bSetMifHeader == true)

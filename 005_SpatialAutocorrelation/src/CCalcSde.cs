@@ -256,7 +256,7 @@ public class CCalcSde : System.IDisposable
         fName = prefix;
         outName = pFcHandler.InsertPrefix(ref nameBody, ref fName);
 
-        pFile = new CFileOutput((string)fName, (string)outName, m_iFileType);
+        pFile = new CFileOutput(fName, outName, m_iFileType);
 
         if (bSetMifHeader == true)
             pFile.setMifHeader(sMifHeader);
