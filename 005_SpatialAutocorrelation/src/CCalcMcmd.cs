@@ -91,7 +91,7 @@ public class CCalcMcmd
         loop = 0;
         // Points per one percent of work, rounded up: 250 points gives 3, and the 100 chunks of 3
         // cover 300, more than 250.
-        percent = (count + 0x63) / 100;
+        percent = (count + 99) / 100;
         // Stops when both moves fall below the tolerance, or after 50 passes, whichever comes
         // first.
         while ((dDeltaX >= dEpsilon || dDeltaY >= dEpsilon) && loop < 50)
@@ -101,7 +101,7 @@ public class CCalcMcmd
             tempWeight = 0.0;
             tempMY = 0.0;
             tempX = 0.0;
-            j = 0x64;
+            j = 100;
             do
             {
                 uint top = i + percent;

@@ -91,7 +91,7 @@ public class CCalcMcsd
         uint progPercent;
 
         // Chunk size for 100 passes, rounded up so the chunks cover every point, as in CCalcMcmd.
-        progPercent = (count + 0x63) / 100;
+        progPercent = (count + 99) / 100;
         i = 0;
         dSumX = 0.0;
         dSumY = 0.0;
@@ -102,7 +102,7 @@ public class CCalcMcsd
         cumInvX = 0.0; cumInvY = 0.0;
         intens = 0.0;
 
-        loop = 0x64;
+        loop = 100;
         do
         {
             uint fin = i + progPercent;
