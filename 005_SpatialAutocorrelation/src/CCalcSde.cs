@@ -77,8 +77,6 @@ public class CCalcSde : System.IDisposable
         double angle = 0, std_x = 0, std_y = 0;
 
         double mean_x = 0, mean_y = 0, total_weight = 0, area = 0;
-        CUtilsEllipse pOutputEllipse = null;
-        CUtilsEllipse pOutputEllipse4 = null;
 
         cresult.AddReport("Standard Deviational Ellipse:");
         cresult.AddReport("-----------------------------");
@@ -177,13 +175,10 @@ public class CCalcSde : System.IDisposable
         {
             // The saved shapes use twice and four times std_x and std_y, not the 2X values
             // returned by the ellipse object.
-            using (CUtilsEllipse pOutputEllipse1 = new CUtilsEllipse(std_x * 2, std_y * 2, mean_x, mean_y, angle))
+            using (CUtilsEllipse pOutputEllipse = new CUtilsEllipse(std_x * 2, std_y * 2, mean_x, mean_y, angle))
             {
-                pOutputEllipse = pOutputEllipse1;
-                using (CUtilsEllipse pOutputEllipse2 = new CUtilsEllipse(std_x * 4, std_y * 4, mean_x, mean_y, angle))
+                using (CUtilsEllipse pOutputEllipse4 = new CUtilsEllipse(std_x * 4, std_y * 4, mean_x, mean_y, angle))
                 {
-                    pOutputEllipse4 = pOutputEllipse2;
-
                     // For longitude and latitude data, the shapes are converted around the mean
                     // centre before their points are computed.
                     if (nDisType == DISTANCE_TYPE.DISTANCE_TYPE_SPHERICAL)
