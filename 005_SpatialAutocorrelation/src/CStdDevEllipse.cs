@@ -56,7 +56,7 @@ public class CStdDevEllipse : Utilities.CPointAccumulator
     public virtual void Compute()
     {
 	    uint count, start, end;
-	    double Mult, MultXSq, sinRot, MultXY, rot, stdx, stdy, Num = 0, den, Num1;
+	    double sinSqRot, sinRot, MultXY, rot, stdx, stdy, Num = 0, cosSqRot, cosRot;
 	    double wSumXSqr, wSumYSqr, wSumXY, xDist, yDist, xVal, yVal, Weight, Sx, Mx = 0, My = 0;
 	    uint chunk, chunks;
 
@@ -163,19 +163,19 @@ public class CStdDevEllipse : Utilities.CPointAccumulator
 		    if( Num == 2 )
 			    Num = 4;
             Num = Num - 2;
-		    Num1 = Math.Cos(rot);
-            den = Math.Pow(Num1, 2);
+		    cosRot = Math.Cos(rot);
+            cosSqRot = Math.Pow(cosRot, 2);
             sinRot = Math.Sin(rot);
-            MultXY = wSumXY * 2 * sinRot * Num1;
-            MultXSq = Math.Pow(sinRot, 2);
-            stdx = Math.Sqrt((den * wSumXSqr - MultXY + MultXSq * wSumYSqr) / Num);
+            MultXY = wSumXY * 2 * sinRot * cosRot;
+            sinSqRot = Math.Pow(sinRot, 2);
+            stdx = Math.Sqrt((cosSqRot * wSumXSqr - MultXY + sinSqRot * wSumYSqr) / Num);
 		    // Fewer than two points or negative rounding under the square root give NaN or
 		    // infinity; the axis then reports zero.
 		    if( double.IsNaN(stdx) || double.IsInfinity(stdx) )
 			    stdx = 0;
             // Scaled by the square root of two, e.g. a raw deviation of 10 becomes about 14.14.
             stdx *= Math.Sqrt(2);
-            stdy = Math.Sqrt((MultXSq * wSumXSqr + MultXY + den * wSumYSqr) / Num);
+            stdy = Math.Sqrt((sinSqRot * wSumXSqr + MultXY + cosSqRot * wSumYSqr) / Num);
 		    if( double.IsNaN(stdy) || double.IsInfinity(stdy) )
 			    stdy = 0;
             stdy *= Math.Sqrt(2);
