@@ -24,8 +24,8 @@ public class CCalcMedianCenter
         }
         if (average && (size & 1) != 1)
         {
-            uint two = size >> 1;
-            return (arr[two - 1] + arr[two]) * 0.5;
+            uint half = size >> 1;
+            return (arr[half - 1] + arr[half]) * 0.5;
         }
         else
         {
