@@ -12,8 +12,8 @@ public class CCalcMcmd
     private double dTotalWeight; // Total weight
     // Weizfeld algorithm
     private double dEpsilon, dDeltaX, dDeltaY;
-    // Median center
-    private double dMedianCenterX, dMedianCenterY;
+    // Center of minimum distance
+    private double dMinDistCenterX, dMinDistCenterY;
 
     // Map attribute header
     private bool bSetMifHeader;
@@ -27,7 +27,7 @@ public class CCalcMcmd
         dEpsilon = 1e-06;
         dDeltaX = 1e-06;
         dDeltaY = 1e-06;
-        dMedianCenterX = dMedianCenterY = 0.0;
+        dMinDistCenterX = dMinDistCenterY = 0.0;
         bSetMifHeader = false;
 
         // Initialize the result string-object
@@ -39,8 +39,8 @@ public class CCalcMcmd
     public double GetTolerance() { return dEpsilon; }
     public double GetDeltaX() { return dDeltaX; }
     public double GetDeltaY() { return dDeltaY; }
-    public double GetMinDistanceCenterX() { return dMedianCenterX; }
-    public double GetMinDistanceCenterY() { return dMedianCenterY; }
+    public double GetMinDistanceCenterX() { return dMinDistCenterX; }
+    public double GetMinDistanceCenterY() { return dMinDistCenterY; }
     public string GetResult() { return cresult.GetResultAsFormattedText(); }
     public string GetError() { return cresult.GetErrorAsFormattedText(); }
 
@@ -56,7 +56,7 @@ public class CCalcMcmd
         double tempX, tempY, tempMX, tempMY;
         CSpatialPoint pt;
         uint percent;
-        CUtilsPoint meanCenter = null;
+        CUtilsPoint minDistCenter = null;
 
         count = m_pPointSet.GetPointCount();
         cresult.ClearReport();
@@ -84,8 +84,8 @@ public class CCalcMcmd
         dEpsilon = 0.000001;
         dDeltaX = 0.000001;
         dDeltaY = 0.000001;
-        dMedianCenterX = dMeanX;
-        dMedianCenterY = dMeanY;
+        dMinDistCenterX = dMeanX;
+        dMinDistCenterY = dMeanY;
 
         // Loop through the Weiszfield algorithm until a threshold is reached.
         loop = 0;
@@ -115,7 +115,7 @@ public class CCalcMcmd
                     {
                         pt = m_pPointSet.GetPoint(i);
                         i++;
-                        tempDist = pt.Distance(dMedianCenterX, dMedianCenterY);
+                        tempDist = pt.Distance(dMinDistCenterX, dMinDistCenterY);
                         // Clamps the distance to 0.001 so a center lying on a point cannot divide
                         // by zero and blow up the weight.
                         if (tempDist < 0.001)
@@ -130,10 +130,10 @@ public class CCalcMcmd
             } while (j > 0);
             tempMX = tempX / tempWeight;
             tempMY = tempMY / tempWeight;
-            dDeltaX = Math.Abs(tempMX - dMedianCenterX);
-            dDeltaY = Math.Abs(tempMY - dMedianCenterY);
-            dMedianCenterX = tempMX;
-            dMedianCenterY = tempMY;
+            dDeltaX = Math.Abs(tempMX - dMinDistCenterX);
+            dDeltaY = Math.Abs(tempMY - dMinDistCenterY);
+            dMinDistCenterX = tempMX;
+            dMinDistCenterY = tempMY;
         } //while end
         {
             object[] o_a0 = { dMeanX };
@@ -173,11 +173,11 @@ public class CCalcMcmd
             cresult.AddReport("    DeltaY.............: {0:F6}", o_a0);
         }
         {
-            object[] o_a0 = { dMedianCenterX };
+            object[] o_a0 = { dMinDistCenterX };
             cresult.AddReport("    Center of minimum distance X....: {0:F6}", o_a0);
         }
         {
-            object[] o_a0 = { dMedianCenterY };
+            object[] o_a0 = { dMinDistCenterY };
             cresult.AddReport("    Center of minimum distance Y....: {0:F6}", o_a0);
         }
         cresult.AddReport("");
@@ -188,10 +188,10 @@ public class CCalcMcmd
         outfile = setOutput("Mcmd", path, m_iFileType, "Earth Projection", 1, 33);
         if (outfile != null)
         {
-            meanCenter = new CUtilsPoint("", dMedianCenterX, dMedianCenterY);
-            meanCenter.saveToFile(outfile);
+            minDistCenter = new CUtilsPoint("", dMinDistCenterX, dMinDistCenterY);
+            minDistCenter.saveToFile(outfile);
             outfile.Dispose();
-            meanCenter.Dispose();
+            minDistCenter.Dispose();
         }
         return true;
     } // PerformCalculations
