@@ -45,7 +45,7 @@ public class CCalcMcsd
         double cumInvY = 0.0;
         CFileOutput outfile;
         CUtilsEllipse ellipses = null;
-        double tempX, tempY, temph;
+        double tempX, tempY, tempIntensWeight;
         double tempWeight, intens, tempDist;
         CSpatialPoint pt;
         uint count, loop, top;
@@ -122,14 +122,14 @@ public class CCalcMcsd
                     tempWeight = pt.m_dWeight;
                     // Every sum uses intensity times weight, so a point with either value zero
                     // adds nothing.
-                    temph = pt.m_dIntensity * tempWeight;
+                    tempIntensWeight = pt.m_dIntensity * tempWeight;
 
                     double tempDeltaX = tempX - dMeanX;
                     double tempDeltaY = tempY - dMeanY;
-                    dSqDevX = dSqDevX + tempDeltaX * temph * tempDeltaX;
-                    dSqDevY = dSqDevY + tempDeltaY * temph * tempDeltaY;
-                    dSumDis = Math.Pow(pt.Distance(dMeanX, dMeanY), 2.0) * temph + dSumDis;
-                    intens = temph + intens;
+                    dSqDevX = dSqDevX + tempDeltaX * tempIntensWeight * tempDeltaX;
+                    dSqDevY = dSqDevY + tempDeltaY * tempIntensWeight * tempDeltaY;
+                    dSumDis = Math.Pow(pt.Distance(dMeanX, dMeanY), 2.0) * tempIntensWeight + dSumDis;
+                    intens = tempIntensWeight + intens;
 
                     // Weighted log and reciprocal sums for the geometric and harmonic means:
                     // exp(sum w ln x / sum w) and sum w / sum (w / x), with w intensity times weight.
@@ -137,30 +137,30 @@ public class CCalcMcsd
                     // keeping the sign in the sum. A zero value is skipped.
                     if (tempX < 0.0)
                     {
-                        cumLnX = cumLnX - temph * Math.Log(Math.Abs(tempX));
+                        cumLnX = cumLnX - tempIntensWeight * Math.Log(Math.Abs(tempX));
                     }
                     else if (tempX > 0.0)
                     {
-                        cumLnX = temph * Math.Log(tempX) + cumLnX;
+                        cumLnX = tempIntensWeight * Math.Log(tempX) + cumLnX;
                     }
                     if (tempY < 0.0)
                     {
-                        cumLnY = cumLnY - temph * Math.Log(Math.Abs(tempY));
+                        cumLnY = cumLnY - tempIntensWeight * Math.Log(Math.Abs(tempY));
                     }
                     else if (tempY > 0.0)
                     {
-                        cumLnY = temph * Math.Log(tempY) + cumLnY;
+                        cumLnY = tempIntensWeight * Math.Log(tempY) + cumLnY;
                     }
 
                     // Zero values are left out of the reciprocal sums so they cannot add an
                     // infinity.
                     if (tempX != 0.0)
                     {
-                        cumInvX = temph / tempX + cumInvX;
+                        cumInvX = tempIntensWeight / tempX + cumInvX;
                     }
                     if (tempY != 0.0)
                     {
-                        cumInvY = temph / tempY + cumInvY;
+                        cumInvY = tempIntensWeight / tempY + cumInvY;
                     }
                 }
                 while (i < fin);
