@@ -132,13 +132,9 @@ public partial class CCalcGetisOrdGGCorr
         m_nCurrentSimulation = 0;
         m_nMaxSimulations = pNoSimulations;
 
-        // count is read again on the next use; both reads come from the same point set, so the
-        // value is the same.
         count = m_pPointSet.GetPointCount();
         zmean = m_pPointSet.GetMeanI();
         zvariance = m_pPointSet.getVarianceI();
-
-        count = m_pPointSet.GetPointCount();
 
         // Obtain the input and output calculation unit
         Utilities.UNIT_TYPE nUnit = m_pPointSet.GetUnitType();
