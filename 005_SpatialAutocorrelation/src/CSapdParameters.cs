@@ -28,14 +28,10 @@ public class CSapdParameters : CRowIteratorParam
     /// </summary>
     public void MakeTotal()
     {
-        // Aliases to the readonly instances, so the writes below change the total in place.
-        SAPD_SUM stLeft = m_stLeft;
-        SAPD_SUM stRight = m_stRight;
-        SAPD_SUM stTotal = m_stTotal;
-        stTotal.dSumWj = stLeft.dSumWj + stRight.dSumWj;
-        stTotal.dSumWjSq = stLeft.dSumWjSq + stRight.dSumWjSq;
-        stTotal.dSumWjDZj = stLeft.dSumWjDZj + stRight.dSumWjDZj;
-        stTotal.dSumWjDZijSq = stLeft.dSumWjDZijSq + stRight.dSumWjDZijSq;
+        m_stTotal.dSumWj = m_stLeft.dSumWj + m_stRight.dSumWj;
+        m_stTotal.dSumWjSq = m_stLeft.dSumWjSq + m_stRight.dSumWjSq;
+        m_stTotal.dSumWjDZj = m_stLeft.dSumWjDZj + m_stRight.dSumWjDZj;
+        m_stTotal.dSumWjDZijSq = m_stLeft.dSumWjDZijSq + m_stRight.dSumWjDZijSq;
     }
 
     protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
