@@ -7,7 +7,7 @@ public partial class CCalcGearyCCorr
     private double m_dMaxDistance;
     private double m_dMaxDistancePtSet;
     private double m_dBinIntervals;
-    private double zmin;
+    private double zmean;
     private double zvariance;
     private unsafe double* Imin;
     private unsafe double* Imax;
@@ -25,7 +25,7 @@ public partial class CCalcGearyCCorr
     private int m_nCurrentSimulation;
     private int m_nFileType;
     private bool isAdjSmall;
-    private bool m_bindInt;
+    private bool m_bIndInt;
     private bool m_bInitializationComplete;
     private bool m_bMergeBin0;
     private bool isSimRun;
@@ -123,7 +123,7 @@ public partial class CCalcGearyCCorr
         int i;
         uint j;
         CDistanceMatrix pDistMatrix;
-        m_bindInt = pCalcIndIntervals;
+        m_bIndInt = pCalcIndIntervals;
 
         // Set the simulation ground work
         if (m_nMaxSimulations > 0)
@@ -138,19 +138,17 @@ public partial class CCalcGearyCCorr
             }
         }
 
-        CPointSet GetPointSet = m_pPointSet;
         // Each row of the matrix gives one point's weights and sums to ProcessDistanceRow.
-        pDistMatrix = CDistanceMatrix.GetMatrix(GetPointSet, GetPointSet);
+        pDistMatrix = CDistanceMatrix.GetMatrix(m_pPointSet, m_pPointSet);
         j = pDistMatrix.GetRowCount();
         for (i = 0; (uint)i < j; i++)
         {
             CRowIteratorParam pParam = pDistMatrix.GetParameters((uint)i);
             ProcessDistanceRow(pParam);
         }
-        CPointSet getPointSet = m_pPointSet;
         // Removes the matrix from the shared map so that a later request for this set builds a new
         // one.
-        pDistMatrix.removePointSetFromMap(getPointSet, getPointSet);
+        pDistMatrix.removePointSetFromMap(m_pPointSet, m_pPointSet);
     }
 
     public string GetResult()
@@ -280,18 +278,16 @@ public partial class CCalcGearyCCorr
         }
         Module1.delete((void*)(TempArray));
 
-        CPointSet GetPointSet = m_pPointSet;
         // A unique matrix is requested so that the weights are computed from the shuffled
         // intensities, not taken from the earlier matrix.
-        CDistanceMatrix pDistMatrix = CDistanceMatrix.GetUniqueMatrix(GetPointSet, GetPointSet);
+        CDistanceMatrix pDistMatrix = CDistanceMatrix.GetUniqueMatrix(m_pPointSet, m_pPointSet);
         uint nDistRow = pDistMatrix.GetRowCount();
         for (j = 0; j < nDistRow; j++)
         {
             CRowIteratorParam pParam = pDistMatrix.GetParameters((uint)j);
             ProcessDistanceRow(pParam);
         }
-        CPointSet cGetPointSet = m_pPointSet;
-        pDistMatrix.removePointSetFromMap(cGetPointSet, cGetPointSet);
+        pDistMatrix.removePointSetFromMap(m_pPointSet, m_pPointSet);
     }
 
     /// <summary>
@@ -300,11 +296,10 @@ public partial class CCalcGearyCCorr
     protected void ProcessDistanceRows(CDistanceMatrix pDistMatrix)
     {
         int i;
-        CDistanceMatrix pMatrix = pDistMatrix;
-        uint nDistRows = pMatrix.GetRowCount();
+        uint nDistRows = pDistMatrix.GetRowCount();
         for (i = 0; (uint)i < nDistRows; i++)
         {
-            CRowIteratorParam pParam = pMatrix.GetParameters((uint)i);
+            CRowIteratorParam pParam = pDistMatrix.GetParameters((uint)i);
             ProcessDistanceRow(pParam);
         }
     }

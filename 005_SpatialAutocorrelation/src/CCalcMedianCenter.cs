@@ -24,8 +24,8 @@ public class CCalcMedianCenter
         }
         if (average && (size & 1) != 1)
         {
-            uint two = size >> 1;
-            return (arr[two - 1] + arr[two]) * 0.5;
+            uint half = size >> 1;
+            return (arr[half - 1] + arr[half]) * 0.5;
         }
         else
         {
@@ -268,7 +268,7 @@ public class CCalcMedianCenter
         fName = prefix;
         outName = pFcHandler.InsertPrefix(ref nameBody, ref fName);
 
-        pFile = new CFileOutput((string)fName, (string)outName, m_iFileType);
+        pFile = new CFileOutput(fName, outName, m_iFileType);
 
         // A header set through setMIFHeader replaces the default projection, number and datum.
         if (bSetMifHeader == true)

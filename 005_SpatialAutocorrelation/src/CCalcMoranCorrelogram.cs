@@ -9,7 +9,7 @@ public partial class CCalcMoranCorrelogram
     private CResult cresult;
     unsafe protected DistanceBin** m_aadSimResults;
 
-    protected bool m_bindInt;
+    protected bool m_bIndInt;
     protected bool m_bInitializationComplete;
     protected bool m_bMergeBin0;
     protected uint m_nState;
@@ -26,7 +26,7 @@ public partial class CCalcMoranCorrelogram
     protected uint count;
     protected double m_dLowValue;
 
-    protected double zmin; // mean intensity
+    protected double zmean; // mean intensity
     protected double zvariance;
     protected double minIntensity;
     protected double maxIntensity;
@@ -176,7 +176,7 @@ public partial class CCalcMoranCorrelogram
         // for variance computation
         count = pPointSet.GetPointCount();
 
-        zmin = m_pPointSet.GetMeanI();
+        zmean = m_pPointSet.GetMeanI();
 
         zvariance = m_pPointSet.getVarianceI();
         dFactor = 1 / m_pPointSet.getDistConversion(nOutUnit);
@@ -184,7 +184,7 @@ public partial class CCalcMoranCorrelogram
         isAdjSmall = pIsAdjSmall;
 
         ut = m_pPointSet.GetUnitType();
-        m_bindInt = pCalcIndIntervals;
+        m_bIndInt = pCalcIndIntervals;
 
         // set the lowest value to compute T based on the normal distribution
         switch (ut)
@@ -218,8 +218,7 @@ public partial class CCalcMoranCorrelogram
             }
         }
 
-        CPointSet pLocalPointSet = m_pPointSet;
-        pDistMatrix = CDistanceMatrix.GetMatrix(pLocalPointSet, pLocalPointSet);
+        pDistMatrix = CDistanceMatrix.GetMatrix(m_pPointSet, m_pPointSet);
 
         nNoRows = pDistMatrix.GetRowCount();
 
@@ -232,10 +231,9 @@ public partial class CCalcMoranCorrelogram
             }
         }
 
-        CPointSet pLocalPointSet2 = m_pPointSet;
         // Removing the matrix from the cache stops a later run from reusing distances that belong
         // to this pass.
-        pDistMatrix.removePointSetFromMap(pLocalPointSet2, pLocalPointSet2);
+        pDistMatrix.removePointSetFromMap(m_pPointSet, m_pPointSet);
     }
 
     /// <summary>
@@ -365,10 +363,9 @@ public partial class CCalcMoranCorrelogram
 
         // For each simulation, the old distance matrix will have to be deleted because it will
         // be in the distance cache
-        CPointSet pLocalPointSet = m_pPointSet;
         // A unique matrix is requested so that the cached matrix from an earlier pass is not
         // reused.
-        pDistMatrix = CDistanceMatrix.GetUniqueMatrix(pLocalPointSet, pLocalPointSet);
+        pDistMatrix = CDistanceMatrix.GetUniqueMatrix(m_pPointSet, m_pPointSet);
 
         nNoRows = pDistMatrix.GetRowCount();
 
@@ -381,11 +378,10 @@ public partial class CCalcMoranCorrelogram
             }
         }
 
-        CPointSet pLocalPointSet2 = m_pPointSet;
-        pDistMatrix.removePointSetFromMap(pLocalPointSet2, pLocalPointSet2);
+        pDistMatrix.removePointSetFromMap(m_pPointSet, m_pPointSet);
     }
 
-    void ComputeDistanceMatrix(CDistanceMatrix pDistMatrix)
+    void ProcessDistanceRows(CDistanceMatrix pDistMatrix)
     {
         int i;
         uint nNoRows;

@@ -16,12 +16,12 @@ public partial class CCalcMoranCorrelogram
         uint i = pParam.m_nRow;
         uint j;
         double d, w;
-        double dZi = m_pPointSet.GetPoint(i).m_dIntensity - zmin;
+        double dZi = m_pPointSet.GetPoint(i).m_dIntensity - zmean;
         DistanceBin* pBin;
 
         if (m_nState == 0 && i == 0)
         {
-            m_adPairDistances = m_bindInt ? new List<double>() : null;
+            m_adPairDistances = m_bIndInt ? new List<double>() : null;
         }
         for (j = i + 1; j < pParam.m_nColumns; j++)
         {
@@ -29,7 +29,7 @@ public partial class CCalcMoranCorrelogram
             if (m_nState == 0)
             {
                 m_dMaxDistance = Math.Max(m_dMaxDistance, d);
-                if (m_bindInt)
+                if (m_bIndInt)
                     m_adPairDistances.Add(d);
                 continue;
             }
@@ -37,7 +37,7 @@ public partial class CCalcMoranCorrelogram
             w = CCorrelogramBins.Weight(isAdjSmall, m_dLowValue, d);
             pBin->nPairs++;
             pBin->dSumW += w;
-            pBin->dSum += w * dZi * (m_pPointSet.GetPoint(j).m_dIntensity - zmin);
+            pBin->dSum += w * dZi * (m_pPointSet.GetPoint(j).m_dIntensity - zmean);
         }
     }
 
@@ -68,7 +68,7 @@ public partial class CCalcMoranCorrelogram
         m_apBins = (DistanceBin*)CCorrelogramBins.Allocate(m_nBins, sizeof(DistanceBin));
         m_nState = 1;
         CDistanceMatrix pDistMatrix = CDistanceMatrix.GetMatrix(m_pPointSet, m_pPointSet);
-        ComputeDistanceMatrix(pDistMatrix);
+        ProcessDistanceRows(pDistMatrix);
         pDistMatrix.removePointSetFromMap(m_pPointSet, m_pPointSet);
         m_aMoranIB = ComputeBins(m_apBins);
 
