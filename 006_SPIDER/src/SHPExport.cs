@@ -266,79 +266,77 @@ namespace SPIDER {
 
         private void shapeToVerticesCircle(SHPRecord inrec, double lon, double lat, double height, double width)
         {
-            double latitude = 0.0;
-            double num2 = 0.0;
-            double num3 = 0.0;
-            double num4 = 0.0;
-            double longitude = 0.0;
-            double bearing = 0.0;
-            double num7 = 0.0;
-            double num8 = 0.0;
-            double num9 = 0.0;
+            double north = 0.0;
+            double west = 0.0;
+            double south = 0.0;
+            double east = 0.0;
+            double scratch = 0.0;
+            double pointLat = 0.0;
+            double pointLon = 0.0;
+            double halfLat = 0.0;
+            double halfLon = 0.0;
             int i = 0;
-            // The direction arguments 0 to 3 follow the NORTH, EAST, SOUTH and WEST constants.
             // Each call moves half the height or width from the centre. Only one of the two ref
             // outputs is wanted each time, and the other is written into a scratch variable.
-            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, 0, ref latitude, ref longitude);
-            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, 2, ref num3, ref longitude);
-            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, 1, ref longitude, ref num4);
-            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, 3, ref longitude, ref num2);
-            // The results are half-spans in degrees. num9 is half the east-west longitude span.
-            // num8 is half the difference between the south and north latitudes.
-            num9 = (num4 - num2) / 2.0;
-            num8 = (num3 - latitude) / 2.0;
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, NORTH, ref north, ref scratch);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, SOUTH, ref south, ref scratch);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, EAST, ref scratch, ref east);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, WEST, ref scratch, ref west);
+            // The results are half-spans in degrees. halfLon is half the east-west longitude span.
+            // halfLat is half the difference between the south and north latitudes.
+            halfLon = (east - west) / 2.0;
+            halfLat = (south - north) / 2.0;
             // This gives 360 vertices, one per degree. Each is placed on an ellipse in degree
             // space around the centre, so the circle stays round on the lon/lat map even though a
             // degree of longitude is shorter than a degree of latitude. Only i == 0 starts a new
             // part.
             for (i = 0; i <= 359; i++)
             {
-                num7 = lon + (num9 * Math.Cos((6.2831853071795862 * i) / 360.0));
-                bearing = lat + (num8 * Math.Sin((6.2831853071795862 * i) / 360.0));
-                inrec.AddPoint(num7, bearing, i == 0);
+                pointLon = lon + (halfLon * Math.Cos((2.0 * Math.PI * i) / 360.0));
+                pointLat = lat + (halfLat * Math.Sin((2.0 * Math.PI * i) / 360.0));
+                inrec.AddPoint(pointLon, pointLat, i == 0);
             }
         }
 
         private void shapeToVerticesRectangle(SHPRecord inrec, double lon, double lat, double height, double width)
         {
-            double latitude = 0.0;
-            double num2 = 0.0;
-            double bearing = 0.0;
-            double num4 = 0.0;
-            double longitude = 0.0;
-            // The opposite edges are found the same way as in shapeToVerticesCircle. num2 holds
-            // the west longitude, num4 the east, latitude the north and bearing the south.
-            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, 0, ref latitude, ref longitude);
-            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, 2, ref bearing, ref longitude);
-            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, 1, ref longitude, ref num4);
-            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, 3, ref longitude, ref num2);
+            double north = 0.0;
+            double west = 0.0;
+            double south = 0.0;
+            double east = 0.0;
+            double scratch = 0.0;
+            // The opposite edges are found the same way as in shapeToVerticesCircle.
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, NORTH, ref north, ref scratch);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, SOUTH, ref south, ref scratch);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, EAST, ref scratch, ref east);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, WEST, ref scratch, ref west);
             // There are five points, and the last repeats the first so the outline is closed. The
             // order runs NW, SW, SE, NE, NW.
-            inrec.AddPoint(num2, latitude, true);
-            inrec.AddPoint(num2, bearing, false);
-            inrec.AddPoint(num4, bearing, false);
-            inrec.AddPoint(num4, latitude, false);
-            inrec.AddPoint(num2, latitude, false);
+            inrec.AddPoint(west, north, true);
+            inrec.AddPoint(west, south, false);
+            inrec.AddPoint(east, south, false);
+            inrec.AddPoint(east, north, false);
+            inrec.AddPoint(west, north, false);
         }
 
         private void shapeToVerticesRectangleM(SHPRecord inrec, double lon, double lat, double height, double width, double M)
         {
-            double latitude = 0.0;
-            double num2 = 0.0;
-            double bearing = 0.0;
-            double num4 = 0.0;
-            double longitude = 0.0;
-            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, 0, ref latitude, ref longitude);
-            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, 2, ref bearing, ref longitude);
-            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, 1, ref longitude, ref num4);
-            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, 3, ref longitude, ref num2);
+            double north = 0.0;
+            double west = 0.0;
+            double south = 0.0;
+            double east = 0.0;
+            double scratch = 0.0;
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, NORTH, ref north, ref scratch);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, height / 2.0, SOUTH, ref south, ref scratch);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, EAST, ref scratch, ref east);
+            My.MyProject.Forms.MainForm.FindRelativeLocation(lat, lon, width / 2.0, WEST, ref scratch, ref west);
             // Every vertex carries the same measure M, so the whole cell polygon holds a single
             // score.
-            inrec.AddPointM(num2, latitude, M, true);
-            inrec.AddPointM(num2, bearing, M, false);
-            inrec.AddPointM(num4, bearing, M, false);
-            inrec.AddPointM(num4, latitude, M, false);
-            inrec.AddPointM(num2, latitude, M, false);
+            inrec.AddPointM(west, north, M, true);
+            inrec.AddPointM(west, south, M, false);
+            inrec.AddPointM(east, south, M, false);
+            inrec.AddPointM(east, north, M, false);
+            inrec.AddPointM(west, north, M, false);
         }
     }
 }
