@@ -380,7 +380,7 @@ namespace SPIDER
 			// it gets the bare file name in the chosen folder, made current as the Windows dialog
 			// does.
 			Directory.SetCurrentDirectory(Path.GetDirectoryName(ExportFileDialog1.FileName));
-			new SHPExport().exportMappointShapes(map, @".\" + Path.GetFileName(ExportFileDialog1.FileName));
+			new SHPExport().exportMapPointShapes(map, @".\" + Path.GetFileName(ExportFileDialog1.FileName));
 			wait.Close();
 		}
 

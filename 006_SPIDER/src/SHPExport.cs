@@ -22,27 +22,25 @@ namespace SPIDER {
 
         private const int WEST = 3;
 
-        public void exportMappointShapes(Map objMap, string path)
+        public void exportMapPointShapes(Map objMap, string path)
         {
-            int num;
-            string str;
-            string str2;
-            string str3;
-            string str4;
+            int slash;
+            string folder;
+            string fileName;
+            string baseName;
             // The path must contain a backslash and a dot in the file name, or Substring throws.
             // For example, "C:\out\map.shp" gives folder "C:\out\" and base "map". It then writes
             // mapPT.SHP, mapPF.SHP and mapNE.SHP.
-            num = path.LastIndexOf(@"\");
-            str = path.Substring(0, num + 1);
-            str2 = path.Substring(num + 1);
-            str3 = str2.Substring(0, str2.LastIndexOf("."));
-            str4 = str2.Substring(str2.LastIndexOf(".")).ToLower();
+            slash = path.LastIndexOf(@"\");
+            folder = path.Substring(0, slash + 1);
+            fileName = path.Substring(slash + 1);
+            baseName = fileName.Substring(0, fileName.LastIndexOf("."));
             // Points, polylines and measured polygons each need their own shapefile, because a
             // shapefile holds only one shape type.
-            ShapeFile file = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POINT, str + str3 + "PT.SHP");
-            ShapeFile file2 = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POLYLINE, str + str3 + "PF.SHP");
-            ShapeFile file3 = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POLYGON_M, str + str3 + "NE.SHP");
-            file.AddAttribute("SPIDERDesc", "CHAR(" + 100.ToString() + ")");
+            ShapeFile file = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POINT, folder + baseName + "PT.SHP");
+            ShapeFile file2 = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POLYLINE, folder + baseName + "PF.SHP");
+            ShapeFile file3 = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POLYGON_M, folder + baseName + "NE.SHP");
+            file.AddAttribute("SPIDERDesc", "CHAR(100)");
             // The point file's schema is SPIDERDesc followed by every Crimes column and every
             // Bases column, all stored as 100-character text. A crime record fills only the Crimes
             // columns, and a base record only the Bases columns.
@@ -52,7 +50,7 @@ namespace SPIDER {
                 while (enumerator.MoveNext())
                 {
                     DataColumn current = (DataColumn)enumerator.Current;
-                    file.AddAttribute(current.ColumnName, "CHAR(" + 100.ToString() + ")");
+                    file.AddAttribute(current.ColumnName, "CHAR(100)");
                 }
             }
             finally
@@ -69,7 +67,7 @@ namespace SPIDER {
                 while (enumerator.MoveNext())
                 {
                     DataColumn current = (DataColumn)enumerator.Current;
-                    file.AddAttribute(current.ColumnName, "CHAR(" + 100.ToString() + ")");
+                    file.AddAttribute(current.ColumnName, "CHAR(100)");
                 }
             }
             finally
@@ -80,7 +78,7 @@ namespace SPIDER {
                     disposable.Dispose();
                 }
             }
-            file2.AddAttribute("SPIDERDesc", "CHAR(" + 100.ToString() + ")");
+            file2.AddAttribute("SPIDERDesc", "CHAR(100)");
             file3.AddAttribute("Value", "Double");
             Shape shape = null;
             CrimeSeriesDataSet.CrimesRow row = null;
