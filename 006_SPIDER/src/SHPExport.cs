@@ -49,8 +49,8 @@ namespace SPIDER {
             {
                 while (enumerator.MoveNext())
                 {
-                    DataColumn current = (DataColumn)enumerator.Current;
-                    file.AddAttribute(current.ColumnName, "CHAR(100)");
+                    DataColumn column = (DataColumn)enumerator.Current;
+                    file.AddAttribute(column.ColumnName, "CHAR(100)");
                 }
             }
             finally
@@ -66,8 +66,8 @@ namespace SPIDER {
             {
                 while (enumerator.MoveNext())
                 {
-                    DataColumn current = (DataColumn)enumerator.Current;
-                    file.AddAttribute(current.ColumnName, "CHAR(100)");
+                    DataColumn column = (DataColumn)enumerator.Current;
+                    file.AddAttribute(column.ColumnName, "CHAR(100)");
                 }
             }
             finally
@@ -80,9 +80,6 @@ namespace SPIDER {
             }
             file2.AddAttribute("SPIDERDesc", "CHAR(100)");
             file3.AddAttribute("Value", "Double");
-            Shape shape = null;
-            CrimeSeriesDataSet.CrimesRow row = null;
-            CrimeSeriesDataSet.BasesRow row2 = null;
             SHPPointRecord record = null;
             SHPPolyLineRecord record2 = null;
             SHPPolygonMRecord record3 = null;
@@ -91,8 +88,7 @@ namespace SPIDER {
             {
                 while (enumerator2.MoveNext())
                 {
-                    CrimeSeriesDataSet.CrimesRow current = enumerator2.Current;
-                    row = current;
+                    CrimeSeriesDataSet.CrimesRow row = enumerator2.Current;
                     record = new SHPPointRecord(row.Longitude, row.Latitude);
                     record.AddAttribute("SPIDERDesc", "Crime Scene");
                     enumerator = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Crimes.Columns.GetEnumerator();
@@ -100,9 +96,9 @@ namespace SPIDER {
                     {
                         while (enumerator.MoveNext())
                         {
-                            DataColumn current2 = (DataColumn)enumerator.Current;
+                            DataColumn column = (DataColumn)enumerator.Current;
                             // A null field is written as a single space rather than left empty.
-                            record.AddAttribute(current2.ColumnName, row.IsNull(current2.ColumnName) ? " " : row[current2.ColumnName].ToString());
+                            record.AddAttribute(column.ColumnName, row.IsNull(column.ColumnName) ? " " : row[column.ColumnName].ToString());
                         }
                     }
                     finally
@@ -128,17 +124,16 @@ namespace SPIDER {
             {
                 while (enumerator3.MoveNext())
                 {
-                    CrimeSeriesDataSet.BasesRow current3 = enumerator3.Current;
-                    row2 = current3;
-                    record = new SHPPointRecord(row2.Longitude, row2.Latitude);
+                    CrimeSeriesDataSet.BasesRow row = enumerator3.Current;
+                    record = new SHPPointRecord(row.Longitude, row.Latitude);
                     record.AddAttribute("SPIDERDesc", "Offender Base");
                     enumerator = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Bases.Columns.GetEnumerator();
                     try
                     {
                         while (enumerator.MoveNext())
                         {
-                            DataColumn current4 = (DataColumn)enumerator.Current;
-                            record.AddAttribute(current4.ColumnName, row2.IsNull(current4.ColumnName) ? " " : row2[current4.ColumnName].ToString());
+                            DataColumn column = (DataColumn)enumerator.Current;
+                            record.AddAttribute(column.ColumnName, row.IsNull(column.ColumnName) ? " " : row[column.ColumnName].ToString());
                         }
                     }
                     finally
@@ -170,10 +165,8 @@ namespace SPIDER {
             {
                 while (enumerator.MoveNext())
                 {
-                    Shape current5 = (Shape)enumerator.Current;
-                    shape = current5;
-                    GeoShapeType type = shape.Type;
-                    switch (type)
+                    Shape shape = (Shape)enumerator.Current;
+                    switch (shape.Type)
                     {
                         case GeoShapeType.geoAutoShape:
                             switch (shape.AutoShapeType)
