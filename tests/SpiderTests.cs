@@ -329,7 +329,7 @@ public class SpiderTests
             Assert.Equal(main.CMDLatProperty, circle.Location.Latitude);
             Assert.Equal(2 * mcsd.GetStdDis() / 1609.344, circle.Width, 9);
             // The Y axis, turned clockwise from north, spans twice its length's northward share.
-            Location[] axis = (Location[])main.map.Shapes.Where(s => s.Type == GeoShapeType.geoLine).Last().Vertices;
+            Location[] axis = main.map.Shapes.Where(s => s.Type == GeoShapeType.geoLine).Last().Vertices;
             Assert.Equal(2 * y / 1609.344 * Math.Cos(rotation) / milesPerDegree, axis[1].Latitude - axis[0].Latitude, 9);
             Assert.Equal(set.GetMeanY(), (axis[0].Latitude + axis[1].Latitude) / 2, 9);
             MapPoint.Shape[] cells = main.map.Shapes.Where(s => s.Name.StartsWith("NEF")).ToArray();

@@ -218,12 +218,11 @@ namespace SPIDER {
                         case GeoShapeType.geoLine:
                             {
                                 record2 = new SHPPolyLineRecord();
-                                // Vertices is late-bound through dynamic. Only the first two
-                                // vertices are exported, so a line with more points is cut to one
-                                // segment.
-                                dynamic obj2 = shape.Vertices;
-                                record2.AddPoint(obj2[0].Longitude, obj2[0].Latitude, true);
-                                record2.AddPoint(obj2[1].Longitude, obj2[1].Latitude, false);
+                                // Only the first two vertices are exported, so a line with more
+                                // points is cut to one segment.
+                                Location[] vertices = shape.Vertices;
+                                record2.AddPoint(vertices[0].Longitude, vertices[0].Latitude, true);
+                                record2.AddPoint(vertices[1].Longitude, vertices[1].Latitude, false);
                                 record2.AddAttribute("SPIDERDesc", "Axis line");
                                 file2.AddRecord(record2);
                                 break;

@@ -42,8 +42,8 @@ namespace MapPoint
         /// <summary>Miles, east-west and north-south.</summary>
         public double Width;
         public double Height;
-        /// <summary>A line's ends, as an array of Location.</summary>
-        public object Vertices;
+        /// <summary>A line's ends.</summary>
+        public Location[] Vertices;
     }
 
     public class Shapes : List<Shape>
@@ -98,7 +98,7 @@ namespace MapPoint
             foreach (Pushpin p in Pushpins) extent.Add(p.Location);
             foreach (Shape s in Shapes)
             {
-                if (s.Type == GeoShapeType.geoLine) { extent.AddRange((Location[])s.Vertices); continue; }
+                if (s.Type == GeoShapeType.geoLine) { extent.AddRange(s.Vertices); continue; }
                 double dLat, dLon;
                 HalfSpan(s, out dLat, out dLon);
                 extent.Add(new Location(s.Location.Latitude - dLat, s.Location.Longitude - dLon));
@@ -125,7 +125,7 @@ namespace MapPoint
                 {
                     if (s.Type == GeoShapeType.geoLine)
                     {
-                        Location[] v = (Location[])s.Vertices;
+                        Location[] v = s.Vertices;
                         g.DrawLine(pen, at(v[0].Latitude, v[0].Longitude), at(v[1].Latitude, v[1].Longitude));
                         continue;
                     }
