@@ -77,9 +77,9 @@ namespace MapPoint
             ResizeRedraw = true;
         }
 
-        public Pushpin AddPushpin(Location at, string name)
+        public Pushpin AddPushpin(Location location, string name)
         {
-            Pushpin p = new Pushpin { Location = at, Name = name };
+            Pushpin p = new Pushpin { Location = location, Name = name };
             Pushpins.Add(p);
             return p;
         }
@@ -117,7 +117,7 @@ namespace MapPoint
             double spanX = Math.Max((maxLon - minLon) * cosLat, 1e-6), spanY = Math.Max(maxLat - minLat, 1e-6);
             double scale = Math.Min((ClientSize.Width - 40) / spanX, (ClientSize.Height - 40) / spanY);
             float ox = (float)(ClientSize.Width - spanX * scale) / 2f, oy = (float)(ClientSize.Height - spanY * scale) / 2f;
-            Func<double, double, PointF> at = (lat, lon) => new PointF(ox + (float)((lon - minLon) * cosLat * scale), oy + (float)((maxLat - lat) * scale));
+            Func<double, double, PointF> toScreen = (lat, lon) => new PointF(ox + (float)((lon - minLon) * cosLat * scale), oy + (float)((maxLat - lat) * scale));
             Graphics g = e.Graphics;
             using (Pen pen = new Pen(Color.DarkBlue, 1.5f))
             {
@@ -126,13 +126,13 @@ namespace MapPoint
                     if (s.Type == GeoShapeType.geoLine)
                     {
                         Location[] v = s.Vertices;
-                        g.DrawLine(pen, at(v[0].Latitude, v[0].Longitude), at(v[1].Latitude, v[1].Longitude));
+                        g.DrawLine(pen, toScreen(v[0].Latitude, v[0].Longitude), toScreen(v[1].Latitude, v[1].Longitude));
                         continue;
                     }
                     double dLat, dLon;
                     HalfSpan(s, out dLat, out dLon);
-                    PointF nw = at(s.Location.Latitude + dLat, s.Location.Longitude - dLon);
-                    PointF se = at(s.Location.Latitude - dLat, s.Location.Longitude + dLon);
+                    PointF nw = toScreen(s.Location.Latitude + dLat, s.Location.Longitude - dLon);
+                    PointF se = toScreen(s.Location.Latitude - dLat, s.Location.Longitude + dLon);
                     RectangleF r = new RectangleF(nw.X, nw.Y, Math.Max(1f, se.X - nw.X), Math.Max(1f, se.Y - nw.Y));
                     if (s.AutoShapeType == GeoAutoShapeType.geoShapeRadius) g.DrawEllipse(pen, r);
                     else g.DrawRectangle(pen, r.X, r.Y, r.Width, r.Height);
@@ -140,7 +140,7 @@ namespace MapPoint
             }
             foreach (Pushpin p in Pushpins)
             {
-                PointF c = at(p.Location.Latitude, p.Location.Longitude);
+                PointF c = toScreen(p.Location.Latitude, p.Location.Longitude);
                 g.FillEllipse(Brushes.Red, c.X - 4, c.Y - 4, 8, 8);
                 g.DrawString(p.Name, Font, Brushes.Black, c.X + 5, c.Y - 6);
             }
