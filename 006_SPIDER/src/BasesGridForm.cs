@@ -37,10 +37,8 @@ namespace SPIDER
 
 		private void BasesGridFormSelectAllButton_Click(object sender, EventArgs e)
 		{
-			DataRow row = null;
 			// Sets every row in the main form's Bases table.
-			foreach (DataRow row_loopVariable in MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Bases"].Rows) {
-				row = row_loopVariable;
+			foreach (DataRow row in MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Bases"].Rows) {
 				row["UsedInCalc"] = true;
 			}
 			changed = true;
@@ -48,9 +46,7 @@ namespace SPIDER
 
 		private void BasesGridFormClearAllButton_Click(object sender, EventArgs e)
 		{
-			DataRow row = null;
-			foreach (DataRow row_loopVariable in MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Bases"].Rows) {
-				row = row_loopVariable;
+			foreach (DataRow row in MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Bases"].Rows) {
 				row["UsedInCalc"] = false;
 			}
 			changed = true;
@@ -60,7 +56,6 @@ namespace SPIDER
 		{
 			TextBox tb = null;
 			AutoCompleteStringCollection autoComplete = new AutoCompleteStringCollection();
-			DataRow row = null;
 
 			// Checkbox cells edit in place without an editing control, so only the text columns
 			// reach this handler.
@@ -70,13 +65,11 @@ namespace SPIDER
 
 			// Suggestions are rebuilt each time an edit starts, so they include every current
 			// crime and base label and address.
-			foreach (DataRow row_loopVariable in MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Crimes"].Rows) {
-				row = row_loopVariable;
+			foreach (DataRow row in MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Crimes"].Rows) {
 				autoComplete.Add(row["Label"].ToString());
 				autoComplete.Add(row["Address"].ToString());
 			}
-			foreach (DataRow row_loopVariable in MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Bases"].Rows) {
-				row = row_loopVariable;
+			foreach (DataRow row in MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Bases"].Rows) {
 				autoComplete.Add(row["Label"].ToString());
 				autoComplete.Add(row["Address"].ToString());
 			}

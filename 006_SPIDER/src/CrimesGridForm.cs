@@ -415,10 +415,8 @@ namespace SPIDER
 		/// </summary>
 		private void CrimesGridFormSelectAllButton_Click(object sender, EventArgs e)
 		{
-			DataRow r = null;
-			foreach (DataRow r_loopVariable in My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Crimes"].Rows)
+			foreach (DataRow r in My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Crimes"].Rows)
 			{
-				r = r_loopVariable;
 				r["UsedInCalc"] = true;
 			}
 			changed = true;
@@ -431,10 +429,8 @@ namespace SPIDER
 		/// </summary>
 		private void CrimesGridFormClearAllButton_Click(object sender, EventArgs e)
 		{
-			DataRow r = null;
-			foreach (DataRow r_loopVariable in My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Crimes"].Rows)
+			foreach (DataRow r in My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Crimes"].Rows)
 			{
-				r = r_loopVariable;
 				r["UsedInCalc"] = false;
 			}
 			changed = true;
@@ -449,21 +445,18 @@ namespace SPIDER
 		{
 			TextBox txt = null;
 			AutoCompleteStringCollection s = new AutoCompleteStringCollection();
-			DataRow r = null;
 
 			txt = (TextBox)e.Control;
 			txt.AutoCompleteMode = AutoCompleteMode.SuggestAppend;
 			txt.AutoCompleteSource = AutoCompleteSource.CustomSource;
-			foreach (DataRow r_loopVariable in My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Crimes"].Rows)
+			foreach (DataRow r in My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Crimes"].Rows)
 			{
-				r = r_loopVariable;
 				s.Add(r["Label"].ToString());
 				s.Add(r["Address"].ToString());
 			}
 
-			foreach (DataRow r_loopVariable in My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Bases"].Rows)
+			foreach (DataRow r in My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Tables["Bases"].Rows)
 			{
-				r = r_loopVariable;
 				s.Add(r["Label"].ToString());
 				s.Add(r["Address"].ToString());
 			}
