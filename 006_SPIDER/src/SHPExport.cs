@@ -38,8 +38,8 @@ namespace SPIDER {
             // Points, polylines and measured polygons each need their own shapefile, because a
             // shapefile holds only one shape type.
             ShapeFile file = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POINT, folder + baseName + "PT.SHP");
-            ShapeFile file2 = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POLYLINE, folder + baseName + "PF.SHP");
-            ShapeFile file3 = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POLYGON_M, folder + baseName + "NE.SHP");
+            ShapeFile lineFile = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POLYLINE, folder + baseName + "PF.SHP");
+            ShapeFile cellFile = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POLYGON_M, folder + baseName + "NE.SHP");
             file.AddAttribute("SPIDERDesc", "CHAR(100)");
             // The point file's schema is SPIDERDesc followed by every Crimes column and every
             // Bases column, all stored as 100-character text. A crime record fills only the Crimes
@@ -78,11 +78,11 @@ namespace SPIDER {
                     disposable.Dispose();
                 }
             }
-            file2.AddAttribute("SPIDERDesc", "CHAR(100)");
-            file3.AddAttribute("Value", "Double");
+            lineFile.AddAttribute("SPIDERDesc", "CHAR(100)");
+            cellFile.AddAttribute("Value", "Double");
             SHPPointRecord record = null;
-            SHPPolyLineRecord record2 = null;
-            SHPPolygonMRecord record3 = null;
+            SHPPolyLineRecord lineRecord = null;
+            SHPPolygonMRecord cellRecord = null;
             IEnumerator<CrimeSeriesDataSet.CrimesRow> enumerator2 = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Crimes.GetEnumerator();
             try
             {
@@ -174,17 +174,17 @@ namespace SPIDER {
                                 case GeoAutoShapeType.geoShapeRectangle:
                                     if (shape.Name == "offenseDomainRectangle")
                                     {
-                                        record2 = new SHPPolyLineRecord();
+                                        lineRecord = new SHPPolyLineRecord();
                                         // Only the rectangle with this exact name is exported as
                                         // the offense domain. Other rectangles are exported only
                                         // if their names start with "NEF".
-                                        this.shapeToVerticesRectangle(record2, shape.Location.Longitude, shape.Location.Latitude, shape.Height, shape.Width);
-                                        record2.AddAttribute("SPIDERDesc", "Offense Domain");
-                                        file2.AddRecord(record2);
+                                        this.shapeToVerticesRectangle(lineRecord, shape.Location.Longitude, shape.Location.Latitude, shape.Height, shape.Width);
+                                        lineRecord.AddAttribute("SPIDERDesc", "Offense Domain");
+                                        lineFile.AddRecord(lineRecord);
                                     }
                                     else if ((shape.Name.Length > 3) && (shape.Name.Substring(0, 3) == "NEF"))
                                     {
-                                        record3 = new SHPPolygonMRecord();
+                                        cellRecord = new SHPPolygonMRecord();
                                         double result = 0.0;
                                         // The cell score is read from the shape's text. Text that
                                         // doesn't parse gets double.MinValue as its measure. Text
@@ -199,32 +199,32 @@ namespace SPIDER {
                                         {
                                             result = 0.0;
                                         }
-                                        this.shapeToVerticesRectangleM(record3, shape.Location.Longitude, shape.Location.Latitude, shape.Height, shape.Width, result);
-                                        record3.AddAttribute("Value", shape.Text);
-                                        file3.AddRecord(record3);
+                                        this.shapeToVerticesRectangleM(cellRecord, shape.Location.Longitude, shape.Location.Latitude, shape.Height, shape.Width, result);
+                                        cellRecord.AddAttribute("Value", shape.Text);
+                                        cellFile.AddRecord(cellRecord);
                                     }
                                     break;
                                 case GeoAutoShapeType.geoShapeRadius:
                                     if (shape.Name == "ProfileCircle")
                                     {
-                                        record2 = new SHPPolyLineRecord();
-                                        this.shapeToVerticesCircle(record2, shape.Location.Longitude, shape.Location.Latitude, shape.Height, shape.Width);
-                                        record2.AddAttribute("SPIDERDesc", "Profile Circle");
-                                        file2.AddRecord(record2);
+                                        lineRecord = new SHPPolyLineRecord();
+                                        this.shapeToVerticesCircle(lineRecord, shape.Location.Longitude, shape.Location.Latitude, shape.Height, shape.Width);
+                                        lineRecord.AddAttribute("SPIDERDesc", "Profile Circle");
+                                        lineFile.AddRecord(lineRecord);
                                     }
                                     break;
                             }
                             break;
                         case GeoShapeType.geoLine:
                             {
-                                record2 = new SHPPolyLineRecord();
+                                lineRecord = new SHPPolyLineRecord();
                                 // Only the first two vertices are exported, so a line with more
                                 // points is cut to one segment.
                                 Location[] vertices = shape.Vertices;
-                                record2.AddPoint(vertices[0].Longitude, vertices[0].Latitude, true);
-                                record2.AddPoint(vertices[1].Longitude, vertices[1].Latitude, false);
-                                record2.AddAttribute("SPIDERDesc", "Axis line");
-                                file2.AddRecord(record2);
+                                lineRecord.AddPoint(vertices[0].Longitude, vertices[0].Latitude, true);
+                                lineRecord.AddPoint(vertices[1].Longitude, vertices[1].Latitude, false);
+                                lineRecord.AddAttribute("SPIDERDesc", "Axis line");
+                                lineFile.AddRecord(lineRecord);
                                 break;
                             }
                     }
@@ -244,13 +244,13 @@ namespace SPIDER {
             {
                 file.Write();
             }
-            if (file2.RecordCount() > 0)
+            if (lineFile.RecordCount() > 0)
             {
-                file2.Write();
+                lineFile.Write();
             }
-            if (file3.RecordCount() > 0)
+            if (cellFile.RecordCount() > 0)
             {
-                file3.Write();
+                cellFile.Write();
             }
         }
 
