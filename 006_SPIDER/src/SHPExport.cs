@@ -37,10 +37,10 @@ namespace SPIDER {
             baseName = fileName.Substring(0, fileName.LastIndexOf("."));
             // Points, polylines and measured polygons each need their own shapefile, because a
             // shapefile holds only one shape type.
-            ShapeFile file = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POINT, folder + baseName + "PT.SHP");
+            ShapeFile pointFile = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POINT, folder + baseName + "PT.SHP");
             ShapeFile lineFile = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POLYLINE, folder + baseName + "PF.SHP");
             ShapeFile cellFile = new ShapeFile(ShapeFile.SHAPETYPE.SHAPETYPE_POLYGON_M, folder + baseName + "NE.SHP");
-            file.AddAttribute("SPIDERDesc", "CHAR(100)");
+            pointFile.AddAttribute("SPIDERDesc", "CHAR(100)");
             // The point file's schema is SPIDERDesc followed by every Crimes column and every
             // Bases column, all stored as 100-character text. A crime record fills only the Crimes
             // columns, and a base record only the Bases columns.
@@ -50,7 +50,7 @@ namespace SPIDER {
                 while (enumerator.MoveNext())
                 {
                     DataColumn column = (DataColumn)enumerator.Current;
-                    file.AddAttribute(column.ColumnName, "CHAR(100)");
+                    pointFile.AddAttribute(column.ColumnName, "CHAR(100)");
                 }
             }
             finally
@@ -67,7 +67,7 @@ namespace SPIDER {
                 while (enumerator.MoveNext())
                 {
                     DataColumn column = (DataColumn)enumerator.Current;
-                    file.AddAttribute(column.ColumnName, "CHAR(100)");
+                    pointFile.AddAttribute(column.ColumnName, "CHAR(100)");
                 }
             }
             finally
@@ -80,7 +80,7 @@ namespace SPIDER {
             }
             lineFile.AddAttribute("SPIDERDesc", "CHAR(100)");
             cellFile.AddAttribute("Value", "Double");
-            SHPPointRecord record = null;
+            SHPPointRecord pointRecord = null;
             SHPPolyLineRecord lineRecord = null;
             SHPPolygonMRecord cellRecord = null;
             IEnumerator<CrimeSeriesDataSet.CrimesRow> enumerator2 = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Crimes.GetEnumerator();
@@ -89,8 +89,8 @@ namespace SPIDER {
                 while (enumerator2.MoveNext())
                 {
                     CrimeSeriesDataSet.CrimesRow row = enumerator2.Current;
-                    record = new SHPPointRecord(row.Longitude, row.Latitude);
-                    record.AddAttribute("SPIDERDesc", "Crime Scene");
+                    pointRecord = new SHPPointRecord(row.Longitude, row.Latitude);
+                    pointRecord.AddAttribute("SPIDERDesc", "Crime Scene");
                     enumerator = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Crimes.Columns.GetEnumerator();
                     try
                     {
@@ -98,7 +98,7 @@ namespace SPIDER {
                         {
                             DataColumn column = (DataColumn)enumerator.Current;
                             // A null field is written as a single space rather than left empty.
-                            record.AddAttribute(column.ColumnName, row.IsNull(column.ColumnName) ? " " : row[column.ColumnName].ToString());
+                            pointRecord.AddAttribute(column.ColumnName, row.IsNull(column.ColumnName) ? " " : row[column.ColumnName].ToString());
                         }
                     }
                     finally
@@ -109,7 +109,7 @@ namespace SPIDER {
                             disposable2.Dispose();
                         }
                     }
-                    file.AddRecord(record);
+                    pointFile.AddRecord(pointRecord);
                 }
             }
             finally
@@ -125,15 +125,15 @@ namespace SPIDER {
                 while (enumerator3.MoveNext())
                 {
                     CrimeSeriesDataSet.BasesRow row = enumerator3.Current;
-                    record = new SHPPointRecord(row.Longitude, row.Latitude);
-                    record.AddAttribute("SPIDERDesc", "Offender Base");
+                    pointRecord = new SHPPointRecord(row.Longitude, row.Latitude);
+                    pointRecord.AddAttribute("SPIDERDesc", "Offender Base");
                     enumerator = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Bases.Columns.GetEnumerator();
                     try
                     {
                         while (enumerator.MoveNext())
                         {
                             DataColumn column = (DataColumn)enumerator.Current;
-                            record.AddAttribute(column.ColumnName, row.IsNull(column.ColumnName) ? " " : row[column.ColumnName].ToString());
+                            pointRecord.AddAttribute(column.ColumnName, row.IsNull(column.ColumnName) ? " " : row[column.ColumnName].ToString());
                         }
                     }
                     finally
@@ -144,7 +144,7 @@ namespace SPIDER {
                             disposable3.Dispose();
                         }
                     }
-                    file.AddRecord(record);
+                    pointFile.AddRecord(pointRecord);
                 }
             }
             finally
@@ -156,10 +156,10 @@ namespace SPIDER {
             }
             // The centre of minimum distance has no data row. It gets only a description and the
             // label "CMD".
-            record = new SHPPointRecord(My.MyProject.Forms.MainForm.CMDLonProperty, My.MyProject.Forms.MainForm.CMDLatProperty);
-            record.AddAttribute("SPIDERDesc", "Center of Minimum Distance");
-            record.AddAttribute("Label", "CMD");
-            file.AddRecord(record);
+            pointRecord = new SHPPointRecord(My.MyProject.Forms.MainForm.CMDLonProperty, My.MyProject.Forms.MainForm.CMDLatProperty);
+            pointRecord.AddAttribute("SPIDERDesc", "Center of Minimum Distance");
+            pointRecord.AddAttribute("Label", "CMD");
+            pointFile.AddRecord(pointRecord);
             enumerator = objMap.Shapes.GetEnumerator();
             try
             {
@@ -240,9 +240,9 @@ namespace SPIDER {
             }
             // A layer is written only when it has records, so an empty layer produces no file on
             // disk.
-            if (file.RecordCount() > 0)
+            if (pointFile.RecordCount() > 0)
             {
-                file.Write();
+                pointFile.Write();
             }
             if (lineFile.RecordCount() > 0)
             {
