@@ -83,12 +83,12 @@ namespace SPIDER {
             SHPPointRecord pointRecord = null;
             SHPPolyLineRecord lineRecord = null;
             SHPPolygonMRecord cellRecord = null;
-            IEnumerator<CrimeSeriesDataSet.CrimesRow> enumerator2 = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Crimes.GetEnumerator();
+            IEnumerator<CrimeSeriesDataSet.CrimesRow> crimeRows = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Crimes.GetEnumerator();
             try
             {
-                while (enumerator2.MoveNext())
+                while (crimeRows.MoveNext())
                 {
-                    CrimeSeriesDataSet.CrimesRow row = enumerator2.Current;
+                    CrimeSeriesDataSet.CrimesRow row = crimeRows.Current;
                     pointRecord = new SHPPointRecord(row.Longitude, row.Latitude);
                     pointRecord.AddAttribute("SPIDERDesc", "Crime Scene");
                     enumerator = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Crimes.Columns.GetEnumerator();
@@ -103,10 +103,10 @@ namespace SPIDER {
                     }
                     finally
                     {
-                        IDisposable disposable2 = enumerator as IDisposable;
-                        if (disposable2 != null)
+                        IDisposable disposable = enumerator as IDisposable;
+                        if (disposable != null)
                         {
-                            disposable2.Dispose();
+                            disposable.Dispose();
                         }
                     }
                     pointFile.AddRecord(pointRecord);
@@ -114,17 +114,17 @@ namespace SPIDER {
             }
             finally
             {
-                if (enumerator2 != null)
+                if (crimeRows != null)
                 {
-                    enumerator2.Dispose();
+                    crimeRows.Dispose();
                 }
             }
-            IEnumerator<CrimeSeriesDataSet.BasesRow> enumerator3 = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Bases.GetEnumerator();
+            IEnumerator<CrimeSeriesDataSet.BasesRow> baseRows = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Bases.GetEnumerator();
             try
             {
-                while (enumerator3.MoveNext())
+                while (baseRows.MoveNext())
                 {
-                    CrimeSeriesDataSet.BasesRow row = enumerator3.Current;
+                    CrimeSeriesDataSet.BasesRow row = baseRows.Current;
                     pointRecord = new SHPPointRecord(row.Longitude, row.Latitude);
                     pointRecord.AddAttribute("SPIDERDesc", "Offender Base");
                     enumerator = My.MyProject.Forms.MainForm.mainCrimeSeriesDataSet.Bases.Columns.GetEnumerator();
@@ -138,10 +138,10 @@ namespace SPIDER {
                     }
                     finally
                     {
-                        IDisposable disposable3 = enumerator as IDisposable;
-                        if (disposable3 != null)
+                        IDisposable disposable = enumerator as IDisposable;
+                        if (disposable != null)
                         {
-                            disposable3.Dispose();
+                            disposable.Dispose();
                         }
                     }
                     pointFile.AddRecord(pointRecord);
@@ -149,9 +149,9 @@ namespace SPIDER {
             }
             finally
             {
-                if (enumerator3 != null)
+                if (baseRows != null)
                 {
-                    enumerator3.Dispose();
+                    baseRows.Dispose();
                 }
             }
             // The centre of minimum distance has no data row. It gets only a description and the
@@ -232,10 +232,10 @@ namespace SPIDER {
             }
             finally
             {
-                IDisposable disposable4 = enumerator as IDisposable;
-                if (disposable4 != null)
+                IDisposable disposable = enumerator as IDisposable;
+                if (disposable != null)
                 {
-                    disposable4.Dispose();
+                    disposable.Dispose();
                 }
             }
             // A layer is written only when it has records, so an empty layer produces no file on
