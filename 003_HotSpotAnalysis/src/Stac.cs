@@ -123,38 +123,38 @@ public class CStacResult : IDisposable
     /// </summary>
     protected void computeDensity()
     {
-        double a = 0, a_1, b, c, d, e;
-        double f, g = 0, h = 0, i = 0;
-        int k;
-        int m;
-        CStdDevEllipse n;
+        double dArea = 0, dDensity, b, c, d, e;
+        double f, dYAxis = 0, dXAxis = 0, dRotation = 0;
+        int nPoints;
+        int index;
+        CStdDevEllipse pEllipse;
         double o, p, q, r;
 
         if (0 < nCount)
         {
-            m = 0;
+            index = 0;
             while (true)
             {
-                n = aEllipseArray[m];
+                pEllipse = aEllipseArray[index];
                 // Sets fallback axes before the area is read, so clusters whose axes would come
                 // out degenerate still get an area.
-                n.SetFakeAxes(0.00001, 0.1);
-                n.GetStdEllipse(ref i, ref h, ref g, ref a);
-                k = (int)(n.GetPointSet ()).GetPointCount();
+                pEllipse.SetFakeAxes(0.00001, 0.1);
+                pEllipse.GetStdEllipse(ref dRotation, ref dXAxis, ref dYAxis, ref dArea);
+                nPoints = (int)(pEllipse.GetPointSet ()).GetPointCount();
                 // A zero area gives a density of 0 rather than dividing by zero. That zero then
                 // counts toward the density minimum.
-                if (0 == a)
+                if (0 == dArea)
                 {
-                    a_1 = 0;
+                    dDensity = 0;
                 }
                 else
                 {
                     // Integer count divided by a double area, so the result keeps its fraction.
                     // For example, 12 points over an area of 4.0 gives 3.0.
-                    a_1 = k / a;
+                    dDensity = nPoints / dArea;
                 }
                 d = nMaxPointCount;
-                b = k;
+                b = nPoints;
                 if (d > b)
                 {
                     c = d;
@@ -176,45 +176,45 @@ public class CStacResult : IDisposable
                 }
                 nMinPointCount = (int)f;
 
-                if (dMaxArea > a)
+                if (dMaxArea > dArea)
                 {
                     o = dMaxArea;
                 }
                 else
                 {
-                    o = a;
+                    o = dArea;
                 }
                 dMaxArea = o;
-                if (dMinArea < a)
+                if (dMinArea < dArea)
                 {
                     p = dMinArea;
                 }
                 else
                 {
-                    p = a;
+                    p = dArea;
                 }
                 dMinArea = p;
-                if (dMaxDensity > a_1)
+                if (dMaxDensity > dDensity)
                 {
                     q = dMaxDensity;
                 }
                 else
                 {
-                    q = a_1;
+                    q = dDensity;
                 }
                 dMaxDensity = q;
-                if (dMinDensity < a_1)
+                if (dMinDensity < dDensity)
                 {
                     r = dMinDensity;
                 }
                 else
                 {
-                    r = a_1;
+                    r = dDensity;
                 }
                 dMinDensity = r;
 
-                m++;
-                if (m >= nCount)
+                index++;
+                if (index >= nCount)
                 {
                     break;
                 }
