@@ -687,28 +687,29 @@ public partial class CCalcStac
         int i = this.m_pSetHits.Count;
         CSet[] cSetArray = new CSet[i];
         int i_1;
-        uint cUIntArray1;
-        uint cUIntArray2;
-        uint cUIntArray3;
+        uint nSet;
+        uint nPass;
+        uint nPoint;
+        uint nSlot;
         int i_2;
-        uint cUIntArray4;
+        uint nEllipse;
         CStdDevEllipse[] cStdDevEllipse;
         CSet cSet;
         CSet cSet_1;
         CSet cSet_2;
-        int cUIntArray5;
+        int nHit;
 
-        cUIntArray5 = 0;
-        while (cUIntArray5 < i)
+        nHit = 0;
+        while (nHit < i)
         {
-            cSetArray[cUIntArray5] = (CSet)this.m_pSetHits.Dequeue();
-            cUIntArray5 = cUIntArray5 + 1;
+            cSetArray[nHit] = (CSet)this.m_pSetHits.Dequeue();
+            nHit = nHit + 1;
         }
 
 
         // Runs three merge passes. A union made late in one pass can link sets that were already
         // passed over, so a single pass may leave overlaps.
-        cUIntArray2 = 3;
+        nPass = 3;
         do
         {
             i_1 = 0;
@@ -740,29 +741,29 @@ public partial class CCalcStac
                 }
                 while (i_1 < i);
             }
-            cUIntArray2 = cUIntArray2 - 1;
+            nPass = nPass - 1;
         }
-        while (cUIntArray2 > 0);
-        cUIntArray1 = 0;
+        while (nPass > 0);
+        nSet = 0;
         if (0 < i)
         {
             do
             {
-                cSet = cSetArray[(int)cUIntArray1];
+                cSet = cSetArray[(int)nSet];
                 if (null != cSet && cSet.CountElements() < this.m_nMinPointPerCluster)
-                    cSetArray[(int)cUIntArray1] = null;
-                cUIntArray1 = cUIntArray1 + 1;
+                    cSetArray[(int)nSet] = null;
+                nSet = nSet + 1;
             }
-            while (cUIntArray1 < i);
+            while (nSet < i);
         }
         // Fills each null slot with the last non-null set and shrinks i. Afterwards the first i
         // slots are non-null, which the ellipse loop depends on.
-        cUIntArray3 = 0;
+        nSlot = 0;
         if (0 < i)
         {
             do
             {
-                cSet = cSetArray[(int)cUIntArray3];
+                cSet = cSetArray[(int)nSlot];
                 if (null == cSet)
                 {
                     if (i > 0)
@@ -774,9 +775,9 @@ public partial class CCalcStac
                                 break;
                         }
                     }
-                    if (cUIntArray3 < i)
+                    if (nSlot < i)
                     {
-                        cSetArray[(int)cUIntArray3] = cSetArray[i - 1];
+                        cSetArray[(int)nSlot] = cSetArray[i - 1];
                         cSetArray[i - 1] = null;
                         if (i > 0)
                         {
@@ -789,42 +790,42 @@ public partial class CCalcStac
                         }
                     }
                 }
-                cUIntArray3 = cUIntArray3 + 1;
+                nSlot = nSlot + 1;
             }
-            while (cUIntArray3 < i);
+            while (nSlot < i);
         }
         cStdDevEllipse = new CStdDevEllipse[i];
-        cUIntArray4 = 0;
+        nEllipse = 0;
         if (0 < i)
         {
             do
             {
-                cStdDevEllipse[(int)cUIntArray4] = new CStdDevEllipse(this.m_pPointSet, true);
-                cUIntArray4 = cUIntArray4 + 1;
+                cStdDevEllipse[(int)nEllipse] = new CStdDevEllipse(this.m_pPointSet, true);
+                nEllipse = nEllipse + 1;
             }
-            while (cUIntArray4 < i);
+            while (nEllipse < i);
         }
-        cUIntArray2 = 0;
+        nPoint = 0;
         // Every point is tested against every cluster, so a point in two clusters lands in both
         // ellipses.
         if (0 < this.m_pPointSet.GetPointCount())
         {
             do
             {
-                cUIntArray1 = 0;
+                nSet = 0;
                 if (0 < i)
                 {
                     do
                     {
-                        if (cSetArray[(int)cUIntArray1].Contain(cUIntArray2) == true)
-                            cStdDevEllipse[(int)cUIntArray1].AddPoint(this.m_pPointSet.GetPoint(cUIntArray2));
-                        cUIntArray1 = cUIntArray1 + 1;
+                        if (cSetArray[(int)nSet].Contain(nPoint) == true)
+                            cStdDevEllipse[(int)nSet].AddPoint(this.m_pPointSet.GetPoint(nPoint));
+                        nSet = nSet + 1;
                     }
-                    while (cUIntArray1 < i);
+                    while (nSet < i);
                 }
-                cUIntArray2 = cUIntArray2 + 1;
+                nPoint = nPoint + 1;
             }
-            while (cUIntArray2 < this.m_pPointSet.GetPointCount());
+            while (nPoint < this.m_pPointSet.GetPointCount());
         }
         // With i equal to 0, the cast turns -1 into the largest uint value, and SortEllipseRange
         // receives that as its end.
