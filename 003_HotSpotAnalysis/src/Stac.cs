@@ -500,13 +500,13 @@ public partial class CCalcStac
     protected void simulationEnd()
     {
         double d1;
-        CStacResult[] stacResultArray;
-        CStacResult[] stacResultArray1;
-        CStacResult[] stacResultArray2;
-        CStacResult[] stacResultArray3;
-        CStacResult[] stacResultArray4;
-        CStacResult[] stacResultArray5;
-        CStacResult[] stacResultArray6;
+        CStacResult[] arClusters;
+        CStacResult[] arMaxPoints;
+        CStacResult[] arMinPoints;
+        CStacResult[] arMaxArea;
+        CStacResult[] arMinArea;
+        CStacResult[] arMaxDensity;
+        CStacResult[] arMinDensity;
         bool flag;
         double d2;
         double d3;
@@ -514,26 +514,18 @@ public partial class CCalcStac
         int j;
         CResultSimulationClusters cResultSimulationCluster;
 
-        double conv = this.dConversion;
-        CStacResult[] cStacResultArray = this.pSimResults;
         // Each call re-sorts pSimResults in place by a different key, so the array order changes
         // between calls. Only the returned picks are used.
-        stacResultArray = this.getPercentile(cStacResultArray, cStacResultArray.Length, 0);
-        CStacResult[] cStacResultArray1 = this.pSimResults;
-        stacResultArray1 = this.getPercentile(cStacResultArray1, cStacResultArray1.Length, 1);
-        CStacResult[] cStacResultArray2 = this.pSimResults;
-        stacResultArray2 = this.getPercentile(cStacResultArray2, cStacResultArray2.Length, 2);
-        CStacResult[] cStacResultArray3 = this.pSimResults;
-        stacResultArray3 = this.getPercentile(cStacResultArray3, cStacResultArray3.Length, 3);
-        CStacResult[] cStacResultArray4 = this.pSimResults;
-        stacResultArray4 = this.getPercentile(cStacResultArray4, cStacResultArray4.Length, 4);
-        CStacResult[] cStacResultArray5 = this.pSimResults;
-        stacResultArray5 = this.getPercentile(cStacResultArray5, cStacResultArray5.Length, 5);
-        CStacResult[] cStacResultArray6 = this.pSimResults;
-        stacResultArray6 = this.getPercentile(cStacResultArray6, cStacResultArray6.Length, 6);
+        arClusters = this.getPercentile(this.pSimResults, this.pSimResults.Length, 0);
+        arMaxPoints = this.getPercentile(this.pSimResults, this.pSimResults.Length, 1);
+        arMinPoints = this.getPercentile(this.pSimResults, this.pSimResults.Length, 2);
+        arMaxArea = this.getPercentile(this.pSimResults, this.pSimResults.Length, 3);
+        arMinArea = this.getPercentile(this.pSimResults, this.pSimResults.Length, 4);
+        arMaxDensity = this.getPercentile(this.pSimResults, this.pSimResults.Length, 5);
+        arMinDensity = this.getPercentile(this.pSimResults, this.pSimResults.Length, 6);
         // Area is divided by the squared unit conversion and density multiplied by it, because
         // both scale with length squared.
-        d1 = conv * conv;
+        d1 = this.dConversion * this.dConversion;
         this.m_pSimPercentileClusters = new CResultSimulationClusters[12];
 
         for (i = 0; i < 12; i++)
@@ -543,21 +535,21 @@ public partial class CCalcStac
             else
                 flag = false;
             cResultSimulationCluster = new CResultSimulationClusters();
-            cResultSimulationCluster.nClusters = (uint)stacResultArray[i].nCount;
+            cResultSimulationCluster.nClusters = (uint)arClusters[i].nCount;
             if (flag == true)
-                d3 = stacResultArray4[i].dMinArea;
+                d3 = arMinArea[i].dMinArea;
             else
-                d3 = stacResultArray3[i].dMaxArea;
+                d3 = arMaxArea[i].dMaxArea;
             cResultSimulationCluster.dArea = d3 / d1;
             if (flag == true)
-                j = stacResultArray2[i].nMinPointCount;
+                j = arMinPoints[i].nMinPointCount;
             else
-                j = stacResultArray1[i].nMaxPointCount;
+                j = arMaxPoints[i].nMaxPointCount;
             cResultSimulationCluster.nPoints = (uint)j;
             if (flag == true)
-                d2 = stacResultArray6[i].dMinDensity;
+                d2 = arMinDensity[i].dMinDensity;
             else
-                d2 = stacResultArray5[i].dMaxDensity;
+                d2 = arMaxDensity[i].dMaxDensity;
             cResultSimulationCluster.dDensity = d2 * d1;
             this.m_pSimPercentileClusters[i] = cResultSimulationCluster;
         }
