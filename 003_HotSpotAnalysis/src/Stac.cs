@@ -562,11 +562,12 @@ public partial class CCalcStac
     {
         CStacResult[] stacResultArray;
         int i;
-        int i_1;
-        int i_2;
-        int i_3;
-        int i_4;
-        int i_5;
+        int j;
+        int p90;
+        int p95;
+        int p975;
+        int p99;
+        int p995;
         CStacResult cStacResult;
         double d;
 
@@ -574,12 +575,12 @@ public partial class CCalcStac
         for (i = 0; i < sizeMinusOne; i++)
         {
             d = results[i].getKey(key);
-            for (i_1 = i + 1; i_1 < size; i_1++)
+            for (j = i + 1; j < size; j++)
             {
-                if (results[i_1].getKey(key) < d)
+                if (results[j].getKey(key) < d)
                 {
-                    cStacResult = results[i_1];
-                    results[i_1] = results[i];
+                    cStacResult = results[j];
+                    results[j] = results[i];
                     results[i] = cStacResult;
                     d = cStacResult.getKey(key);
                 }
@@ -587,23 +588,23 @@ public partial class CCalcStac
         }
         // Integer division, so small run counts collapse ranks. For example, size 100 gives
         // offsets 0, 1, 2, 5 and 10. A size of 0 would index past the array.
-        i_5 = size / 200;
-        i_4 = size / 100;
-        i_3 = size / 40;
-        i_2 = size / 20;
-        i_1 = size / 10;
+        p995 = size / 200;
+        p99 = size / 100;
+        p975 = size / 40;
+        p95 = size / 20;
+        p90 = size / 10;
         stacResultArray = new CStacResult[12];
         stacResultArray[0] = results[0];
-        stacResultArray[1] = results[i_5];
-        stacResultArray[2] = results[i_4];
-        stacResultArray[3] = results[i_3];
-        stacResultArray[4] = results[i_2];
-        stacResultArray[5] = results[i_1];
-        stacResultArray[6] = results[size - i_1 - 1];
-        stacResultArray[7] = results[size - i_2 - 1];
-        stacResultArray[8] = results[size - i_3 - 1];
-        stacResultArray[9] = results[size - i_4 - 1];
-        stacResultArray[10] = results[size - i_5 - 1];
+        stacResultArray[1] = results[p995];
+        stacResultArray[2] = results[p99];
+        stacResultArray[3] = results[p975];
+        stacResultArray[4] = results[p95];
+        stacResultArray[5] = results[p90];
+        stacResultArray[6] = results[size - p90 - 1];
+        stacResultArray[7] = results[size - p95 - 1];
+        stacResultArray[8] = results[size - p975 - 1];
+        stacResultArray[9] = results[size - p99 - 1];
+        stacResultArray[10] = results[size - p995 - 1];
         stacResultArray[11] = results[size - 1];
         return stacResultArray;
     }
