@@ -68,10 +68,10 @@ public partial class CCalcClusterKMean
 	protected bool bSetMifHeader;
 	protected String sMifHeader;
 
-public virtual void Initialize(CPointSet pPointSet, uint nClusters, double dClusterSeparation, double m_nKMeanClusterMult)
+public virtual void Initialize(CPointSet pPointSet, uint nClusters, double dClusterSeparation, double dClusterMult)
 {
 	m_pPointSet = pPointSet;
-	m_dMultiplier = m_nKMeanClusterMult;
+	m_dMultiplier = dClusterMult;
 	m_bKMeanUseSec = false;
 	m_nKMeanClusters = nClusters;
 	m_dKMeanClusterSep = dClusterSeparation;
@@ -101,15 +101,14 @@ public unsafe virtual bool PerformCalculations()
 	double yMean = 0;
 	int point;
 	double esep;
-	double mult;
 	string s1 =null;
 
 	CUtilsEllipse tmpellipse = null;
 	CUtilsConvexHull tmphull = null;
 	
 	point = (int)m_pPointSet.GetPointCount();
-	esep = (double)m_dKMeanClusterSep;
-	nClusters = (uint)m_nKMeanClusters;
+	esep = m_dKMeanClusterSep;
+	nClusters = m_nKMeanClusters;
 
 	double* dSeeds = null;
 	double* XYSeeds;
@@ -215,10 +214,9 @@ public unsafe virtual bool PerformCalculations()
 			dTheta /= 0.01745329251994;
 			dXAxis = m_dMultiplier * dXAxis;
 			dYAxis = m_dMultiplier * dYAxis;
-			mult = m_dMultiplier;
 			// The area is scaled by the multiplier squared because both axes were scaled by it.
 			// For example, a multiplier of 2 gives 4 times the area.
-			dArea = mult * mult * dArea;
+			dArea = m_dMultiplier * m_dMultiplier * dArea;
 
 			m_pClusterResults[k] = new ResultKMeansCluster();
 			m_pClusterResults[k].nCluster = k+1;
@@ -240,16 +238,16 @@ public unsafe virtual bool PerformCalculations()
 			if(m_pDbfFile != null)
 			{
 			   // The column order here must match the field order declared in SaveToDbf.
-			   m_pDbfFile.WriteIntegerAttribute((int)k, (int)0, (int)k+1); 
-			   m_pDbfFile.WriteDoubleAttribute((int)k, (int)1, xMean);
-			   m_pDbfFile.WriteDoubleAttribute((int)k, (int)2,yMean); 
-			   m_pDbfFile.WriteDoubleAttribute((int)k,(int) 3, dTheta);
-			   m_pDbfFile.WriteDoubleAttribute((int)k, (int)4,dXAxis / invCV);
-			   m_pDbfFile.WriteDoubleAttribute((int)k, (int)5,dYAxis / invCV);
-			   m_pDbfFile.WriteDoubleAttribute((int)k, (int)6,dArea / squaredInvCV);
-			   m_pDbfFile.WriteDoubleAttribute((int)k, (int)7,dSumSqrDist / squaredInvCV);
-			   m_pDbfFile.WriteDoubleAttribute((int)k, (int)8,dMeanSqrDist / squaredInvCV);
-			   m_pDbfFile.WriteIntegerAttribute((int)k,(int) 9,(int)pEllipses[k].GetPointSet().GetPointCount());
+			   m_pDbfFile.WriteIntegerAttribute((int)k, 0, (int)k+1); 
+			   m_pDbfFile.WriteDoubleAttribute((int)k, 1, xMean);
+			   m_pDbfFile.WriteDoubleAttribute((int)k, 2,yMean); 
+			   m_pDbfFile.WriteDoubleAttribute((int)k, 3, dTheta);
+			   m_pDbfFile.WriteDoubleAttribute((int)k, 4,dXAxis / invCV);
+			   m_pDbfFile.WriteDoubleAttribute((int)k, 5,dYAxis / invCV);
+			   m_pDbfFile.WriteDoubleAttribute((int)k, 6,dArea / squaredInvCV);
+			   m_pDbfFile.WriteDoubleAttribute((int)k, 7,dSumSqrDist / squaredInvCV);
+			   m_pDbfFile.WriteDoubleAttribute((int)k, 8,dMeanSqrDist / squaredInvCV);
+			   m_pDbfFile.WriteIntegerAttribute((int)k, 9,(int)pEllipses[k].GetPointSet().GetPointCount());
 			} // end if
 			if(pSdeOutput != null)
 			 {
@@ -268,7 +266,7 @@ public unsafe virtual bool PerformCalculations()
 				 }
 				 finally
 				 {
-					 ((IDisposable)tmpellipse).Dispose();
+					 tmpellipse.Dispose();
 				 } // end try
 			 } // end if
 			 if(hulloutput != null)
@@ -281,13 +279,13 @@ public unsafe virtual bool PerformCalculations()
 			   }
 			   finally
 			   {
-			      ((IDisposable)tmphull).Dispose();
+			      tmphull.Dispose();
 			   } // end try
 			 } // end if
 			 // Each cluster ellipse is disposed once its row has been written, so pEllipses must
 			 // not be used after this loop.
 			 if (pEllipses[k] != null)  
-				((IDisposable)pEllipses[k]).Dispose();
+				pEllipses[k].Dispose();
 			k += 1;
 			p1 = p1 + 2;
 		} while (k < nClusters);
