@@ -24,7 +24,7 @@ public partial class CCalcClusterNNH
     protected System.Collections.Queue m_pReducedPointPairs;
     protected System.Collections.Queue m_pEllipses;
     protected double m_dMultiplier; //the cluster multiplier
-    protected double aef;
+    protected double dConversionOutput;
     protected double dConversionRadius;
     protected int m_nFixedRadius;
     protected double m_dRadius;
@@ -169,7 +169,7 @@ public partial class CCalcClusterNNH
         // points.
         pOldPointSet = priPointSet;
 
-        aef = priPointSet.getDistConversion(nOutputUnit);
+        dConversionOutput = priPointSet.getDistConversion(nOutputUnit);
         initializeNnh(minPtsPerCluster, srchRadiusSignificance, noOfClusterMultiples);
         m_pDbfFile = null;
         m_nDbfRow = 0;

@@ -89,13 +89,12 @@ public partial class CCalcClusterNNH
                   index < nNextPoints; ++index)
                 {
                     int nFreq;
-                    uint countIndex = m_nMinPoints;
 
                     nFreq = anFreqs[index];
                     // A frequency of -1 marks a point already used, so it never reaches the
                     // minimum. Ties keep the lowest index because only a strictly larger frequency
                     // replaces the current best.
-                    if (nFreq >= countIndex && (!bExists || nFreq > nMaxFreq))
+                    if (nFreq >= m_nMinPoints && (!bExists || nFreq > nMaxFreq))
                     {
                         bExists = true;
                         nMaxFreq = nFreq;
@@ -164,7 +163,7 @@ public partial class CCalcClusterNNH
 
         pEllipse.Compute();
         DISTANCE_TYPE distType = pPointSet.GetDistanceType();
-        double dConversion = aef;
+        double dConversion = dConversionOutput;
 
         pEllipse.SetFakeAxes(0.00001, 0.1);
 
@@ -173,9 +172,9 @@ public partial class CCalcClusterNNH
         double dYSq = 0.0;
         double meanx = 0.0;
         double meany = 0.0;
-        double ismutt = 0.0;
+        double dEllipseArea = 0.0;
         double dMeanSq = 0.0;
-        pEllipse.GetStdEllipse(ref dblRotation, ref dXSq, ref dYSq, ref ismutt);
+        pEllipse.GetStdEllipse(ref dblRotation, ref dXSq, ref dYSq, ref dEllipseArea);
         pEllipse.GetPointSet().GetMean(ref meanx, ref meany, ref dMeanSq);
 
         // adjust the returned values
@@ -188,8 +187,7 @@ public partial class CCalcClusterNNH
         dYSq = m_dMultiplier * dYSq;
 
 
-        double m_clustermult = m_dMultiplier;
-        double dArea = m_clustermult * m_clustermult * ismutt;
+        double dArea = m_dMultiplier * m_dMultiplier * dEllipseArea;
         if (isSimulation())
         {
             nFinalPoints = (int)pEllipse.GetPointSet().GetPointCount();
@@ -279,11 +277,10 @@ public partial class CCalcClusterNNH
 
         m_dTLevel = getZLevel(m_dSignificance);
 
-        uint loopCount = m_nMinPoints;
         // Minimums above 10000 fall back to 10, and those below 3 are raised to 3.
-        if (loopCount > 10000)
+        if (m_nMinPoints > 10000)
             m_nMinPoints = 10;
-        else if (loopCount < 3)
+        else if (m_nMinPoints < 3)
             m_nMinPoints = 3;
         nSavedMinPoints = m_nMinPoints;
     }
