@@ -14,13 +14,13 @@ public class CCalcKernelDensityParams
     private KERNEL_DUAL_CALC m_nDualCalculate;
     private KERNEL_DENSITY_CALC m_nKernelSingleMethod;
     private KERNEL_BANDWIDTH m_nKernelSingleBandwidth;
-    private KERNEL_SOURCE m_nKernelSource;
+    private KERNEL_SOURCE m_nKernelDualSource;
     private double m_dKernelSingleInterval;
     private double m_dKernelDualInterval;
     private double m_dKernelSingleMinSample;
     private bool m_bKernelSingleWeight;
     private bool m_bKernelSingleIntensity;
-    private KERNEL_SOURCE m_nKernelSingleFile;
+    private KERNEL_SOURCE m_nKernelSingleSource;
     private bool m_bKernelDualWeight;
     private bool m_bKernelDualIntensity;
     private KERNEL_INTERVAL_CHOICE m_nIntervalChoice;
@@ -34,14 +34,14 @@ public class CCalcKernelDensityParams
         m_nKernelSingleUnit = kernelSingleUnit;
     }
 
-    public void setKernelDualUnit(COV_UNIT_TYPE kernelSingleUnit)
+    public void setKernelDualUnit(COV_UNIT_TYPE kernelDualUnit)
     {
-        m_nKernelDualUnit = kernelSingleUnit;
+        m_nKernelDualUnit = kernelDualUnit;
     }
 
-    public void setKernelSingleOutUnit(COV_UNIT_TYPE kernelSingleUnit)
+    public void setKernelSingleOutUnit(COV_UNIT_TYPE kernelSingleOutUnit)
     {
-        m_nKernelSingleOutUnit = kernelSingleUnit;
+        m_nKernelSingleOutUnit = kernelSingleOutUnit;
     }
 
     public void setKernelSingleMethod(KERNEL_DENSITY_CALC kernelSingleMethod)
@@ -75,9 +75,9 @@ public class CCalcKernelDensityParams
         m_dKernelDualInterval = kernelDualInterval;
     }
 
-    public void setKernelSingleMinSample(double kernelSingleInterval)
+    public void setKernelSingleMinSample(double kernelSingleMinSample)
     {
-        m_dKernelSingleMinSample = kernelSingleInterval;
+        m_dKernelSingleMinSample = kernelSingleMinSample;
     }
 
     public void setKernelSingleWeight([MarshalAs(UnmanagedType.U1)]bool kernelSingleWeight)
@@ -103,14 +103,14 @@ public class CCalcKernelDensityParams
     /// <summary>
     /// The single source is stored apart from the dual source, which setKernelDualSource sets.
     /// </summary>
-    public void setKernelSingleSource(KERNEL_SOURCE kernelSingleFile)
+    public void setKernelSingleSource(KERNEL_SOURCE kernelSingleSource)
     {
-        m_nKernelSingleFile = kernelSingleFile;
+        m_nKernelSingleSource = kernelSingleSource;
     }
 
     public void setKernelDualSource(KERNEL_SOURCE source)
     {
-        m_nKernelSource = source;
+        m_nKernelDualSource = source;
     }
 
     /// <summary>
@@ -219,12 +219,12 @@ public class CCalcKernelDensityParams
 
     public KERNEL_SOURCE getKernelSingleSource()
     {
-        return m_nKernelSingleFile;
+        return m_nKernelSingleSource;
     }
 
     public KERNEL_SOURCE getKernelDualSource()
     {
-        return m_nKernelSource;
+        return m_nKernelDualSource;
     }
 
     public uint getKernelIntervalBinsNumber()
