@@ -77,10 +77,10 @@ public partial class CCalcKernelDensity
             dInterval = AdaptInterval(pParam, m_dMinSample);
         else
             dInterval = m_dInterval;
-        m_adResultArray[(int)(nRow)] = getDensity(m_nMethod, m_pLocation, pParam.m_adValues, dInterval, m_dConversion, m_bUseWeight, m_bUseIntensity);
+        m_adResultArray[nRow] = getDensity(m_nMethod, m_pLocation, pParam.m_adValues, dInterval, m_dConversion, m_bUseWeight, m_bUseIntensity);
         // The running total of raw row densities; the probability and absolute outputs divide by
         // it later.
-        m_dSampleSize = m_adResultArray[(int)(nRow)] + m_dSampleSize;
+        m_dSampleSize = m_adResultArray[nRow] + m_dSampleSize;
     }
     public static unsafe double getDensity(KERNEL_DENSITY_CALC method, CPointSet loc, double* distances, double interval, double conversion, [MarshalAs(UnmanagedType.U1)] bool useweight, [MarshalAs(UnmanagedType.U1)] bool useintensity)
     {
@@ -111,7 +111,7 @@ public partial class CCalcKernelDensity
         // The step size is one two-hundredth of the largest distance in the sorted row, so the
         // bandwidth grows in steps of that size until at least nSample locations lie within it.
         // Example: farthest location 4000 units away gives steps of 20 units.
-        double dDenomLog = (arr[nCols - 1]) / 200.0;
+        double dStep = (arr[nCols - 1]) / 200.0;
         // The requested minimum sample is capped at the row length; otherwise the loop could never
         // reach it.
         if (nSample > nCols)
@@ -121,7 +121,7 @@ public partial class CCalcKernelDensity
         {
             do
             {
-                dInterval = dDenomLog + dInterval;
+                dInterval = dStep + dInterval;
             } while (pParam.GetFrequency(dInterval) < nSample);
         }
         // A zero interval would divide by zero in every kernel, so it falls back to 1. This also
@@ -239,22 +239,22 @@ public partial class CCalcKernelDensity
     }
     protected virtual unsafe void computeRelativeDensity(double[] res)
     {
-        uint i, area, rows;
+        uint i, nCells, rows;
         CSpatialPoint pCel;
         CPointSet pCel2;
         // Cell areas are computed once and kept in unmanaged memory for later calls.
         if (IntPtr.Zero == (IntPtr)(adCellAreas))
         {
             pCel2 = m_pRefPointSet.getCells();
-            area = pCel2.GetPointCount();
+            nCells = pCel2.GetPointCount();
             // When the cell count differs from the reference point count, the values are left as
             // absolute densities.
-            if (area != GetRowCount())
+            if (nCells != GetRowCount())
                 return;
             double dScale = m_dConversion;
             double dScale2 = dScale * dScale;
-            adCellAreas = (double*)Marshal.AllocHGlobal((int)(area * sizeof(double)));
-            for (i = 0; i < area; i++)
+            adCellAreas = (double*)Marshal.AllocHGlobal((int)(nCells * sizeof(double)));
+            for (i = 0; i < nCells; i++)
             {
                 pCel = pCel2.GetPoint(i);
                 // Areas are divided by the squared conversion so they are in the output unit
