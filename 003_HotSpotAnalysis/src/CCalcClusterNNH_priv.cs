@@ -233,16 +233,16 @@ public partial class CCalcClusterNNH
             }
             if (pSdeOutput != null)
             {
-                string cElipse;
-                cElipse = string.Format("Ell{0:G}", m_nCluster + 1);
+                string ellipseName;
+                ellipseName = string.Format("Ell{0:G}", m_nCluster + 1);
                 // The axes are doubled to give the full width and height of the ellipse drawn with
                 // 100 points.
-                CUtilsEllipse pCElipse = new CUtilsEllipse(dXSq * 2, dYSq * 2, meanx, meany, dblRotation);
-                using (var tmp = pCElipse)
+                CUtilsEllipse pCEllipse = new CUtilsEllipse(dXSq * 2, dYSq * 2, meanx, meany, dblRotation);
+                using (var tmp = pCEllipse)
                 {
                     if (distType == DISTANCE_TYPE.DISTANCE_TYPE_SPHERICAL)
                         tmp.SetConvertFlag(meanx, meany);
-                    if (tmp.ComputePoints(100, cElipse))
+                    if (tmp.ComputePoints(100, ellipseName))
                         tmp.saveToFile2(this.pSdeOutput, (int)pEllipse.GetPointSet().GetPointCount());
                 }
             }
