@@ -28,19 +28,19 @@ public class CModeResult:IDisposable
 
     public double getKey()
     {
-        return ((double)(this.nCount));
+        return this.nCount;
     }
     public double getFrequency()
     {
-        return ((double)this.nCount);
+        return this.nCount;
     }
     public double getXCoordinate()
     {
-        return ((double)this.m_dXValue);
+        return this.m_dXValue;
     }
     public double getYCoordinate()
     {
-        return ((double)this.m_dYValue);
+        return this.m_dYValue;
     }
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
