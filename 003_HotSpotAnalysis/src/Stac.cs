@@ -123,38 +123,38 @@ public class CStacResult : IDisposable
     /// </summary>
     protected void computeDensity()
     {
-        double a = 0, a_1, b, c, d, e;
-        double f, g = 0, h = 0, i = 0;
-        int k;
-        int m;
-        CStdDevEllipse n;
+        double dArea = 0, dDensity, b, c, d, e;
+        double f, dYAxis = 0, dXAxis = 0, dRotation = 0;
+        int nPoints;
+        int index;
+        CStdDevEllipse pEllipse;
         double o, p, q, r;
 
         if (0 < nCount)
         {
-            m = 0;
+            index = 0;
             while (true)
             {
-                n = aEllipseArray[m];
+                pEllipse = aEllipseArray[index];
                 // Sets fallback axes before the area is read, so clusters whose axes would come
                 // out degenerate still get an area.
-                n.SetFakeAxes(0.00001, 0.1);
-                n.GetStdEllipse(ref i, ref h, ref g, ref a);
-                k = (int)(n.GetPointSet ()).GetPointCount();
+                pEllipse.SetFakeAxes(0.00001, 0.1);
+                pEllipse.GetStdEllipse(ref dRotation, ref dXAxis, ref dYAxis, ref dArea);
+                nPoints = (int)(pEllipse.GetPointSet ()).GetPointCount();
                 // A zero area gives a density of 0 rather than dividing by zero. That zero then
                 // counts toward the density minimum.
-                if (0 == a)
+                if (0 == dArea)
                 {
-                    a_1 = 0;
+                    dDensity = 0;
                 }
                 else
                 {
                     // Integer count divided by a double area, so the result keeps its fraction.
                     // For example, 12 points over an area of 4.0 gives 3.0.
-                    a_1 = k / a;
+                    dDensity = nPoints / dArea;
                 }
                 d = nMaxPointCount;
-                b = k;
+                b = nPoints;
                 if (d > b)
                 {
                     c = d;
@@ -176,45 +176,45 @@ public class CStacResult : IDisposable
                 }
                 nMinPointCount = (int)f;
 
-                if (dMaxArea > a)
+                if (dMaxArea > dArea)
                 {
                     o = dMaxArea;
                 }
                 else
                 {
-                    o = a;
+                    o = dArea;
                 }
                 dMaxArea = o;
-                if (dMinArea < a)
+                if (dMinArea < dArea)
                 {
                     p = dMinArea;
                 }
                 else
                 {
-                    p = a;
+                    p = dArea;
                 }
                 dMinArea = p;
-                if (dMaxDensity > a_1)
+                if (dMaxDensity > dDensity)
                 {
                     q = dMaxDensity;
                 }
                 else
                 {
-                    q = a_1;
+                    q = dDensity;
                 }
                 dMaxDensity = q;
-                if (dMinDensity < a_1)
+                if (dMinDensity < dDensity)
                 {
                     r = dMinDensity;
                 }
                 else
                 {
-                    r = a_1;
+                    r = dDensity;
                 }
                 dMinDensity = r;
 
-                m++;
-                if (m >= nCount)
+                index++;
+                if (index >= nCount)
                 {
                     break;
                 }
@@ -500,13 +500,13 @@ public partial class CCalcStac
     protected void simulationEnd()
     {
         double d1;
-        CStacResult[] stacResultArray;
-        CStacResult[] stacResultArray1;
-        CStacResult[] stacResultArray2;
-        CStacResult[] stacResultArray3;
-        CStacResult[] stacResultArray4;
-        CStacResult[] stacResultArray5;
-        CStacResult[] stacResultArray6;
+        CStacResult[] arClusters;
+        CStacResult[] arMaxPoints;
+        CStacResult[] arMinPoints;
+        CStacResult[] arMaxArea;
+        CStacResult[] arMinArea;
+        CStacResult[] arMaxDensity;
+        CStacResult[] arMinDensity;
         bool flag;
         double d2;
         double d3;
@@ -514,26 +514,18 @@ public partial class CCalcStac
         int j;
         CResultSimulationClusters cResultSimulationCluster;
 
-        double conv = this.dConversion;
-        CStacResult[] cStacResultArray = this.pSimResults;
         // Each call re-sorts pSimResults in place by a different key, so the array order changes
         // between calls. Only the returned picks are used.
-        stacResultArray = this.getPercentile(cStacResultArray, cStacResultArray.Length, 0);
-        CStacResult[] cStacResultArray1 = this.pSimResults;
-        stacResultArray1 = this.getPercentile(cStacResultArray1, cStacResultArray1.Length, 1);
-        CStacResult[] cStacResultArray2 = this.pSimResults;
-        stacResultArray2 = this.getPercentile(cStacResultArray2, cStacResultArray2.Length, 2);
-        CStacResult[] cStacResultArray3 = this.pSimResults;
-        stacResultArray3 = this.getPercentile(cStacResultArray3, cStacResultArray3.Length, 3);
-        CStacResult[] cStacResultArray4 = this.pSimResults;
-        stacResultArray4 = this.getPercentile(cStacResultArray4, cStacResultArray4.Length, 4);
-        CStacResult[] cStacResultArray5 = this.pSimResults;
-        stacResultArray5 = this.getPercentile(cStacResultArray5, cStacResultArray5.Length, 5);
-        CStacResult[] cStacResultArray6 = this.pSimResults;
-        stacResultArray6 = this.getPercentile(cStacResultArray6, cStacResultArray6.Length, 6);
+        arClusters = this.getPercentile(this.pSimResults, this.pSimResults.Length, 0);
+        arMaxPoints = this.getPercentile(this.pSimResults, this.pSimResults.Length, 1);
+        arMinPoints = this.getPercentile(this.pSimResults, this.pSimResults.Length, 2);
+        arMaxArea = this.getPercentile(this.pSimResults, this.pSimResults.Length, 3);
+        arMinArea = this.getPercentile(this.pSimResults, this.pSimResults.Length, 4);
+        arMaxDensity = this.getPercentile(this.pSimResults, this.pSimResults.Length, 5);
+        arMinDensity = this.getPercentile(this.pSimResults, this.pSimResults.Length, 6);
         // Area is divided by the squared unit conversion and density multiplied by it, because
         // both scale with length squared.
-        d1 = conv * conv;
+        d1 = this.dConversion * this.dConversion;
         this.m_pSimPercentileClusters = new CResultSimulationClusters[12];
 
         for (i = 0; i < 12; i++)
@@ -543,21 +535,21 @@ public partial class CCalcStac
             else
                 flag = false;
             cResultSimulationCluster = new CResultSimulationClusters();
-            cResultSimulationCluster.nClusters = (uint)stacResultArray[i].nCount;
+            cResultSimulationCluster.nClusters = (uint)arClusters[i].nCount;
             if (flag == true)
-                d3 = stacResultArray4[i].dMinArea;
+                d3 = arMinArea[i].dMinArea;
             else
-                d3 = stacResultArray3[i].dMaxArea;
+                d3 = arMaxArea[i].dMaxArea;
             cResultSimulationCluster.dArea = d3 / d1;
             if (flag == true)
-                j = stacResultArray2[i].nMinPointCount;
+                j = arMinPoints[i].nMinPointCount;
             else
-                j = stacResultArray1[i].nMaxPointCount;
+                j = arMaxPoints[i].nMaxPointCount;
             cResultSimulationCluster.nPoints = (uint)j;
             if (flag == true)
-                d2 = stacResultArray6[i].dMinDensity;
+                d2 = arMinDensity[i].dMinDensity;
             else
-                d2 = stacResultArray5[i].dMaxDensity;
+                d2 = arMaxDensity[i].dMaxDensity;
             cResultSimulationCluster.dDensity = d2 * d1;
             this.m_pSimPercentileClusters[i] = cResultSimulationCluster;
         }
@@ -570,11 +562,12 @@ public partial class CCalcStac
     {
         CStacResult[] stacResultArray;
         int i;
-        int i_1;
-        int i_2;
-        int i_3;
-        int i_4;
-        int i_5;
+        int j;
+        int p90;
+        int p95;
+        int p975;
+        int p99;
+        int p995;
         CStacResult cStacResult;
         double d;
 
@@ -582,12 +575,12 @@ public partial class CCalcStac
         for (i = 0; i < sizeMinusOne; i++)
         {
             d = results[i].getKey(key);
-            for (i_1 = i + 1; i_1 < size; i_1++)
+            for (j = i + 1; j < size; j++)
             {
-                if (results[i_1].getKey(key) < d)
+                if (results[j].getKey(key) < d)
                 {
-                    cStacResult = results[i_1];
-                    results[i_1] = results[i];
+                    cStacResult = results[j];
+                    results[j] = results[i];
                     results[i] = cStacResult;
                     d = cStacResult.getKey(key);
                 }
@@ -595,23 +588,23 @@ public partial class CCalcStac
         }
         // Integer division, so small run counts collapse ranks. For example, size 100 gives
         // offsets 0, 1, 2, 5 and 10. A size of 0 would index past the array.
-        i_5 = size / 200;
-        i_4 = size / 100;
-        i_3 = size / 40;
-        i_2 = size / 20;
-        i_1 = size / 10;
+        p995 = size / 200;
+        p99 = size / 100;
+        p975 = size / 40;
+        p95 = size / 20;
+        p90 = size / 10;
         stacResultArray = new CStacResult[12];
         stacResultArray[0] = results[0];
-        stacResultArray[1] = results[i_5];
-        stacResultArray[2] = results[i_4];
-        stacResultArray[3] = results[i_3];
-        stacResultArray[4] = results[i_2];
-        stacResultArray[5] = results[i_1];
-        stacResultArray[6] = results[size - i_1 - 1];
-        stacResultArray[7] = results[size - i_2 - 1];
-        stacResultArray[8] = results[size - i_3 - 1];
-        stacResultArray[9] = results[size - i_4 - 1];
-        stacResultArray[10] = results[size - i_5 - 1];
+        stacResultArray[1] = results[p995];
+        stacResultArray[2] = results[p99];
+        stacResultArray[3] = results[p975];
+        stacResultArray[4] = results[p95];
+        stacResultArray[5] = results[p90];
+        stacResultArray[6] = results[size - p90 - 1];
+        stacResultArray[7] = results[size - p95 - 1];
+        stacResultArray[8] = results[size - p975 - 1];
+        stacResultArray[9] = results[size - p99 - 1];
+        stacResultArray[10] = results[size - p995 - 1];
         stacResultArray[11] = results[size - 1];
         return stacResultArray;
     }
@@ -687,28 +680,29 @@ public partial class CCalcStac
         int i = this.m_pSetHits.Count;
         CSet[] cSetArray = new CSet[i];
         int i_1;
-        uint cUIntArray1;
-        uint cUIntArray2;
-        uint cUIntArray3;
+        uint nSet;
+        uint nPass;
+        uint nPoint;
+        uint nSlot;
         int i_2;
-        uint cUIntArray4;
+        uint nEllipse;
         CStdDevEllipse[] cStdDevEllipse;
         CSet cSet;
         CSet cSet_1;
         CSet cSet_2;
-        int cUIntArray5;
+        int nHit;
 
-        cUIntArray5 = 0;
-        while (cUIntArray5 < i)
+        nHit = 0;
+        while (nHit < i)
         {
-            cSetArray[cUIntArray5] = (CSet)this.m_pSetHits.Dequeue();
-            cUIntArray5 = cUIntArray5 + 1;
+            cSetArray[nHit] = (CSet)this.m_pSetHits.Dequeue();
+            nHit = nHit + 1;
         }
 
 
         // Runs three merge passes. A union made late in one pass can link sets that were already
         // passed over, so a single pass may leave overlaps.
-        cUIntArray2 = 3;
+        nPass = 3;
         do
         {
             i_1 = 0;
@@ -740,29 +734,29 @@ public partial class CCalcStac
                 }
                 while (i_1 < i);
             }
-            cUIntArray2 = cUIntArray2 - 1;
+            nPass = nPass - 1;
         }
-        while (cUIntArray2 > 0);
-        cUIntArray1 = 0;
+        while (nPass > 0);
+        nSet = 0;
         if (0 < i)
         {
             do
             {
-                cSet = cSetArray[(int)cUIntArray1];
+                cSet = cSetArray[(int)nSet];
                 if (null != cSet && cSet.CountElements() < this.m_nMinPointPerCluster)
-                    cSetArray[(int)cUIntArray1] = null;
-                cUIntArray1 = cUIntArray1 + 1;
+                    cSetArray[(int)nSet] = null;
+                nSet = nSet + 1;
             }
-            while (cUIntArray1 < i);
+            while (nSet < i);
         }
         // Fills each null slot with the last non-null set and shrinks i. Afterwards the first i
         // slots are non-null, which the ellipse loop depends on.
-        cUIntArray3 = 0;
+        nSlot = 0;
         if (0 < i)
         {
             do
             {
-                cSet = cSetArray[(int)cUIntArray3];
+                cSet = cSetArray[(int)nSlot];
                 if (null == cSet)
                 {
                     if (i > 0)
@@ -774,9 +768,9 @@ public partial class CCalcStac
                                 break;
                         }
                     }
-                    if (cUIntArray3 < i)
+                    if (nSlot < i)
                     {
-                        cSetArray[(int)cUIntArray3] = cSetArray[i - 1];
+                        cSetArray[(int)nSlot] = cSetArray[i - 1];
                         cSetArray[i - 1] = null;
                         if (i > 0)
                         {
@@ -789,42 +783,42 @@ public partial class CCalcStac
                         }
                     }
                 }
-                cUIntArray3 = cUIntArray3 + 1;
+                nSlot = nSlot + 1;
             }
-            while (cUIntArray3 < i);
+            while (nSlot < i);
         }
         cStdDevEllipse = new CStdDevEllipse[i];
-        cUIntArray4 = 0;
+        nEllipse = 0;
         if (0 < i)
         {
             do
             {
-                cStdDevEllipse[(int)cUIntArray4] = new CStdDevEllipse(this.m_pPointSet, true);
-                cUIntArray4 = cUIntArray4 + 1;
+                cStdDevEllipse[(int)nEllipse] = new CStdDevEllipse(this.m_pPointSet, true);
+                nEllipse = nEllipse + 1;
             }
-            while (cUIntArray4 < i);
+            while (nEllipse < i);
         }
-        cUIntArray2 = 0;
+        nPoint = 0;
         // Every point is tested against every cluster, so a point in two clusters lands in both
         // ellipses.
         if (0 < this.m_pPointSet.GetPointCount())
         {
             do
             {
-                cUIntArray1 = 0;
+                nSet = 0;
                 if (0 < i)
                 {
                     do
                     {
-                        if (cSetArray[(int)cUIntArray1].Contain(cUIntArray2) == true)
-                            cStdDevEllipse[(int)cUIntArray1].AddPoint(this.m_pPointSet.GetPoint(cUIntArray2));
-                        cUIntArray1 = cUIntArray1 + 1;
+                        if (cSetArray[(int)nSet].Contain(nPoint) == true)
+                            cStdDevEllipse[(int)nSet].AddPoint(this.m_pPointSet.GetPoint(nPoint));
+                        nSet = nSet + 1;
                     }
-                    while (cUIntArray1 < i);
+                    while (nSet < i);
                 }
-                cUIntArray2 = cUIntArray2 + 1;
+                nPoint = nPoint + 1;
             }
-            while (cUIntArray2 < this.m_pPointSet.GetPointCount());
+            while (nPoint < this.m_pPointSet.GetPointCount());
         }
         // With i equal to 0, the cast turns -1 into the largest uint value, and SortEllipseRange
         // receives that as its end.
