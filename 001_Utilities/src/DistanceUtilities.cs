@@ -102,7 +102,7 @@ public class CDistanceUtilities : IDisposable
 
     public static unsafe void quickNumericSort(double* l, uint num)
     {
-        Module1.dez(l, 0u, num - 1U);
+        Module1.SortAscending(l, 0u, num - 1U);
     }
 
     private static System.Collections.ArrayList pStaticObjects = new System.Collections.ArrayList();

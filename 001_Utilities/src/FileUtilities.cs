@@ -218,7 +218,7 @@ public class CUtilities : IDisposable
 
     public static unsafe void quickNumericSort(double* l, uint num)
     {
-        Module1.dne(l, 0u, num - 1U);
+        Module1.SortAscending(l, 0u, num - 1U);
     }
 
     public static unsafe CMutex* createStaticMutex(char* lpszPartialName)

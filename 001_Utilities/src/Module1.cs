@@ -42,7 +42,7 @@ public static unsafe partial class Module1
 	/// <summary>
 	/// Sorts l[nFirst..nLast] ascending, both ends included.
 	/// </summary>
-	public static void dez(double* l, uint nFirst, uint nLast)
+	public static void SortAscending(double* l, uint nFirst, uint nLast)
 	{
 		if (nLast < nFirst || nLast == uint.MaxValue)
 			return;
@@ -51,10 +51,6 @@ public static unsafe partial class Module1
 		Marshal.Copy((IntPtr)(l + nFirst), a, 0, (int)nCount);
 		Array.Sort(a);
 		Marshal.Copy(a, 0, (IntPtr)(l + nFirst), (int)nCount);
-	}
-	public static void dne(double* l, uint nFirst, uint nLast)
-	{
-		dez(l, nFirst, nLast);
 	}
 	/// <summary>
 	/// The number in field nField of record nRecord of an xBase file; 0 where none is written.
