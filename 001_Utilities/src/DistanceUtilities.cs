@@ -229,7 +229,7 @@ public partial class CDistanceMatrix : CRowIterator
                 nSize = uint.MaxValue;
             }
 
-            pTimeDiff = Module1.dny(nSize);
+            pTimeDiff = Module1.@new(nSize);
             param.adTimeDiff = (double*)pTimeDiff;
             adValues = (double*)pTimeDiff;
             nTo = 0U;

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 /// <summary>
 /// The global functions the carried-over code calls: C runtime (rand, new/delete, _finite, ceil),
-/// the numeric sort, allocation, and the xBase reader.
+/// the numeric sort and the xBase reader.
 /// </summary>
 public static unsafe partial class Module1
 {
@@ -26,10 +26,6 @@ public static unsafe partial class Module1
 	public static void delete(void* p)
 	{
 		Marshal.FreeHGlobal((IntPtr)p);
-	}
-	public static void* dny(uint nSize)
-	{
-		return (void*)Marshal.AllocHGlobal((IntPtr)(long)nSize);
 	}
 	public static int _finite(double d)
 	{
