@@ -369,19 +369,19 @@ public partial class CFileXBaseWrap : IDisposable
 
     public unsafe int ReadIntegerAttribute(int nRecord, int nField)
     {
-        return (int)Module1.dki(this.xbase, nRecord, nField);
+        return (int)Module1.ReadXBaseNumber(this.xbase, nRecord, nField);
     }
 
     public unsafe double ReadDoubleAttribute(int nRecord, int nField)
     {
         // Integer and double attributes go through the same reader, and the integer form truncates
         // the double.
-        return Module1.dki(this.xbase, nRecord, nField);
+        return Module1.ReadXBaseNumber(this.xbase, nRecord, nField);
     }
 
     public unsafe void Close()
     {
-        Module1.dkb(xbase);
+        Module1.CloseXBase(xbase);
         this.xbase = null;
     }
 
@@ -389,7 +389,7 @@ public partial class CFileXBaseWrap : IDisposable
     {
         if (disposing)
         {
-            Module1.dkb(xbase);
+            Module1.CloseXBase(xbase);
             this.xbase = null;
         }
     }

@@ -427,7 +427,7 @@ public partial class CFileGrid
 
 /// <summary>
 /// The dBASE table behind a CFileXBase record: its fields and records in memory, read from the
-/// file when it exists and written back to it on Dispose (Module1.dkb).
+/// file when it exists and written back to it on Dispose (Module1.CloseXBase).
 /// </summary>
 internal class CXBaseTable : IDisposable
 {

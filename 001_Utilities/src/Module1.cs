@@ -51,7 +51,7 @@ public static unsafe partial class Module1
 	/// <summary>
 	/// The number in field nField of record nRecord of an xBase file; 0 where none is written.
 	/// </summary>
-	public static double dki(CFileXBase* pFile, int nRecord, int nField)
+	public static double ReadXBaseNumber(CFileXBase* pFile, int nRecord, int nField)
 	{
 		CXBaseTable pTable = (CXBaseTable)GCHandle.FromIntPtr(pFile->m_hObject).Target;
 		object[] aRecord = nRecord < pTable.m_aRecords.Count ? pTable.m_aRecords[nRecord] : new object[0];
@@ -61,7 +61,7 @@ public static unsafe partial class Module1
 	/// <summary>
 	/// Closes an xBase file and frees its record; a null file is left alone.
 	/// </summary>
-	public static void dkb(CFileXBase* pFile)
+	public static void CloseXBase(CFileXBase* pFile)
 	{
 		if (pFile == null)
 			return;
