@@ -242,7 +242,7 @@ public class CUtilities : IDisposable
             CObArray* pArray;
             if (pAllocated != null)
             {
-                pArray = Module1.dpv(pAllocated);
+                pArray = Module1.CObArrayConstruct(pAllocated);
             }
             else
             {
@@ -251,7 +251,7 @@ public class CUtilities : IDisposable
             CUtilities.pStaticObjects = pArray;
         }
         CObArray* pObjects = CUtilities.pStaticObjects;
-        Module1.dpw(pObjects, *(int*)((byte*)pObjects + 8), o);
+        Module1.CObArraySetAtGrow(pObjects, *(int*)((byte*)pObjects + 8), o);
         return o;
     }
 
