@@ -7,7 +7,7 @@ public partial class CMultiData : CGenData
     protected unsafe CInputFile** m_pDataFile;
     protected unsafe uint* m_pColumns;
     protected unsafe double* m_pDataArray;
-    protected unsafe ATL.bh* m_pSeparators;
+    protected unsafe ATL.CStringT* m_pSeparators;
     protected int m_nXIndex;
     protected int m_nYIndex;
     protected int m_nIIndex;

@@ -31,7 +31,7 @@ public partial class CMultiData
         this.m_nFileCount = (uint)asFiles.Length;
         this.m_pDataFile = (CInputFile**)Marshal.AllocHGlobal(asFiles.Length * sizeof(IntPtr));
         this.m_pColumns = (uint*)Marshal.AllocHGlobal(asFiles.Length * sizeof(uint));
-        this.m_pSeparators = (ATL.bh*)Marshal.AllocHGlobal(asFiles.Length * sizeof(ATL.bh));
+        this.m_pSeparators = (ATL.CStringT*)Marshal.AllocHGlobal(asFiles.Length * sizeof(ATL.CStringT));
         this.m_nRowCount = int.MaxValue;
 
         for (nFile = 0U; nFile < this.m_nFileCount; nFile++)

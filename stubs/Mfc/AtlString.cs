@@ -1,4 +1,4 @@
-// Stand-in for ATL's string type, which the carried-over code names ATL.bh (outside code):
+// Stand-in for ATL's string type CStringT (outside code):
 // m_hString is a GCHandle (as IntPtr) of the .NET string it holds.
 using System;
 using System.Runtime.InteropServices;
@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 namespace ATL
 {
 	[StructLayout(LayoutKind.Sequential)]
-	public struct bh
+	public struct CStringT
 	{
 		public IntPtr m_hString;
 	}
