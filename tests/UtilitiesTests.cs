@@ -153,7 +153,7 @@ public class UtilitiesTests
 
         // CDistanceCalc keeps the pair's shared matrix.
         var calc = new CDistanceCalc();
-        calc.Intialize(from, to, "");
+        calc.Initialize(from, to, "");
         Assert.Same(shared, calc.dMatrix);
 
         shared.removePointSetFromMap(from, to);

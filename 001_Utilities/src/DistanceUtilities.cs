@@ -364,7 +364,7 @@ public class CDistanceCalc : System.IDisposable
     {
     }
 
-    public void Intialize(CPointSet pFrom, CPointSet pTo, string fName)
+    public void Initialize(CPointSet pFrom, CPointSet pTo, string fName)
     {
         this.dMatrix = CDistanceMatrix.GetMatrix(pFrom, pTo);
     }

@@ -475,7 +475,7 @@ namespace Utilities
 				dAdjLong += 180.0;
 			}
 		}
-		public static void NormalizeLongtitude(ref double dPointLong)
+		public static void NormalizeLongitude(ref double dPointLong)
 		{
 			if (dPointLong > 360.0)
 			{
@@ -616,7 +616,7 @@ namespace Utilities
 			int i;
 			uint j;
 			double dCellWidth;
-			double dCellHieght;
+			double dCellHeight;
 			CAccumulatedPoints pCellPointSet;
 			CSpatialPoint pPoint;
 			uint cols;
@@ -630,7 +630,7 @@ namespace Utilities
 			rows = GetRowCount();
 			cols = GetColumnCount();
 			dCellWidth = Math.Abs((m_dMaxX - m_dMinX) / (double)cols) * 0.5;
-			dCellHieght = Math.Abs((m_dMaxY - m_dMinY) / (double)rows) * 0.5;
+			dCellHeight = Math.Abs((m_dMaxY - m_dMinY) / (double)rows) * 0.5;
 			// The shared-edge layout is used only when the points fill a marked grid exactly,
 			// stored row by row from the first point.
 			if ((IsTrueGrid()) && ((int)(cols * rows)) == count)
@@ -640,7 +640,7 @@ namespace Utilities
 				ygrid = (double*)Marshal.AllocHGlobal((IntPtr)((rows + 1) * sizeof(double)));
 				pPoint = GetPoint(0);
 				*xgrid = pPoint.m_dXValue - dCellWidth;
-				*ygrid = pPoint.m_dYValue - dCellHieght;
+				*ygrid = pPoint.m_dYValue - dCellHeight;
 				// With a second point, the first cell's left and bottom edges are moved so that
 				// the first cell mirrors the gap to its neighbours. GetPoint(cols) is the first
 				// point of the second row; a single row keeps its bottom edge.
@@ -648,7 +648,7 @@ namespace Utilities
 				{
 					double cw1, ch1;
 					cw1 = GetPoint(1).m_dXValue - (pPoint.m_dXValue + dCellWidth);
-					ch1 = rows > 1 ? GetPoint(cols).m_dYValue - (pPoint.m_dYValue + dCellHieght) : dCellHieght;
+					ch1 = rows > 1 ? GetPoint(cols).m_dYValue - (pPoint.m_dYValue + dCellHeight) : dCellHeight;
 					*xgrid = pPoint.m_dXValue - cw1;
 					*ygrid = pPoint.m_dYValue - ch1;
 
@@ -659,7 +659,7 @@ namespace Utilities
 				}
 				for (t = 0, j = 0; j < rows; j++, t += cols)
 				{
-					*(ygrid + j + 1) = GetPoint(t).m_dYValue + dCellHieght;
+					*(ygrid + j + 1) = GetPoint(t).m_dYValue + dCellHeight;
 				}
 				yptr = ygrid;
 				for (i = (int)rows; i > 0; i--)
@@ -679,8 +679,8 @@ namespace Utilities
 				{
 					pPoint = GetPoint(t);
 					dWidth = pPoint.m_dXValue + dCellWidth;
-					dHeight = pPoint.m_dYValue + dCellHieght;
-					pCellPointSet.AddPoint(pPoint.m_dXValue - dCellWidth, pPoint.m_dYValue - dCellHieght, dWidth, dHeight);
+					dHeight = pPoint.m_dYValue + dCellHeight;
+					pCellPointSet.AddPoint(pPoint.m_dXValue - dCellWidth, pPoint.m_dYValue - dCellHeight, dWidth, dHeight);
 				}
 			}
 			// Turns the queued cells into the point array. In grid mode the result must then be
@@ -812,15 +812,15 @@ namespace Utilities
 		/// Ordering is by Y, then by X, which gives the row-by-row layout that EstimateColumnCount
 		/// and getCells assume.
 		/// </summary>
-		private static int GridSortCompare(CSpatialPoint ponit1, CSpatialPoint point2)
+		private static int GridSortCompare(CSpatialPoint point1, CSpatialPoint point2)
 		{
-			if (ponit1.m_dYValue > point2.m_dYValue)
+			if (point1.m_dYValue > point2.m_dYValue)
 				return 1;
-			if (ponit1.m_dYValue < point2.m_dYValue)
+			if (point1.m_dYValue < point2.m_dYValue)
 				return -1;
-			if (ponit1.m_dXValue == point2.m_dXValue)
+			if (point1.m_dXValue == point2.m_dXValue)
 				return 0;
-			if (ponit1.m_dXValue < point2.m_dXValue)
+			if (point1.m_dXValue < point2.m_dXValue)
 				return -1;
 			return 1;
 		}
