@@ -124,7 +124,7 @@ public class UtilitiesFileTests
         Assert.True(point.saveToFile(points));
         Assert.True(points.isOpened());
         Assert.True(square.saveToFile(shapes));
-        Assert.True(ellipse.saveToFile2(shapes, 7));
+        Assert.True(ellipse.saveToFile(shapes, 7));
         points.close();
         shapes.close();
 

@@ -245,7 +245,7 @@ public partial class CCalcClusterNNH
                     if (distType == DISTANCE_TYPE.DISTANCE_TYPE_SPHERICAL)
                         tmp.SetConvertFlag(meanx, meany);
                     if (tmp.ComputePoints(100, cElipse))
-                        tmp.saveToFile2(this.pSdeOutput, (int)pEllipse.GetPointSet().GetPointCount());
+                        tmp.saveToFile(this.pSdeOutput, (int)pEllipse.GetPointSet().GetPointCount());
                 }
             }
             if (hulloutput != null)
@@ -254,7 +254,7 @@ public partial class CCalcClusterNNH
                 hullname = string.Format("Hull{0:G}", m_nCluster + 1);
                 CUtilsConvexHull pHull = new CUtilsConvexHull(pEllipse.GetPointSet(), hullname);
                 using(var tmp = pHull)
-                    tmp.saveToFile2(hulloutput, (int)pEllipse.GetPointSet().GetPointCount());
+                    tmp.saveToFile(hulloutput, (int)pEllipse.GetPointSet().GetPointCount());
             }
         } // if (isSimulation ())
 

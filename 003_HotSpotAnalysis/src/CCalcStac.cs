@@ -189,13 +189,13 @@ public partial class CCalcStac
                     if (m_pPointSet.GetDistanceType() == DISTANCE_TYPE.DISTANCE_TYPE_SPHERICAL)
                         pShape.SetConvertFlag(xMean, yMean);
                     if (pShape.ComputePoints(100, string.Format("Ell{0:G}", k + 1)))
-                        pShape.saveToFile2(pSdeOutput, (int)pCluster.nPoints);
+                        pShape.saveToFile(pSdeOutput, (int)pCluster.nPoints);
                 }
             }
             if (hulloutput != null)
             {
                 using (CUtilsConvexHull pHull = new CUtilsConvexHull(pSet, string.Format("Hull{0:G}", k + 1)))
-                    pHull.saveToFile2(hulloutput, (int)pCluster.nPoints);
+                    pHull.saveToFile(hulloutput, (int)pCluster.nPoints);
             }
         }
         if (pSdeOutput != null)

@@ -264,7 +264,7 @@ public unsafe virtual bool PerformCalculations()
 						tmpellipse.SetConvertFlag(xMean,yMean);
 					 }
 					 if (tmpellipse.ComputePoints(100, s1))
-					 	tmpellipse.saveToFile2(pSdeOutput, (int)pEllipses[k].GetPointSet().GetPointCount());
+					 	tmpellipse.saveToFile(pSdeOutput, (int)pEllipses[k].GetPointSet().GetPointCount());
 				 }
 				 finally
 				 {
@@ -277,7 +277,7 @@ public unsafe virtual bool PerformCalculations()
 			   tmphull = new CUtilsConvexHull(pEllipses[k].GetPointSet(),s1);
 			   try
 			   {
-			      tmphull.saveToFile2(hulloutput,(int)pEllipses[k].GetPointSet().GetPointCount());
+			      tmphull.saveToFile(hulloutput,(int)pEllipses[k].GetPointSet().GetPointCount());
 			   }
 			   finally
 			   {

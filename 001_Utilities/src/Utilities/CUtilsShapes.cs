@@ -16,12 +16,12 @@ namespace Utilities
 
 		public bool saveToFile(CFileOutput pOutput)
 		{
-			return saveToFile2(pOutput, 0);
+			return saveToFile(pOutput, 0);
 		}
 		/// <summary>
 		/// Also writes the point count of the cluster the shape stands for.
 		/// </summary>
-		public bool saveToFile2(CFileOutput pOutput, int nPointCount)
+		public bool saveToFile(CFileOutput pOutput, int nPointCount)
 		{
 			return pOutput.Write(m_sName, m_nShapeType, m_adPoints, 0.0, nPointCount);
 		}
