@@ -402,7 +402,7 @@ namespace Utilities
 			NormalizeLatitude(ref dPointLat, ref dAdjLong);
 			// Computed with the latitude after normalization, and the 180-degree longitude shift
 			// from crossing a pole is added in.
-			double dLong = (dProjPointX - dProjCenterX) / (Math.Cos(dPointLat * 0.01745329251994) * 6366707.019494 * 2.0 * 3.1415927 / 360.0) + dCenterLong + dAdjLong;
+			double dLong = (dProjPointX - dProjCenterX) / (Math.Cos(dPointLat * 0.01745329251994) * EARTH_RADIUS * 2.0 * 3.1415927 / 360.0) + dCenterLong + dAdjLong;
 			dPointLong = dLong;
 			if (dLong > 360.0)
 			{
