@@ -113,9 +113,7 @@ public class CGridPointSet : CPointSet
         // column 2, so x is start + 2.5 cells.
         dY = this.m_dCellY * (nPoint / nColumns + 0.5) + this.m_dStartY;
         dX = this.m_dCellX * (nPoint % nColumns + 0.5) + this.m_dStartX;
-        CSpatialPoint spatialPoint = new CSpatialPoint(this.getDistanceFunction(), dX, dY);
-
-        return spatialPoint;
+        return new CSpatialPoint(this.getDistanceFunction(), dX, dY);
     }
 
     protected void GenerateGrid(double x, double y, double dx, double dy, uint nRows, uint nColumns)

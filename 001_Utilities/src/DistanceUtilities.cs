@@ -109,9 +109,9 @@ public class CDistanceUtilities : IDisposable
 
     public static System.Threading.Mutex createStaticMutex(string lpszPartialName)
     {
-        object o = new System.Threading.Mutex();
+        System.Threading.Mutex o = new System.Threading.Mutex();
         pStaticObjects.Add(o);
-        return (System.Threading.Mutex)o;
+        return o;
     }
 
     public static object registerStaticObject(object o)

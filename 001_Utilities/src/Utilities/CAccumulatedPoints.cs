@@ -16,16 +16,11 @@ namespace Utilities
 			bool bValid = false;
 			try
 			{
-				bool bHasRadius = pSource.m_bHasRadiusData;
-				bool bHasDirection = pSource.m_bHasDirectionData;
-				bool bHasIntensity = pSource.m_bHasIntensityData;
-				bool bHasWeight = pSource.m_bHasWeightData;
-				bool bHasXY = pSource.m_bHasXYData;
-				TIME_UNIT_TYPE ut = pSource.nTimeUnitType;
-				UNIT_TYPE nt = pSource.m_nUnitType;
-				MEASURE_TYPE mt = pSource.m_nMeasureType;
-				DISTANCE_TYPE dt = pSource.m_nDistanceType;
-				initialize(dt, mt, nt, ut, bHasXY, bHasWeight, bHasIntensity, bHasDirection, bHasRadius);
+				initialize(pSource.m_nDistanceType, pSource.m_nMeasureType,
+					pSource.m_nUnitType, pSource.nTimeUnitType,
+					pSource.m_bHasXYData, pSource.m_bHasWeightData,
+					pSource.m_bHasIntensityData, pSource.m_bHasDirectionData,
+					pSource.m_bHasRadiusData);
 
 				m_pPointList = new Queue();
 				bValid = true;
@@ -45,7 +40,7 @@ namespace Utilities
 			if (pList != null)
 			{
 				pList.Clear();
-				disposable = (object)m_pPointList as IDisposable;
+				disposable = m_pPointList as IDisposable;
 				if (disposable != null)
 					disposable.Dispose();
 				m_pPointList = null;
@@ -53,11 +48,11 @@ namespace Utilities
 		}
 		public void AddPoint(double x, double y)
 		{
-			AddPoint(x, y, (double)1, (double)1);
+			AddPoint(x, y, 1.0, 1.0);
 		}
 		public void AddPoint(double x, double y, double w)
 		{
-			AddPoint(x, y, w, (double)1);
+			AddPoint(x, y, w, 1.0);
 		}
 		/// <summary>
 		/// After this call the queue is gone. Further AddPoint calls would find no list.

@@ -152,8 +152,7 @@ namespace Utilities
 
 		public string getMeasureTypeName()
 		{
-			MEASURE_TYPE nd = m_nMeasureType;
-			return CGenData.getMeasureTypeName(nd);
+			return CGenData.getMeasureTypeName(m_nMeasureType);
 		}
 		public string getUnitName()
 		{
@@ -196,7 +195,7 @@ namespace Utilities
 		{
 			if (m_nGridRows == 0)
 			{
-				m_nGridRows = (uint)Math.Sqrt((double)m_nPointCount);
+				m_nGridRows = (uint)Math.Sqrt(m_nPointCount);
 			}
 			return m_nGridRows;
 		}
@@ -629,8 +628,8 @@ namespace Utilities
 			pCellPointSet = new CAccumulatedPoints(this);
 			rows = GetRowCount();
 			cols = GetColumnCount();
-			dCellWidth = Math.Abs((m_dMaxX - m_dMinX) / (double)cols) * 0.5;
-			dCellHeight = Math.Abs((m_dMaxY - m_dMinY) / (double)rows) * 0.5;
+			dCellWidth = Math.Abs((m_dMaxX - m_dMinX) / cols) * 0.5;
+			dCellHeight = Math.Abs((m_dMaxY - m_dMinY) / rows) * 0.5;
 			// The shared-edge layout is used only when the points fill a marked grid exactly,
 			// stored row by row from the first point.
 			if ((IsTrueGrid()) && ((int)(cols * rows)) == count)
@@ -775,7 +774,7 @@ namespace Utilities
 				m_pPointArray = new CSpatialPoint[size];
 				if (pList.Count == 0)
 				{
-					IDisposable disposable = (object)pList as IDisposable;
+					IDisposable disposable = pList as IDisposable;
 					if (disposable != null)
 						disposable.Dispose();
 					return;
@@ -801,7 +800,7 @@ namespace Utilities
 					dSignature += p.m_dYValue * p.m_dXValue;
 					m_pPointArray[i] = p;
 				}
-				IDisposable listDisposable = (object)pList as IDisposable;
+				IDisposable listDisposable = pList as IDisposable;
 				if (listDisposable != null)
 					listDisposable.Dispose();
 
