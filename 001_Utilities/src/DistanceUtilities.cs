@@ -102,16 +102,16 @@ public class CDistanceUtilities : IDisposable
 
     public static unsafe void quickNumericSort(double* l, uint num)
     {
-        Module1.dez(l, 0u, num - 1U);
+        Module1.SortAscending(l, 0u, num - 1U);
     }
 
     private static System.Collections.ArrayList pStaticObjects = new System.Collections.ArrayList();
 
     public static System.Threading.Mutex createStaticMutex(string lpszPartialName)
     {
-        object o = new System.Threading.Mutex();
+        System.Threading.Mutex o = new System.Threading.Mutex();
         pStaticObjects.Add(o);
-        return (System.Threading.Mutex)o;
+        return o;
     }
 
     public static object registerStaticObject(object o)
@@ -229,7 +229,7 @@ public partial class CDistanceMatrix : CRowIterator
                 nSize = uint.MaxValue;
             }
 
-            pTimeDiff = Module1.dny(nSize);
+            pTimeDiff = Module1.@new(nSize);
             param.adTimeDiff = (double*)pTimeDiff;
             adValues = (double*)pTimeDiff;
             nTo = 0U;
@@ -364,7 +364,7 @@ public class CDistanceCalc : System.IDisposable
     {
     }
 
-    public void Intialize(CPointSet pFrom, CPointSet pTo, string fName)
+    public void Initialize(CPointSet pFrom, CPointSet pTo, string fName)
     {
         this.dMatrix = CDistanceMatrix.GetMatrix(pFrom, pTo);
     }

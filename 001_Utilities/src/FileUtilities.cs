@@ -218,7 +218,7 @@ public class CUtilities : IDisposable
 
     public static unsafe void quickNumericSort(double* l, uint num)
     {
-        Module1.dne(l, 0u, num - 1U);
+        Module1.SortAscending(l, 0u, num - 1U);
     }
 
     public static unsafe CMutex* createStaticMutex(char* lpszPartialName)
@@ -242,7 +242,7 @@ public class CUtilities : IDisposable
             CObArray* pArray;
             if (pAllocated != null)
             {
-                pArray = Module1.dpv(pAllocated);
+                pArray = Module1.CObArrayConstruct(pAllocated);
             }
             else
             {
@@ -251,7 +251,7 @@ public class CUtilities : IDisposable
             CUtilities.pStaticObjects = pArray;
         }
         CObArray* pObjects = CUtilities.pStaticObjects;
-        Module1.dpw(pObjects, *(int*)((byte*)pObjects + 8), o);
+        Module1.CObArraySetAtGrow(pObjects, *(int*)((byte*)pObjects + 8), o);
         return o;
     }
 
@@ -369,19 +369,19 @@ public partial class CFileXBaseWrap : IDisposable
 
     public unsafe int ReadIntegerAttribute(int nRecord, int nField)
     {
-        return (int)Module1.dki(this.xbase, nRecord, nField);
+        return (int)Module1.ReadXBaseNumber(this.xbase, nRecord, nField);
     }
 
     public unsafe double ReadDoubleAttribute(int nRecord, int nField)
     {
         // Integer and double attributes go through the same reader, and the integer form truncates
         // the double.
-        return Module1.dki(this.xbase, nRecord, nField);
+        return Module1.ReadXBaseNumber(this.xbase, nRecord, nField);
     }
 
     public unsafe void Close()
     {
-        Module1.dkb(xbase);
+        Module1.CloseXBase(xbase);
         this.xbase = null;
     }
 
@@ -389,7 +389,7 @@ public partial class CFileXBaseWrap : IDisposable
     {
         if (disposing)
         {
-            Module1.dkb(xbase);
+            Module1.CloseXBase(xbase);
             this.xbase = null;
         }
     }

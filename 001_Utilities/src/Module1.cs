@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 /// <summary>
 /// The global functions the carried-over code calls: C runtime (rand, new/delete, _finite, ceil),
-/// the numeric sort, allocation, and the xBase reader.
+/// the numeric sort and the xBase reader.
 /// </summary>
 public static unsafe partial class Module1
 {
@@ -27,10 +27,6 @@ public static unsafe partial class Module1
 	{
 		Marshal.FreeHGlobal((IntPtr)p);
 	}
-	public static void* dny(uint nSize)
-	{
-		return (void*)Marshal.AllocHGlobal((IntPtr)(long)nSize);
-	}
 	public static int _finite(double d)
 	{
 		return (double.IsNaN(d) || double.IsInfinity(d)) ? 0 : 1;
@@ -42,7 +38,7 @@ public static unsafe partial class Module1
 	/// <summary>
 	/// Sorts l[nFirst..nLast] ascending, both ends included.
 	/// </summary>
-	public static void dez(double* l, uint nFirst, uint nLast)
+	public static void SortAscending(double* l, uint nFirst, uint nLast)
 	{
 		if (nLast < nFirst || nLast == uint.MaxValue)
 			return;
@@ -52,14 +48,10 @@ public static unsafe partial class Module1
 		Array.Sort(a);
 		Marshal.Copy(a, 0, (IntPtr)(l + nFirst), (int)nCount);
 	}
-	public static void dne(double* l, uint nFirst, uint nLast)
-	{
-		dez(l, nFirst, nLast);
-	}
 	/// <summary>
 	/// The number in field nField of record nRecord of an xBase file; 0 where none is written.
 	/// </summary>
-	public static double dki(CFileXBase* pFile, int nRecord, int nField)
+	public static double ReadXBaseNumber(CFileXBase* pFile, int nRecord, int nField)
 	{
 		CXBaseTable pTable = (CXBaseTable)GCHandle.FromIntPtr(pFile->m_hObject).Target;
 		object[] aRecord = nRecord < pTable.m_aRecords.Count ? pTable.m_aRecords[nRecord] : new object[0];
@@ -69,7 +61,7 @@ public static unsafe partial class Module1
 	/// <summary>
 	/// Closes an xBase file and frees its record; a null file is left alone.
 	/// </summary>
-	public static void dkb(CFileXBase* pFile)
+	public static void CloseXBase(CFileXBase* pFile)
 	{
 		if (pFile == null)
 			return;

@@ -152,8 +152,7 @@ namespace Utilities
 
 		public string getMeasureTypeName()
 		{
-			MEASURE_TYPE nd = m_nMeasureType;
-			return CGenData.getMeasureTypeName(nd);
+			return CGenData.getMeasureTypeName(m_nMeasureType);
 		}
 		public string getUnitName()
 		{
@@ -196,7 +195,7 @@ namespace Utilities
 		{
 			if (m_nGridRows == 0)
 			{
-				m_nGridRows = (uint)Math.Sqrt((double)m_nPointCount);
+				m_nGridRows = (uint)Math.Sqrt(m_nPointCount);
 			}
 			return m_nGridRows;
 		}
@@ -402,7 +401,7 @@ namespace Utilities
 			NormalizeLatitude(ref dPointLat, ref dAdjLong);
 			// Computed with the latitude after normalization, and the 180-degree longitude shift
 			// from crossing a pole is added in.
-			double dLong = (dProjPointX - dProjCenterX) / (Math.Cos(dPointLat * 0.01745329251994) * 6366707.019494 * 2.0 * 3.1415927 / 360.0) + dCenterLong + dAdjLong;
+			double dLong = (dProjPointX - dProjCenterX) / (Math.Cos(dPointLat * 0.01745329251994) * EARTH_RADIUS * 2.0 * 3.1415927 / 360.0) + dCenterLong + dAdjLong;
 			dPointLong = dLong;
 			if (dLong > 360.0)
 			{
@@ -475,7 +474,7 @@ namespace Utilities
 				dAdjLong += 180.0;
 			}
 		}
-		public static void NormalizeLongtitude(ref double dPointLong)
+		public static void NormalizeLongitude(ref double dPointLong)
 		{
 			if (dPointLong > 360.0)
 			{
@@ -616,7 +615,7 @@ namespace Utilities
 			int i;
 			uint j;
 			double dCellWidth;
-			double dCellHieght;
+			double dCellHeight;
 			CAccumulatedPoints pCellPointSet;
 			CSpatialPoint pPoint;
 			uint cols;
@@ -629,8 +628,8 @@ namespace Utilities
 			pCellPointSet = new CAccumulatedPoints(this);
 			rows = GetRowCount();
 			cols = GetColumnCount();
-			dCellWidth = Math.Abs((m_dMaxX - m_dMinX) / (double)cols) * 0.5;
-			dCellHieght = Math.Abs((m_dMaxY - m_dMinY) / (double)rows) * 0.5;
+			dCellWidth = Math.Abs((m_dMaxX - m_dMinX) / cols) * 0.5;
+			dCellHeight = Math.Abs((m_dMaxY - m_dMinY) / rows) * 0.5;
 			// The shared-edge layout is used only when the points fill a marked grid exactly,
 			// stored row by row from the first point.
 			if ((IsTrueGrid()) && ((int)(cols * rows)) == count)
@@ -640,7 +639,7 @@ namespace Utilities
 				ygrid = (double*)Marshal.AllocHGlobal((IntPtr)((rows + 1) * sizeof(double)));
 				pPoint = GetPoint(0);
 				*xgrid = pPoint.m_dXValue - dCellWidth;
-				*ygrid = pPoint.m_dYValue - dCellHieght;
+				*ygrid = pPoint.m_dYValue - dCellHeight;
 				// With a second point, the first cell's left and bottom edges are moved so that
 				// the first cell mirrors the gap to its neighbours. GetPoint(cols) is the first
 				// point of the second row; a single row keeps its bottom edge.
@@ -648,7 +647,7 @@ namespace Utilities
 				{
 					double cw1, ch1;
 					cw1 = GetPoint(1).m_dXValue - (pPoint.m_dXValue + dCellWidth);
-					ch1 = rows > 1 ? GetPoint(cols).m_dYValue - (pPoint.m_dYValue + dCellHieght) : dCellHieght;
+					ch1 = rows > 1 ? GetPoint(cols).m_dYValue - (pPoint.m_dYValue + dCellHeight) : dCellHeight;
 					*xgrid = pPoint.m_dXValue - cw1;
 					*ygrid = pPoint.m_dYValue - ch1;
 
@@ -659,7 +658,7 @@ namespace Utilities
 				}
 				for (t = 0, j = 0; j < rows; j++, t += cols)
 				{
-					*(ygrid + j + 1) = GetPoint(t).m_dYValue + dCellHieght;
+					*(ygrid + j + 1) = GetPoint(t).m_dYValue + dCellHeight;
 				}
 				yptr = ygrid;
 				for (i = (int)rows; i > 0; i--)
@@ -679,8 +678,8 @@ namespace Utilities
 				{
 					pPoint = GetPoint(t);
 					dWidth = pPoint.m_dXValue + dCellWidth;
-					dHeight = pPoint.m_dYValue + dCellHieght;
-					pCellPointSet.AddPoint(pPoint.m_dXValue - dCellWidth, pPoint.m_dYValue - dCellHieght, dWidth, dHeight);
+					dHeight = pPoint.m_dYValue + dCellHeight;
+					pCellPointSet.AddPoint(pPoint.m_dXValue - dCellWidth, pPoint.m_dYValue - dCellHeight, dWidth, dHeight);
 				}
 			}
 			// Turns the queued cells into the point array. In grid mode the result must then be
@@ -775,7 +774,7 @@ namespace Utilities
 				m_pPointArray = new CSpatialPoint[size];
 				if (pList.Count == 0)
 				{
-					IDisposable disposable = (object)pList as IDisposable;
+					IDisposable disposable = pList as IDisposable;
 					if (disposable != null)
 						disposable.Dispose();
 					return;
@@ -801,7 +800,7 @@ namespace Utilities
 					dSignature += p.m_dYValue * p.m_dXValue;
 					m_pPointArray[i] = p;
 				}
-				IDisposable listDisposable = (object)pList as IDisposable;
+				IDisposable listDisposable = pList as IDisposable;
 				if (listDisposable != null)
 					listDisposable.Dispose();
 
@@ -812,15 +811,15 @@ namespace Utilities
 		/// Ordering is by Y, then by X, which gives the row-by-row layout that EstimateColumnCount
 		/// and getCells assume.
 		/// </summary>
-		private static int GridSortCompare(CSpatialPoint ponit1, CSpatialPoint point2)
+		private static int GridSortCompare(CSpatialPoint point1, CSpatialPoint point2)
 		{
-			if (ponit1.m_dYValue > point2.m_dYValue)
+			if (point1.m_dYValue > point2.m_dYValue)
 				return 1;
-			if (ponit1.m_dYValue < point2.m_dYValue)
+			if (point1.m_dYValue < point2.m_dYValue)
 				return -1;
-			if (ponit1.m_dXValue == point2.m_dXValue)
+			if (point1.m_dXValue == point2.m_dXValue)
 				return 0;
-			if (ponit1.m_dXValue < point2.m_dXValue)
+			if (point1.m_dXValue < point2.m_dXValue)
 				return -1;
 			return 1;
 		}
