@@ -29,7 +29,7 @@ public class CCalcNna
     protected double m_dMaxDistance;
     protected double m_dLength;
     protected double m_dCovArea;
-    protected IGuardRail m_pGuardRail;
+    protected CGuardRail m_pGuardRail;
     protected double m_dMeanNNDistance;
     protected double m_dStdDevNNDistance;
     protected double m_dBRArea;

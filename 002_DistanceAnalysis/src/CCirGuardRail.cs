@@ -3,7 +3,7 @@ using System;
 using Utilities;
 
 
-internal partial class CCirGuardRail : IGuardRail, System.IDisposable
+internal partial class CCirGuardRail : CGuardRail, System.IDisposable
 {
     protected CPointSet m_pPointSet;
     protected double m_dCenterX;

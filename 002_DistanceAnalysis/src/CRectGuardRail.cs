@@ -3,7 +3,7 @@ using System;
 using Utilities;
 
 
-internal partial class CRectGuardRail : IGuardRail, IDisposable
+internal partial class CRectGuardRail : CGuardRail, IDisposable
 {
     protected CPointSet m_pPointSet;
     protected double m_dRailMinX;

@@ -4,7 +4,7 @@ using Utilities;
 /// <summary>
 /// A study-area boundary; the distance to it is positive inside and negative outside.
 /// </summary>
-public abstract class IGuardRail
+public abstract class CGuardRail
 {
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public abstract bool IsWithinRails(CSpatialPoint pPoint);
