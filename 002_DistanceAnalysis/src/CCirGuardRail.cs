@@ -22,17 +22,8 @@ internal partial class CCirGuardRail : CGuardRail, System.IDisposable
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public override bool IsWithinRails(CSpatialPoint pPoint)
     {
-        int bWithin;
         // Zero means the point lies exactly on the circle and still counts as inside.
-        if (this.FindClosestRail(pPoint) >= 0.0)
-        {
-            bWithin = 1;
-        }
-        else
-        {
-            bWithin = 0;
-        }
-        return (byte)bWithin != 0;
+        return this.FindClosestRail(pPoint) >= 0.0;
     }
     /// <summary>
     /// A circle has only one rail, so both outputs get the same signed distance.

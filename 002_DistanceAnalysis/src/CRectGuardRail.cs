@@ -23,18 +23,7 @@ internal partial class CRectGuardRail : CGuardRail, IDisposable
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public override bool IsWithinRails(CSpatialPoint pPoint)
     {
-        int bWithin;
-
-        if (this.FindClosestRail(pPoint) >= 0.0)
-        {
-            bWithin = 1;
-        }
-        else
-        {
-            bWithin = 0;
-        }
-
-        return (byte)bWithin != 0;
+        return this.FindClosestRail(pPoint) >= 0.0;
     }
     /// <summary>
     /// Returns the nearer of left or right rail as horz and the nearer of bottom or top as vert,
