@@ -23,7 +23,7 @@ public class CCalcNna
     protected double m_dSumSqSecNearest;
     protected double m_dSumProdNearest;
     protected double[] m_aCumulative;
-    protected double[] m_aRandom;
+    protected double[] m_aNNIndex;
     protected double[] m_aExpectedNNDistance;
     protected double m_dMinDistance;
     protected double m_dMaxDistance;
@@ -62,7 +62,7 @@ public class CCalcNna
         this.m_nMaxNearestPoint = 1u;
         this.m_nMeasureType = pPointSet.GetMeasureType();
         this.m_pGuardRail = null;
-        this.m_aRandom = null;
+        this.m_aNNIndex = null;
         // Min seeds from the first pair so later rows only lower it, and max starts at zero so the
         // rows' nearest distances raise it; with fewer than two points the min stays zero.
         if (this.m_pPointSet.GetPointCount() > 1u)
@@ -94,18 +94,18 @@ public class CCalcNna
         }
         this.m_pGuardRail = new CRectGuardRail(this.m_pPointSet);
     }
-    public void SetNumberOfNearestNeighbors(uint m_nMaxPoints)
+    public void SetNumberOfNearestNeighbors(uint nMaxPoints)
     {
-        this.m_nMaxNearestPoint = m_nMaxPoints;
+        this.m_nMaxNearestPoint = nMaxPoints;
     }
-    public void SetLength(double dLength, COV_UNIT_TYPE dLenType)
+    public void SetLength(double dLength, COV_UNIT_TYPE nLengthUnit)
     {
         // Length is stored in the set's internal units.
-        this.m_dLength = this.m_pPointSet.getDistConversion(dLenType) * dLength;
+        this.m_dLength = this.m_pPointSet.getDistConversion(nLengthUnit) * dLength;
     }
-    public void SetArea(double dArea, COV_UNIT_TYPE dAreaType)
+    public void SetArea(double dArea, COV_UNIT_TYPE nAreaUnit)
     {
-        double dConversion = this.m_pPointSet.getDistConversion(dAreaType);
+        double dConversion = this.m_pPointSet.getDistConversion(nAreaUnit);
 
         // Area converts by the square of the linear factor.
         this.m_dCovArea = dConversion * dConversion * dArea;
@@ -113,24 +113,13 @@ public class CCalcNna
     public void PerformCalculations()
     {
         CDistanceMatrix pDistMatrix;
-        int bRequired;
         // Linear measurement without a length is skipped entirely, so no result fields change.
-        if (this.m_nMeasureType == MEASURE_TYPE.MEASURE_TYPE_LINEAR && this.m_dLength == 0.0)
+        if (this.ProcessDistanceRequired())
         {
-            bRequired = 0;
-        }
-        else
-        {
-            bRequired = 1;
-        }
-        if ((byte)bRequired != 0)
-        {
-            CPointSet pMatrixSet = this.m_pPointSet;
-            pDistMatrix = CDistanceMatrix.GetMatrix(pMatrixSet, pMatrixSet);
+            pDistMatrix = CDistanceMatrix.GetMatrix(this.m_pPointSet, this.m_pPointSet);
             this.ProcessDistanceRows(pDistMatrix);
-            CPointSet pRemoveSet = this.m_pPointSet;
             // The shared matrix is released from the map after use, once per run.
-            pDistMatrix.removePointSetFromMap(pRemoveSet, pRemoveSet);
+            pDistMatrix.removePointSetFromMap(this.m_pPointSet, this.m_pPointSet);
             // ProcessDistanceEnd already calls the final step, so this runs it a second time; both
             // read the same sums.
             if (this.m_nMeasureType != MEASURE_TYPE.MEASURE_TYPE_LINEAR)
@@ -275,7 +264,7 @@ public class CCalcNna
     }
     public double[] GetNNIndexArray()
     {
-        return this.m_aRandom;
+        return this.m_aNNIndex;
     }
     protected void PerformFinalCalculations()
     {
@@ -299,16 +288,15 @@ public class CCalcNna
 
 
         this.m_aCumulative = aCumulative;
-        this.m_aRandom = null;
+        this.m_aNNIndex = null;
         if (aCumulative != null)
         {
             i = 0u;
             if (0u < nMaxPoints)
             {
-                double[] aValues = aCumulative;
                 do
                 {
-                    aValues[i] = 0.0;
+                    aCumulative[i] = 0.0;
                     i = i + 1u;
                 }
                 while (i < this.m_nMaxNearestPoint);
@@ -502,16 +490,7 @@ public class CCalcNna
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     protected bool ProcessDistanceRequired()
     {
-        int bRequired;
-        if (this.m_nMeasureType == MEASURE_TYPE.MEASURE_TYPE_LINEAR && this.m_dLength == 0.0)
-        {
-            bRequired = 0;
-        }
-        else
-        {
-            bRequired = 1;
-        }
-        return (byte)bRequired != 0;
+        return !(this.m_nMeasureType == MEASURE_TYPE.MEASURE_TYPE_LINEAR && this.m_dLength == 0.0);
     }
     protected void ProcessDistanceRows(CDistanceMatrix pDistMatrix)
     {
@@ -600,7 +579,7 @@ public class CCalcNna
 
 
             aIndexArray = new double[nMaxPoints];
-            this.m_aRandom = aIndexArray;
+            this.m_aNNIndex = aIndexArray;
             aExpectedArray = new double[nMaxPoints];
             this.m_aExpectedNNDistance = aExpectedArray;
             i = 0u;
@@ -706,7 +685,7 @@ public class CCalcNna
 
 
             aIndexArray = new double[nMaxPoints];
-            this.m_aRandom = aIndexArray;
+            this.m_aNNIndex = aIndexArray;
             aExpectedArray = new double[nMaxPoints];
             this.m_aExpectedNNDistance = aExpectedArray;
             // Order arrays for linear data are filled only when more than one neighbour order is
@@ -769,8 +748,7 @@ public class CCalcNna
         {
             array[nCount] = value;
             *nSize = *nSize + 1u;
-            uint nNewSize = *nSize;
-            CUtilities.quickNumericSort(array, nNewSize);
+            CUtilities.quickNumericSort(array, *nSize);
             return;
         }
         if (array[nMaxSize - 1u] > value)
