@@ -206,9 +206,9 @@ namespace Crimestat.DistanceAnalysis
           m_bUseWeight = bUseWeight;
         }
 
-        public void UseIntensityVariable(bool bUseWeight)
+        public void UseIntensityVariable(bool bUseIntensity)
         {
-          m_bUseIntensity = bUseWeight;
+          m_bUseIntensity = bUseIntensity;
         }
 
         public void SetSimulationRuns(int nSimRuns)
@@ -216,9 +216,9 @@ namespace Crimestat.DistanceAnalysis
           m_nMaxSimulations = (uint) nSimRuns;
         }
 
-        public void SetBorderCorrection(BORDER_CORRECTION_TYPE mBCType)
+        public void SetBorderCorrection(BORDER_CORRECTION_TYPE nBorderCorrection)
         {
-          m_nRailType = mBCType;
+          m_nRailType = nBorderCorrection;
         }
 
         /// <summary>
@@ -227,11 +227,9 @@ namespace Crimestat.DistanceAnalysis
         /// </summary>
         public void PerformCalculations(CFileXBaseWrap pFile)
         {
-          CPointSet pPointSet = m_pPointSet;
-          CDistanceMatrix pDistMatrix = CDistanceMatrix.GetMatrix(pPointSet, pPointSet);
+          CDistanceMatrix pDistMatrix = CDistanceMatrix.GetMatrix(m_pPointSet, m_pPointSet);
           ProcessDistanceRows(pDistMatrix);
-          CPointSet pPointSet2 = m_pPointSet;
-          pDistMatrix.removePointSetFromMap(pPointSet2, pPointSet2);
+          pDistMatrix.removePointSetFromMap(m_pPointSet, m_pPointSet);
           PerformInitialCalculations();
           PerformFinalCalculations();
           GenerateResults(pFile);
@@ -329,9 +327,6 @@ namespace Crimestat.DistanceAnalysis
 			// Calculate bin interval
 			if (m_nState == 0)
 			{
-				UNIT_TYPE nUnitType = m_pPointSet.GetUnitType();
-				uint nPoint = m_pPointSet.GetPointCount();
-
 				// The bin width is one three-hundredth of the side of a square with the bounding
 				// area. With 100 bins this covers distances up to a third of that side. For
 				// example, an area of 90000 gives a width of 1 and a largest threshold of 100.
@@ -345,8 +340,7 @@ namespace Crimestat.DistanceAnalysis
 
 				m_nState = 1;
 
-				CPointSet pPointSet = m_pPointSet;
-				CDistanceMatrix pDistMatrix = CDistanceMatrix.GetUniqueMatrix(pPointSet, pPointSet);
+				CDistanceMatrix pDistMatrix = CDistanceMatrix.GetUniqueMatrix(m_pPointSet, m_pPointSet);
 				uint nRowCount = pDistMatrix.GetRowCount();
 
 				for (int i = 0; i < nRowCount; i ++)
@@ -355,8 +349,7 @@ namespace Crimestat.DistanceAnalysis
 					ProcessDistanceRow(iterator);
 				}
 
-				CPointSet pPointSet1 = m_pPointSet;
-				pDistMatrix.removePointSetFromMap(pPointSet1, pPointSet1);
+				pDistMatrix.removePointSetFromMap(m_pPointSet, m_pPointSet);
 			}
 
 			if (m_nState == 1)
@@ -383,8 +376,7 @@ namespace Crimestat.DistanceAnalysis
 						StartSimulation();
 
 						m_nState = 3;
-						CPointSet pPointSet = m_pSimPointSet;
-						CDistanceMatrix pDistMatrix = CDistanceMatrix.GetUniqueMatrix(pPointSet, pPointSet);
+						CDistanceMatrix pDistMatrix = CDistanceMatrix.GetUniqueMatrix(m_pSimPointSet, m_pSimPointSet);
 
 						uint nRowCount = pDistMatrix.GetRowCount();
 
@@ -395,9 +387,7 @@ namespace Crimestat.DistanceAnalysis
 							ProcessDistanceRow(iterator);
 						}
 
-						CPointSet pPointSet1 = m_pSimPointSet;
-
-						pDistMatrix.removePointSetFromMap(pPointSet1, pPointSet1);
+						pDistMatrix.removePointSetFromMap(m_pSimPointSet, m_pSimPointSet);
 
 						m_aadSimResults[m_nCurrentSimulation] = CalculateLArray();
 						// Clearing this makes CountFrequencies fall back to the primary set for
@@ -423,11 +413,11 @@ namespace Crimestat.DistanceAnalysis
 				case 0: case 2:  // Calculate maximum distance
 				{
 					// Find the maximum value in the row
-					uint nWeigSize = pParam.m_nColumns;
+					uint nColumns = pParam.m_nColumns;
 					double * values = pParam.m_adValues;
-					double vm = 0;
-					for (uint j = 0; j < nWeigSize; j ++) if (values[j] > vm) vm = values[j];
-					if (vm > m_dMaxDistance) m_dMaxDistance = vm;
+					double dRowMax = 0;
+					for (uint j = 0; j < nColumns; j ++) if (values[j] > dRowMax) dRowMax = values[j];
+					if (dRowMax > m_dMaxDistance) m_dMaxDistance = dRowMax;
 				}
 				break;
 				case 1: case 3:  // Put points into bins
@@ -496,18 +486,18 @@ namespace Crimestat.DistanceAnalysis
 
 			if (m_pGuardRail != null)
 			{
-				CPointSet p = m_pSimPointSet == null ? m_pPointSet : m_pSimPointSet;
+				CPointSet pSet = m_pSimPointSet == null ? m_pPointSet : m_pSimPointSet;
 				
 				for (uint i = 0; i < m_nBins; i ++)
 				{
-					CSpatialPoint pPoint = p.GetPoint(pParam.m_nRow);
+					CSpatialPoint pPoint = pSet.GetPoint(pParam.m_nRow);
 
-					double nD = m_dBinIntervals * (i + 1);
+					double dSearchRadius = m_dBinIntervals * (i + 1);
 					// The count is scaled by the edge weight, the inverse of the circle's share
 					// inside the border. A weight of 1 therefore leaves the count unchanged.
-					double nE = m_pGuardRail.ComputeEdgeWeight(pPoint, nD);
+					double dEdgeWeight = m_pGuardRail.ComputeEdgeWeight(pPoint, dSearchRadius);
 
-					result[i] = result[i] * nE;
+					result[i] = result[i] * dEdgeWeight;
 				}
 			}
 
@@ -516,11 +506,11 @@ namespace Crimestat.DistanceAnalysis
 			{
 				// The weight and the intensity multiply together when both are on. The row point
 				// always comes from the primary set.
-				double nWeight = 1;
+				double dWeight = 1;
 				CSpatialPoint pPoint = m_pPointSet.GetPoint(pParam.m_nRow);
-				if (m_bUseWeight) nWeight = pPoint.m_dWeight;
-				if (m_bUseIntensity) nWeight = pPoint.m_dIntensity * nWeight;
-				for (uint i = 0; i < m_nBins; i ++) result[i] = result[i] * nWeight;
+				if (m_bUseWeight) dWeight = pPoint.m_dWeight;
+				if (m_bUseIntensity) dWeight = pPoint.m_dIntensity * dWeight;
+				for (uint i = 0; i < m_nBins; i ++) result[i] = result[i] * dWeight;
 			}
 
 			return result;
@@ -571,16 +561,16 @@ namespace Crimestat.DistanceAnalysis
                        *  (Xmin, Ymin)--------------(Xmax, Ymin)
                        *               lower side
                        */
-            double d1 = m_pPointSet.calcDistance(minX, minY, maxX, minY);
-            double d2 = m_pPointSet.calcDistance(minX, maxY, maxX, maxY);
-            double d3 = m_pPointSet.calcDistance(minX, minY, minX, maxY);
+            double dLower = m_pPointSet.calcDistance(minX, minY, maxX, minY);
+            double dUpper = m_pPointSet.calcDistance(minX, maxY, maxX, maxY);
+            double dLeft = m_pPointSet.calcDistance(minX, minY, minX, maxY);
             // The bounding shape is treated as a trapezoid, because for non-projected units the
             // top and bottom sides differ in length. The result is its area: height times the mean
             // of the parallel sides.
-            double dLeft = System.Math.Sqrt(d3 * d3 - ((d2 - d1) / 2) * ((d2 - d1) / 2)) * (d2 + d1) / 2;
+            double dArea = System.Math.Sqrt(dLeft * dLeft - ((dUpper - dLower) / 2) * ((dUpper - dLower) / 2)) * (dUpper + dLower) / 2;
             // The random rectangle is scaled so that its area matches the coefficient (the
             // bounding area). This gives the simulated set the same density as the observed one.
-            double dScalar = System.Math.Sqrt(m_dCoefficient / dLeft);
+            double dScalar = System.Math.Sqrt(m_dCoefficient / dArea);
 
             maxX = (maxX - minX) * dScalar + minX;
             maxY = (maxY - minY) * dScalar + minY;
@@ -600,8 +590,7 @@ namespace Crimestat.DistanceAnalysis
                 case BORDER_CORRECTION_TYPE.BORDER_CORRECTION_TYPE_CIRCULAR: m_pGuardRail = new CCirRipleyGuardRail(pPointSet); break;
             }
 
-            CPointSet pPointSet2 = m_pSimPointSet;
-            CDistanceMatrix pDistMatrix = CDistanceMatrix.GetUniqueMatrix(pPointSet2, pPointSet2);
+            CDistanceMatrix pDistMatrix = CDistanceMatrix.GetUniqueMatrix(m_pSimPointSet, m_pSimPointSet);
 
             uint nRowCount = pDistMatrix.GetRowCount();
 
@@ -612,9 +601,7 @@ namespace Crimestat.DistanceAnalysis
                 ProcessDistanceRow(iterator);
             }
 
-            CPointSet pointSet = m_pSimPointSet;
-
-            pDistMatrix.removePointSetFromMap(pointSet, pointSet);
+            pDistMatrix.removePointSetFromMap(m_pSimPointSet, m_pSimPointSet);
         }
 
         protected void CreateGuardRail(CPointSet pPointSet)
