@@ -81,7 +81,7 @@ namespace Crimestat.DistanceAnalysis
             return true;
 		}
 
-        protected virtual void Dispose(bool n)
+        protected virtual void Dispose(bool bDisposing)
         {
         }
 

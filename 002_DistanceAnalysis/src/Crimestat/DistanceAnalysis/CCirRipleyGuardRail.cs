@@ -20,18 +20,18 @@ namespace Crimestat.DistanceAnalysis
         /// </summary>
         public override double ComputeEdgeWeight(CSpatialPoint pPoint, double dSearchRadius)
         {
-            double nDist;
+            double dRailDist;
 
-            nDist = m_pActualRail.FindClosestRail(pPoint);
-            if (nDist < 0)
+            dRailDist = m_pActualRail.FindClosestRail(pPoint);
+            if (dRailDist < 0)
                 return 2.3834;
-            if (dSearchRadius <= nDist)
+            if (dSearchRadius <= dRailDist)
                 return 1;
 
-            double nR = m_pActualRail.GetRadius();
-            double nA = nR - nDist;
+            double dRadius = m_pActualRail.GetRadius();
+            double dCenterDist = dRadius - dRailDist;
 
-            return 3.14159265 / System.Math.Acos((nA * nA + dSearchRadius * dSearchRadius - nR * nR) / (dSearchRadius * 2 * nA));
+            return 3.14159265 / System.Math.Acos((dCenterDist * dCenterDist + dSearchRadius * dSearchRadius - dRadius * dRadius) / (dSearchRadius * 2 * dCenterDist));
         }
 
         /// <summary>
@@ -43,9 +43,9 @@ namespace Crimestat.DistanceAnalysis
             return 3.14159265 / System.Math.Acos((dc * dc + r * r - R * R) / (r * 2 * dc));
         }
 
-        protected override void Dispose(bool n)
+        protected override void Dispose(bool bDisposing)
         {
-          base.Dispose(n);
+          base.Dispose(bDisposing);
         }
     }
 }

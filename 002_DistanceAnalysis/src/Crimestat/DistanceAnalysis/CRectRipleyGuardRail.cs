@@ -21,21 +21,21 @@ namespace Crimestat.DistanceAnalysis
         /// </summary>
         public override unsafe double ComputeEdgeWeight(CSpatialPoint pPoint, double dSearchRadius)
         {
-            double nHorz, nVert;
+            double dHorz, dVert;
 
-            m_pActualRail.FindClosestRails(pPoint, &nHorz, &nVert);
-            if (nHorz < 0 || nVert < 0)
+            m_pActualRail.FindClosestRails(pPoint, &dHorz, &dVert);
+            if (dHorz < 0 || dVert < 0)
                 return 2.3834;
-            if (dSearchRadius > nHorz && dSearchRadius > nVert)
+            if (dSearchRadius > dHorz && dSearchRadius > dVert)
             {
-                if (dSearchRadius * dSearchRadius > nHorz * nHorz + nVert * nVert)
-                    return CalcKBoth(nHorz, nVert, dSearchRadius);
-                return 3.14159265 / (3.14159265 - System.Math.Acos(nHorz / dSearchRadius) - System.Math.Acos(nVert / dSearchRadius));
+                if (dSearchRadius * dSearchRadius > dHorz * dHorz + dVert * dVert)
+                    return CalcKBoth(dHorz, dVert, dSearchRadius);
+                return 3.14159265 / (3.14159265 - System.Math.Acos(dHorz / dSearchRadius) - System.Math.Acos(dVert / dSearchRadius));
             }
-            if (dSearchRadius > nHorz)
-                return CalcKSimple(nHorz, dSearchRadius);
-            if (dSearchRadius > nVert)
-                return CalcKSimple(nVert, dSearchRadius);
+            if (dSearchRadius > dHorz)
+                return CalcKSimple(dHorz, dSearchRadius);
+            if (dSearchRadius > dVert)
+                return CalcKSimple(dVert, dSearchRadius);
             return 1;
         }
 
@@ -56,9 +56,9 @@ namespace Crimestat.DistanceAnalysis
             return 2 * 3.14159265 / ((3 * 3.14159265) / 2 - System.Math.Acos(minRx / R) - System.Math.Acos(minRy / R));
         }
 
-        protected override void Dispose(bool n)
+        protected override void Dispose(bool bDisposing)
         {
-          base.Dispose(n);
+          base.Dispose(bDisposing);
         }
     }
 }

@@ -46,7 +46,7 @@ namespace Crimestat.DistanceAnalysis
           else return values[0];
         }
 
-        protected virtual void Dispose(bool n)
+        protected virtual void Dispose(bool bDisposing)
         {
         }
 
