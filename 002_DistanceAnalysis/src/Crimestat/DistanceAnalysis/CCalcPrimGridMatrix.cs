@@ -47,7 +47,7 @@ namespace Crimestat.DistanceAnalysis
 			// wrap the unsigned index.
 			if (nRowStart >= 1 && nColStart >= 1 && nRowEnd <= nSize1 && nColEnd <= nSize2)
 			{
-				double weigConv = m_pPointSet.getDistConversion(m_nMatrixUnit);
+				double dConversion = m_pPointSet.getDistConversion(m_nMatrixUnit);
 
 				m_aDisMatrix = new double[nRowEnd - nRowStart + 1, nColEnd - nColStart + 1];
 
@@ -64,7 +64,7 @@ namespace Crimestat.DistanceAnalysis
 
 					    // Distances are divided by the set's conversion factor so they come out in
 					    // the unit chosen in Initialize.
-					    m_aDisMatrix[trow, tcol] = pPoint1.Distance(pPoint2.m_dXValue, pPoint2.m_dYValue) / weigConv;
+					    m_aDisMatrix[trow, tcol] = pPoint1.Distance(pPoint2.m_dXValue, pPoint2.m_dYValue) / dConversion;
 					}
 				}
 				return true;

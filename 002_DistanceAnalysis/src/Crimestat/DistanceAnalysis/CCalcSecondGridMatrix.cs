@@ -40,7 +40,7 @@ namespace Crimestat.DistanceAnalysis
 		/// </summary>
 		public bool PerformCalculations(uint nRowStart, uint nColStart, uint nRowEnd, uint nColEnd)
 		{
-			double weigConv = m_pPointSet.getDistConversion(m_nMatrixUnit);
+			double dConversion = m_pPointSet.getDistConversion(m_nMatrixUnit);
 
 			uint nSize1 = m_pPointSet.GetPointCount();
 			uint nSize2 = m_pRefPointSet.GetPointCount();
@@ -62,7 +62,7 @@ namespace Crimestat.DistanceAnalysis
 
 					    // The result is divided by the conversion factor, which expresses it in
 					    // the unit given to Initialize.
-					    m_aDisMatrix[trow, tcol] = pPoint1.Distance(pPoint2.m_dXValue, pPoint2.m_dYValue) / weigConv;
+					    m_aDisMatrix[trow, tcol] = pPoint1.Distance(pPoint2.m_dXValue, pPoint2.m_dYValue) / dConversion;
 					}
 				}
 				return true;
