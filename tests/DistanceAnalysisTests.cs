@@ -362,7 +362,7 @@ public class DistanceAnalysisTests
         assign.SetZoneFile(zones);
         assign.SetWeight(new[] { 1.0, 0.5 });
         Assert.True(assign.PerformCalculations(table, zones));
-        Assert.Equal(1, assign.m_fieldcount);
+        Assert.Equal(1, assign.m_nCountField);
         table.Close();
 
         var records = ReadTable(result, out var fields);

@@ -22,7 +22,7 @@ namespace Crimestat.DistanceAnalysis
 		/// Column index of the count field in resultfile. The weighted count is written to the next
 		/// column.
 		/// </summary>
-		public int m_fieldcount;
+		public int m_nCountField;
 
 		// Protected properties
 		
@@ -37,7 +37,7 @@ namespace Crimestat.DistanceAnalysis
 		/// <summary>
 		/// Column holding the weight values.
 		/// </summary>
-		protected uint m_pWeightColumn;
+		protected uint m_nWeightColumn;
 
 		// Results fields
 		// Count stored by count of nearest neighbors.

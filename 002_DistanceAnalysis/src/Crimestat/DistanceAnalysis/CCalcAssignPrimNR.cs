@@ -61,7 +61,7 @@ namespace Crimestat.DistanceAnalysis
 					if (resultfile != null) // Saving to an xBase format.
 					{
 						for (uint i = 0; i < nSize2; i ++)
-							resultfile.WriteIntegerAttribute((int)i, m_fieldcount, m_anCounts[i]);
+							resultfile.WriteIntegerAttribute((int)i, m_nCountField, m_anCounts[i]);
 					}
 				}
 			}
@@ -75,7 +75,7 @@ namespace Crimestat.DistanceAnalysis
 					// The weighted count is the assignment count times the secondary point's
 					// weight. For example, 3 points times a weight of 2.5 gives 7.5.
 					p[i] = m_anCounts[i] * m_adWeights[i];
-				    if (resultfile != null) resultfile.WriteDoubleAttribute((int)i, m_fieldcount + 1, p[i]);
+				    if (resultfile != null) resultfile.WriteDoubleAttribute((int)i, m_nCountField + 1, p[i]);
 				}
 			}
             return true;

@@ -42,7 +42,7 @@ namespace Crimestat.DistanceAnalysis
 			if (presultfile != null && SaveToDbf(presultfile, secfilename))
 			{
 				for (uint i = 0; i < nSize2; i ++)
-					resultfile.WriteIntegerAttribute((int)i, m_fieldcount, m_anCounts[i]);
+					resultfile.WriteIntegerAttribute((int)i, m_nCountField, m_anCounts[i]);
 			}
 
 			if (m_bUseWeights)
@@ -52,7 +52,7 @@ namespace Crimestat.DistanceAnalysis
 				for (uint i = 0; i < nSize2; ++i)
 				{
 					p[i] = m_anCounts[i] * m_adWeights[i];
-					if (resultfile != null) resultfile.WriteDoubleAttribute((int)i, m_fieldcount + 1, p[i]);
+					if (resultfile != null) resultfile.WriteDoubleAttribute((int)i, m_nCountField + 1, p[i]);
 				}
 			}
 			return true;
@@ -93,7 +93,7 @@ namespace Crimestat.DistanceAnalysis
 
 			string sName = String.IsNullOrEmpty(presultfile.m_sfieldname) ? "FREQ" : presultfile.m_sfieldname;
 			string sWeighted = "W" + sName;
-			m_fieldcount = presultfile.GetFieldCount();
+			m_nCountField = presultfile.GetFieldCount();
 			presultfile.AddField(sName, XB_FT.XB_FT_INT, 10, 0);
 			presultfile.AddField(sWeighted.Length > 10 ? sWeighted.Substring(0, 10) : sWeighted, XB_FT.XB_FT_FLOATING, 15, 6);
 			return true;
