@@ -521,13 +521,11 @@ public class CCalcNna
         uint nMaxPoints;
         double dUIDensitySqrt, dBRMeanRandom, dBRDensitySqrt, dBRArea, dUIStdErr;
         uint nPointCount = this.m_pPointSet.GetPointCount();
-        this.m_pPointSet.GetUnitType();
         double dBRStdErr;
         uint nOrder;
-        double[] aIndex, aCumulative, aExpectedArray, aIndexArray;
+        double[] aCumulative, aExpectedArray, aIndexArray;
         double dDensitySqrt, dBRDensity, dUINNIndex, dUIMeanDispersed, dMaxY = default(double), dMaxX = default(double), dMinY = default(double), dMinX = default(double);
         this.m_pPointSet.GetBound(ref dMinX, ref dMinY, ref dMaxX, ref dMaxY);
-        double[] aExpected;
 
         double dBRNNIndex, dBRMeanDispersed, dStdDev, dMeanY = default(double), dMeanZ = default(double), dMeanX = default(double);
         this.m_pPointSet.GetMean(ref dMeanX, ref dMeanY, ref dMeanZ);
@@ -586,8 +584,6 @@ public class CCalcNna
             if (0u < nMaxPoints)
             {
                 aCumulative = this.m_aCumulative;
-                aIndex = aIndexArray;
-                aExpected = aExpectedArray;
                 do
                 {
                     nOrder = i + 1u;
@@ -606,9 +602,9 @@ public class CCalcNna
                         }
                         while (j <= nOrder);
                     }
-                    aIndex[i] = aCumulative[i] / dExpected;
+                    aIndexArray[i] = aCumulative[i] / dExpected;
                     // This gives back the expected distance dExpected as mean divided by index.
-                    aExpected[i] = aCumulative[i] / aIndex[i];
+                    aExpectedArray[i] = aCumulative[i] / aIndexArray[i];
                     i = i + 1u;
                 }
                 while (i < this.m_nMaxNearestPoint);
@@ -654,7 +650,6 @@ public class CCalcNna
     {
         uint i;
         uint nPointCount = this.m_pPointSet.GetPointCount();
-        this.m_pPointSet.GetUnitType();
         if (nPointCount >= 1u)
         {
 
@@ -662,10 +657,9 @@ public class CCalcNna
             uint nMaxPoints;
             double dPValue, dMeanNN, dMeanRandom;
             double dPointCount = (double)nPointCount;
-            double[] aIndex, aCumulative, aExpectedArray, aIndexArray;
+            double[] aCumulative, aExpectedArray, aIndexArray;
             double dTTest, dStdErr, dStdDev;
             uint nDegrees;
-            double[] aExpected;
             double dNNIndex;
             double dSum = this.m_dSumNearest;
 
@@ -698,13 +692,11 @@ public class CCalcNna
                     if (0u < nMaxPoints)
                     {
                         aCumulative = this.m_aCumulative;
-                        aIndex = aIndexArray;
-                        aExpected = aExpectedArray;
                         do
                         {
                             // Order i uses n-i-1 gaps; e.g. n = 11, i = 1 gives length/9/2.
-                            aIndex[i] = aCumulative[i] / (dLength / (double)(nPointCount - i - 1u) * 0.5);
-                            aExpected[i] = aCumulative[i] / aIndex[i];
+                            aIndexArray[i] = aCumulative[i] / (dLength / (double)(nPointCount - i - 1u) * 0.5);
+                            aExpectedArray[i] = aCumulative[i] / aIndexArray[i];
                             i = i + 1u;
                         }
                         while (i < this.m_nMaxNearestPoint);

@@ -525,8 +525,6 @@ namespace Crimestat.DistanceAnalysis
 		{
             double * result = (double *) Marshal.AllocHGlobal((int)(m_nBins * sizeof(double))).ToPointer();
 
-			m_pPointSet.GetPointCount();
-
 			for (uint i = 0; i < m_nBins; i ++)
 				result[i] = System.Math.Sqrt(m_dCoefficient * m_adBinFrequencies[i] / (m_dDenominator * m_pPointSet.GetPointCount()) / 3.1415927);
 
