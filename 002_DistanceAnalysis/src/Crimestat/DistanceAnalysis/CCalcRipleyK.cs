@@ -345,8 +345,8 @@ namespace Crimestat.DistanceAnalysis
 
 				for (int i = 0; i < nRowCount; i ++)
 				{
-					CRowIteratorParam iterator = pDistMatrix.GetParameters((uint)i);
-					ProcessDistanceRow(iterator);
+					CRowIteratorParam pParam = pDistMatrix.GetParameters((uint)i);
+					ProcessDistanceRow(pParam);
 				}
 
 				pDistMatrix.removePointSetFromMap(m_pPointSet, m_pPointSet);
@@ -382,9 +382,9 @@ namespace Crimestat.DistanceAnalysis
 
 						for (int i = 0; i < nRowCount; i ++)
 						{
-							CRowIteratorParam iterator = pDistMatrix.GetParameters((uint)i);
+							CRowIteratorParam pParam = pDistMatrix.GetParameters((uint)i);
 
-							ProcessDistanceRow(iterator);
+							ProcessDistanceRow(pParam);
 						}
 
 						pDistMatrix.removePointSetFromMap(m_pSimPointSet, m_pSimPointSet);
@@ -450,8 +450,8 @@ namespace Crimestat.DistanceAnalysis
 
             for (int i = 0; i < nRowCount; i++)
 			{
-				CRowIteratorParam iterator = pDistMatrix.GetParameters((uint)i);
-				ProcessDistanceRow(iterator);
+				CRowIteratorParam pParam = pDistMatrix.GetParameters((uint)i);
+				ProcessDistanceRow(pParam);
 			}
 		}
 
@@ -594,9 +594,9 @@ namespace Crimestat.DistanceAnalysis
 
             for (int i = 0; i < nRowCount; i++)
             {
-                CRowIteratorParam iterator = pDistMatrix.GetParameters((uint)i);
+                CRowIteratorParam pParam = pDistMatrix.GetParameters((uint)i);
 
-                ProcessDistanceRow(iterator);
+                ProcessDistanceRow(pParam);
             }
 
             pDistMatrix.removePointSetFromMap(m_pSimPointSet, m_pSimPointSet);
