@@ -68,14 +68,14 @@ namespace Crimestat.DistanceAnalysis
 
 			if (m_bUseWeights)
 			{
-				double[] p = m_adWeightedCount = new double[nSize2];
+				m_adWeightedCount = new double[nSize2];
 
 				for (uint i = 0; i < nSize2; ++i)
 				{
 					// The weighted count is the assignment count times the secondary point's
 					// weight. For example, 3 points times a weight of 2.5 gives 7.5.
-					p[i] = m_anCounts[i] * m_adWeights[i];
-				    if (resultfile != null) resultfile.WriteDoubleAttribute((int)i, m_nCountField + 1, p[i]);
+					m_adWeightedCount[i] = m_anCounts[i] * m_adWeights[i];
+				    if (resultfile != null) resultfile.WriteDoubleAttribute((int)i, m_nCountField + 1, m_adWeightedCount[i]);
 				}
 			}
             return true;

@@ -47,12 +47,12 @@ namespace Crimestat.DistanceAnalysis
 
 			if (m_bUseWeights)
 			{
-				double[] p = m_adWeightedCount = new double[nSize2];
+				m_adWeightedCount = new double[nSize2];
 
 				for (uint i = 0; i < nSize2; ++i)
 				{
-					p[i] = m_anCounts[i] * m_adWeights[i];
-					if (resultfile != null) resultfile.WriteDoubleAttribute((int)i, m_nCountField + 1, p[i]);
+					m_adWeightedCount[i] = m_anCounts[i] * m_adWeights[i];
+					if (resultfile != null) resultfile.WriteDoubleAttribute((int)i, m_nCountField + 1, m_adWeightedCount[i]);
 				}
 			}
 			return true;
