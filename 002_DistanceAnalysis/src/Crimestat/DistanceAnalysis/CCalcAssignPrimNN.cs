@@ -61,27 +61,27 @@ namespace Crimestat.DistanceAnalysis
 					if (resultfile != null) // Saving to an xBase format.
 					{
 						for (uint i = 0; i < nSize2; i ++)
-							resultfile.WriteIntegerAttribute((int)i, m_fieldcount, m_anCounts[i]);
+							resultfile.WriteIntegerAttribute((int)i, m_nCountField, m_anCounts[i]);
 					}
 				}
 			}
 
 			if (m_bUseWeights)
 			{
-				double[] p = m_adWeightedCount = new double[nSize2];
+				m_adWeightedCount = new double[nSize2];
 
 				for (uint i = 0; i < nSize2; ++i)
 				{
 					// The weighted count is the assignment count times the secondary point's
 					// weight. For example, 3 points times a weight of 2.5 gives 7.5.
-					p[i] = m_anCounts[i] * m_adWeights[i];
-				    if (resultfile != null) resultfile.WriteDoubleAttribute((int)i, m_fieldcount + 1, p[i]);
+					m_adWeightedCount[i] = m_anCounts[i] * m_adWeights[i];
+				    if (resultfile != null) resultfile.WriteDoubleAttribute((int)i, m_nCountField + 1, m_adWeightedCount[i]);
 				}
 			}
             return true;
 		}
 
-        protected virtual void Dispose(bool n)
+        protected virtual void Dispose(bool bDisposing)
         {
         }
 
